@@ -1,0 +1,17 @@
+using UnityEngine;
+using Vuforia;
+
+public enum EffectEnum
+{
+    LeftWing, RightWing, LeftTail, RightTail
+}
+
+/// <summary>
+/// Serializable so designers can assign effects in the Unity inspector.
+/// </summary>
+[System.Serializable]
+public class PlaneEffect
+{
+    public EffectEnum effectPosition;
+        public ParticleSystem effect;
+     }
