@@ -104,7 +104,7 @@ public class BuyAllPlanesPopup : GenericPopup {
     {
         // Coins are granted only on a completed purchase; the loading indicator is stopped and the
         // popup re-enabled whatever the status.
-        if (status == PurchaseStatus.PurchC)
+        if (status == PurchaseStatus.Complete)
         {
             Debug.Log("AM CUMPARAT " + allPlanePrice);
             GameStatus.TotalCoins += allPlanePrice;

@@ -255,7 +255,7 @@ public class MultiplayerInGameInterface : GenericInterfaceController
 		this.seatBeltOn = seatBeltOn;
 		this.landingGearOn=landingGear;
 
-        if (drivingPhase == DrivingPhase.Driving)
+        if (drivingPhase == DrivingPhase.AirportDriving)
         {
             // currentAccSprite caches the last phase drawn (0 Driving, 1 Landing, 2 any other
             // phase), so the engine-light sprites are reassigned only when the phase changes and

@@ -157,7 +157,7 @@ public class PlaneEngine : MonoBehaviour
         this.topSpeed = topSpeed * 1.2f;
 
 
-        if(Singleton<GameManager>.Instance.GameStatus.Settings.controlType == GeneralControlType.Simulation && !GameManager.multiplayer)
+        if(Singleton<GameManager>.Instance.SettingsManager.SelectedControlType == GeneralControlType.Simulation && !GameManager.multiplayer)
         {
             simulation = true;
         }
