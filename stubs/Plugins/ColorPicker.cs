@@ -1,0 +1,39 @@
+// Stand-in for the uCPf colour picker asset: ColorPicker (colour, HSV, change event) and HSV.
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace uCPf
+{
+    public struct HSV
+    {
+        public float h, s, v;
+
+        public HSV(float h, float s, float v) { this.h = h; this.s = s; this.v = v; }
+    }
+
+    public class ColorEvent : UnityEvent<Color> { }
+
+    // Setting a new colour (as a finger on the picker does) tells the listeners.
+    public class ColorPicker : MonoBehaviour
+    {
+        Color current;
+
+        public ColorEvent OnChange { get; set; } = new ColorEvent();
+        public HSV hsv { get; set; }
+        // The colour the picker's graphics show, brought up to date by UpdateUI.
+        public Color shownColor { get; private set; }
+
+        public Color color
+        {
+            get { return current; }
+            set
+            {
+                if (value.Equals(current)) return;
+                current = value;
+                OnChange.Invoke(value);
+            }
+        }
+
+        public void UpdateUI() { shownColor = current; }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.Sprite, Font, GUIStyle, TextMesh and Terrain: hold their values, draw nothing.
+namespace UnityEngine
+{
+    public class Sprite : Object
+    {
+    }
+
+    public class Font : Object
+    {
+    }
+
+    public class GUIStyle
+    {
+    }
+
+    public class TextMesh : Component
+    {
+        public string text;
+        public Color color = Color.white;
+    }
+
+    public class Terrain : Behaviour
+    {
+        public float basemapDistance = 1000f;
+    }
+}

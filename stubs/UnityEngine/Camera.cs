@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Camera and Light: hold their values, draw nothing.
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+    }
+
+    public class Light : Behaviour
+    {
+        public Color color = Color.white;
+        public float intensity = 1f;
+    }
+}

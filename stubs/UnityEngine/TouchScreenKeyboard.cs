@@ -1,0 +1,28 @@
+// Stand-in for UnityEngine.TouchScreenKeyboard: the host types into the last opened one and finishes it.
+namespace UnityEngine
+{
+    public enum TouchScreenKeyboardType
+    {
+        Default
+    }
+
+    public class TouchScreenKeyboard
+    {
+        public enum Status { Visible, Done, Canceled, LostFocus }
+
+        public static TouchScreenKeyboard Last { get; private set; }
+
+        public string text;
+        public Status status;
+        public bool active;
+
+        static TouchScreenKeyboard() { Host.Resetting += () => Last = null; }
+
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default,
+            bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false)
+        {
+            Last = new TouchScreenKeyboard { text = text, status = Status.Visible, active = true };
+            return Last;
+        }
+    }
+}
