@@ -1,5 +1,4 @@
 using UnityEngine;
-using Vuforia;
 
 public enum EffectEnum
 {

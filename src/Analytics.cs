@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Design events ("Shop:Failed", "VideoWatched:DailyReward" ...) for the game's statistics, written to
+/// the log.
+/// </summary>
+public class Analytics
+{
+    public void NewDesignEvent(string eventName)
+    {
+        Debug.Log("Analytics design event: " + eventName);
+    }
+}

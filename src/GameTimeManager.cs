@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// The game clock: the hour of day (0-24) advances gameSecondsPerSecond times faster than real time,
+/// so the default 60 makes a game hour last a real minute.
+/// </summary>
+public class GameTimeManager : MonoBehaviour
+{
+    public float hourOfDay = 12f;
+    public float gameSecondsPerSecond = 60f;
+
+    private void Update()
+    {
+        hourOfDay = (hourOfDay + GetDeltaTime() / 3600f) % 24f;
+    }
+
+    /// <summary>
+    /// Game seconds that passed during this frame.
+    /// </summary>
+    public float GetDeltaTime()
+    {
+        return Time.deltaTime * gameSecondsPerSecond;
+    }
+
+    public float GetHourOfDay()
+    {
+        return hourOfDay;
+    }
+}

@@ -1,0 +1,93 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Base of every popup. The loader opens it over its parent screen; only the top open popup takes
+/// clicks, and only while it is enabled.
+/// </summary>
+public class GenericPopup : MonoBehaviour
+{
+    public GenericInterfaceController parent;
+
+    private bool buttonsAreEnabled = true;
+    private bool enableInterface = true;
+    private UnityAction actionWhenClosed;
+
+    public GameStatusTracker GameStatus
+    {
+        get { return Singleton<GameManager>.Instance.GameStatus; }
+    }
+
+    public AssetsLoaderManager AssetsLoader
+    {
+        get { return Singleton<GameManager>.Instance.AssetsLoader; }
+    }
+
+    public SettingsManager SettingsManager
+    {
+        get { return Singleton<GameManager>.Instance.SettingsManager; }
+    }
+
+    public virtual void Start()
+    {
+        UserInputManager.onButtonClick += UserInputManager_onButtonClick;
+    }
+
+    /// <summary>
+    /// Hook for the popup's buttons; each popup matches them by GameObject name.
+    /// </summary>
+    public virtual void PerformClickActionsPopup(GameObject button, int id)
+    {
+    }
+
+    /// <summary>
+    /// Closes the popup. With _enableInterface the parent screen hears PopupWasClosed and takes
+    /// clicks again once no other popup is open over it; the action runs last.
+    /// </summary>
+    public virtual void ClosePopup(bool _enableInterface = true, UnityAction actionWhenPopupCLoses = null)
+    {
+        enableInterface = _enableInterface;
+        actionWhenClosed = actionWhenPopupCLoses;
+        DestroyPopup();
+    }
+
+    /// <summary>
+    /// The popup stays open and visible but its buttons stop reacting, e.g. while a purchase runs.
+    /// </summary>
+    public virtual void DisablePopup()
+    {
+        buttonsAreEnabled = false;
+    }
+
+    public virtual void EnablePopup()
+    {
+        buttonsAreEnabled = true;
+    }
+
+    public virtual void DestroyPopup()
+    {
+        AssetsLoader.RemovePopup(this);
+        Destroy(gameObject);
+        if (enableInterface && !AssetsLoader.HasPopupOver(parent))
+        {
+            AssetsLoaderManager.TriggerPopupWasClosedEvent(name);
+        }
+        if (actionWhenClosed != null)
+        {
+            actionWhenClosed();
+        }
+    }
+
+    private void UserInputManager_onButtonClick(GameObject button, int pointerId, int clickCount)
+    {
+        if (buttonsAreEnabled && button.transform.IsChildOf(transform) && AssetsLoader.GetTopPopup() == this)
+        {
+            PerformClickActionsPopup(button, pointerId);
+        }
+    }
+
+    public virtual void OnDestroy()
+    {
+        UserInputManager.onButtonClick -= UserInputManager_onButtonClick;
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Single-player flight screen. It relays the level's messages, opens the mission choice and
+/// blinks the seat-belt prompt.
+/// </summary>
+public class InGameInterface : GenericInterfaceController
+{
+    [SerializeField]
+    private Image seatBeltImage;
+
+    public delegate void ShowText(string txt, int priority, SoundNames name, int stars);
+    public static event ShowText onShowText;
+
+    public static void TriggerShowTextEvent(string txt, int priority, SoundNames name, int stars)
+    {
+        if (onShowText != null)
+            onShowText(txt, priority, name, stars);
+    }
+
+    /// <summary>
+    /// The level reaches this screen through its inGameInterface, so the screen registers itself.
+    /// </summary>
+    public override void Awake()
+    {
+        base.Awake();
+        Singleton<LevelManager>.Instance.inGameInterface = this;
+    }
+
+    public void SelectMission()
+    {
+        AssetsLoader.Load(PopupNames.SelectMissionPopup.ToString(), this);
+    }
+
+    public void StartBlinking(ClippingType type)
+    {
+        switch (type)
+        {
+            case ClippingType.SeatBeltBlinking:
+                StopCoroutine(type.ToString());
+                StartCoroutine(type.ToString());
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Blinks twice a second until the seat belt is fastened, then stays shown.
+    /// </summary>
+    private IEnumerator SeatBeltBlinking()
+    {
+        while (!Singleton<LevelManager>.Instance.planeEngine.GetSeatBeltStatus())
+        {
+            seatBeltImage.enabled = !seatBeltImage.enabled;
+            yield return new WaitForSeconds(0.25f);
+        }
+        seatBeltImage.enabled = true;
+    }
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Relays the pointer events of MyButton to whoever listens: screens and popups take the clicks,
+/// the level takes the presses and releases of its control buttons.
+/// </summary>
+public static class UserInputManager
+{
+    public delegate void ButtonClick(GameObject button, int pointerId, int clickCount);
+    public static event ButtonClick onButtonClick;
+
+    public delegate void ButtonPointer(GameObject button, int pointerId);
+    public static event ButtonPointer onButtonDown;
+    public static event ButtonPointer onButtonUp;
+
+    public static void TriggerButtonClickEvent(GameObject button, int pointerId, int clickCount)
+    {
+        if (onButtonClick != null)
+            onButtonClick(button, pointerId, clickCount);
+    }
+
+    public static void TriggerButtonDownEvent(GameObject button, int pointerId)
+    {
+        if (onButtonDown != null)
+            onButtonDown(button, pointerId);
+    }
+
+    public static void TriggerButtonUpEvent(GameObject button, int pointerId)
+    {
+        if (onButtonUp != null)
+            onButtonUp(button, pointerId);
+    }
+}
