@@ -1,0 +1,155 @@
+// The host's part (what Unity's scenes and prefabs would hold): builds screens and placeholders, clicks, reads.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Prefabs
+{
+    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+    // A prefab holding T, with a blank object for each empty serialized field ("field=Name" renames one), stored at path.
+    public static T Make<T>(string path, params string[] names) where T : Component
+    {
+        GameObject root = new GameObject(typeof(T).Name);
+        root.SetActive(false);
+        T component = root.AddComponent<T>();
+        Fill(component, names);
+        if (path != null)
+        {
+            Host.Assets[path] = root;
+        }
+        root.SetActive(true);
+        return component;
+    }
+
+    // Screens and popups go where AssetsLoader asks for them.
+    public static T Screen<T>(params string[] names) where T : Component { return Make<T>("Interfaces/" + typeof(T).Name, names); }
+
+    public static T Popup<T>(params string[] names) where T : Component { return Make<T>("Popups/" + typeof(T).Name, names); }
+
+    public static void Fill(object component, params string[] names)
+    {
+        Transform root = ((Component)component).transform;
+        for (Type type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(Fields))
+            {
+                if (field.IsNotSerialized || (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.GetValue(component) != null)
+                {
+                    continue;
+                }
+                string name = field.Name;
+                foreach (string rename in names)
+                {
+                    if (rename.StartsWith(field.Name + "="))
+                    {
+                        name = rename.Substring(field.Name.Length + 1);
+                    }
+                }
+                object blank = Blank(field.FieldType, root, name);
+                if (blank != null)
+                {
+                    field.SetValue(component, blank);
+                }
+            }
+        }
+    }
+
+    static object Blank(Type type, Transform root, string name)
+    {
+        if (type == typeof(GameObject))
+        {
+            return Child(root, name);
+        }
+        if (type == typeof(Transform))
+        {
+            return Child(root, name).transform;
+        }
+        if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+        {
+            return Child(root, name).AddComponent(type);
+        }
+        if (type == typeof(Sprite))
+        {
+            return new Sprite { name = name };
+        }
+        if (type.IsArray && (type.GetElementType() == typeof(Sprite) || typeof(Component).IsAssignableFrom(type.GetElementType())))
+        {
+            Array array = Array.CreateInstance(type.GetElementType(), 4);
+            for (int i = 0; i < array.Length; i++)
+            {
+                array.SetValue(Blank(type.GetElementType(), root, name + i), i);
+            }
+            return array;
+        }
+        return null;
+    }
+
+    public static GameObject Child(Transform parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent, false);
+        return child;
+    }
+
+    // A button the code routes by its name.
+    public static MyButton Button(Component screen, string name)
+    {
+        return Child(screen.transform, name).AddComponent<MyButton>();
+    }
+
+    public static Transform Find(Transform root, string name)
+    {
+        if (root.name == name)
+        {
+            return root;
+        }
+        for (int i = 0; i < root.childCount; i++)
+        {
+            Transform found = Find(root.GetChild(i), name);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    // A finger's tap on the named button, through MyButton's pointer handler.
+    public static void Click(Component screen, string name)
+    {
+        Find(screen.transform, name).GetComponent<MyButton>().OnPointerClick(new PointerEventData(null) { clickCount = 1, pointerId = -1 });
+        Host.Step();
+    }
+
+    public static T Get<T>(object component, string field)
+    {
+        for (Type type = component.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo info = type.GetField(field, Fields);
+            if (info != null)
+            {
+                return (T)info.GetValue(component);
+            }
+        }
+        throw new ArgumentException(field);
+    }
+
+    public static string Text(object component, string field)
+    {
+        return Get<Text>(component, field).text;
+    }
+
+    // The screen AssetsLoader shows now, and the popup open over it.
+    public static T Current<T>() where T : Component
+    {
+        return Singleton<GameManager>.Instance.AssetsLoader.GetCurrentInterface().GetComponent<T>();
+    }
+
+    public static T Open<T>() where T : Component
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+}
