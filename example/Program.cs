@@ -8,31 +8,15 @@ public static class Program
     {
         Host.Reset();
         Console.WriteLine("Save folder: " + Host.SaveFolder);
-        Prefabs.Screen<GarageInterface>();
-        Prefabs.Popup<DailyRewardPopup>("watchVideoButton=ShowVideoButton");
-        Host.RegisterScene("MainScene", () =>
-        {
-            new GameObject("GameManager").AddComponent<GameManager>();
-            Singleton<GameManager>.Instance.AssetsLoader.Load(GUIInterfaceNames.GarageInterface.ToString(), LoadingType.Interface, InterfaceLoadingType.UseInterfaceAnimation);
-        });
-
-        GameObject intro = new GameObject("IntroPopup");
-        intro.AddComponent<Animator>();
-        IntroPopup introPopup = intro.AddComponent<IntroPopup>();
-        Host.Step();
-        Console.WriteLine("Intro animator trigger: " + string.Join(",", intro.GetComponent<Animator>().Triggers));
-        introPopup.LoadNewScene();
-        Host.Steps(1f);
-
-        GarageInterface garage = Prefabs.Current<GarageInterface>();
+        GarageInterface garage = Prefabs.StartGame();
+        Console.WriteLine("Scenes loaded: " + string.Join(", ", Host.LoadedScenes));
         Print(garage);
-        Prefabs.Button(garage, "WatchVideoButton");
         Prefabs.Click(garage, "WatchVideoButton");
         DailyRewardPopup reward = Prefabs.Open<DailyRewardPopup>();
-        Console.WriteLine("Daily reward popup open: " + (reward != null));
+        Console.WriteLine("Daily reward popup: " + Prefabs.Text(reward, "prizeText") + ", " + Prefabs.Text(reward, "watchText"));
         Prefabs.Click(reward, "ShowVideoButton");
         Host.Steps(1f);
-        Console.WriteLine("Daily reward popup shows: " + Prefabs.Text(reward, "watchText"));
+        Console.WriteLine("After the video the popup shows: " + Prefabs.Text(reward, "watchText"));
         Prefabs.Button(reward, "CancelButton");
         Prefabs.Click(reward, "CancelButton");
         Host.Steps(1f);
@@ -41,6 +25,6 @@ public static class Program
 
     static void Print(GarageInterface garage)
     {
-        Console.WriteLine("Dollars: " + Prefabs.Text(garage, "coinsValueText") + "  Coins: " + Prefabs.Text(garage, "creditsValueText") + "  " + Prefabs.Text(garage, "xpValueText"));
+        Console.WriteLine("Garage: dollars " + Prefabs.Text(garage, "coinsValueText") + ", coins " + Prefabs.Text(garage, "creditsValueText") + ", " + Prefabs.Text(garage, "xpValueText") + ", " + Prefabs.Text(garage, "watchText"));
     }
 }

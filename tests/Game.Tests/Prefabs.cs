@@ -24,6 +24,29 @@ public static class Prefabs
         return component;
     }
 
+    // The game's start as Unity runs it: the intro's animation event loads the main scene, whose builder creates
+    // the GameManager and opens the garage through AssetsLoader.
+    public static GarageInterface StartGame()
+    {
+        Screen<GarageInterface>();
+        Popup<DailyRewardPopup>("watchVideoButton=ShowVideoButton", "watchText=WatchText");
+        Host.RegisterScene("MainScene", () =>
+        {
+            Make<GarageProperties>(null);
+            new GameObject("GameManager").AddComponent<GameManager>();
+            Singleton<GameManager>.Instance.AssetsLoader.Load(GUIInterfaceNames.GarageInterface.ToString(), LoadingType.Interface, InterfaceLoadingType.UseInterfaceAnimation);
+        });
+        GameObject intro = new GameObject("IntroPopup");
+        intro.AddComponent<Animator>();
+        IntroPopup introPopup = intro.AddComponent<IntroPopup>();
+        Host.Step();
+        introPopup.LoadNewScene();
+        Host.Steps(1f);
+        GarageInterface garage = Current<GarageInterface>();
+        Button(garage, "WatchVideoButton");
+        return garage;
+    }
+
     // Screens and popups go where AssetsLoader asks for them.
     public static T Screen<T>(params string[] names) where T : Component { return Make<T>("Interfaces/" + typeof(T).Name, names); }
 
