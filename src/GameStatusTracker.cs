@@ -155,18 +155,11 @@ public class GameStatusTracker
     }
 
     /// <summary>
-    /// Back to the new-game state; what was paid for (ads removal, subscription) and the one-time
-    /// free coins stay.
+    /// Back to the new-game state, saved.
     /// </summary>
     public void ClearProgress()
     {
-        bool paidAdsFree = adsFree;
-        bool paidSubscription = subscription;
-        List<FreeCoinsCategory> given = freeCoinsGiven;
         NewGame();
-        adsFree = paidAdsFree;
-        subscription = paidSubscription;
-        freeCoinsGiven = given;
         SaveGameStatus();
     }
 

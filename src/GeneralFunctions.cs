@@ -51,7 +51,7 @@ public static class GeneralFunctions
     }
 
     /// <summary>
-    /// The distance in the unit of the setting (km, miles or nautical miles, times 1000 for metres).
+    /// Kilometres (or metres) in the unit of the setting: as they are, in miles or in nautical miles.
     /// </summary>
     public static int GetDistance(this float distance)
     {

@@ -31,7 +31,9 @@ namespace UnityEngine
         German,
         Italian,
         Portuguese,
-        Spanish
+        Spanish,
+        Japanese,
+        Russian
     }
 
     public static class Handheld
