@@ -140,9 +140,7 @@ public class GarageInterface : GenericInterfaceController
     private void DailyRewardPopup_onCanWatchRewardedVideo()
     {
         Debug.Log("DailyRewardPopup_onCanWatchRewardedVideo");
-        // CancelInvoke with no argument stops every repeating call on this object, including the
-        // seasonal countdown, not only ShowRemainingTime.
-        CancelInvoke();
+        CancelInvoke("ShowRemainingTime");
         watchText.text = TextLoaderManager.GetText(TextIds.Watch.ToString(), true) + " " + TextLoaderManager.GetText(TextIds.Video.ToString(), true);
         Debug.Log(watchText.text);
     }
