@@ -75,7 +75,8 @@ public static class PhotonNetwork
         return true;
     }
 
-    // The lobby lists the visible rooms on the server.
+    // The lobby lists the visible rooms on the server. One lobby is enough: an unnamed lobby (TypedLobby.Default) puts a
+    // room in the lobby its creator is in, and the game creates and joins at random only from inside lobby "aaa".
     public static RoomInfo[] GetRoomList()
     {
         return S.inLobby ? S.Rooms.Where(r => r.IsVisible).ToArray<RoomInfo>() : new RoomInfo[0];

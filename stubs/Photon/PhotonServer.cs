@@ -48,10 +48,13 @@ public static class PhotonServer
 
     // ---- host side: what other clients do ----
 
-    public static Room AddRoom(string name, string creatorNickName, int maxPlayers = 6, bool open = true, bool visible = true, Hashtable customProperties = null)
+    // Another client's room, its creator (with the player properties its game set) inside as master.
+    public static Room AddRoom(string name, string creatorNickName, int maxPlayers = 6, bool open = true, bool visible = true, Hashtable customProperties = null, Hashtable creatorProperties = null)
     {
         var r = new Room(name, maxPlayers, open, visible, customProperties);
-        AddTo(r, new PhotonPlayer(creatorNickName));
+        var creator = new PhotonPlayer(creatorNickName);
+        creator.CustomProperties.Merge(creatorProperties);
+        AddTo(r, creator);
         Rooms.Add(r);
         RoomChanged();
         return r;

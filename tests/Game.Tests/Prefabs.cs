@@ -175,4 +175,17 @@ public static class Prefabs
     {
         return UnityEngine.Object.FindObjectOfType<T>();
     }
+
+    // Like Make, with parts the host arranges itself (templates, struct arrays) before blanks fill the rest.
+    public static T Make<T>(string path, Action<T> arrange, params string[] names) where T : Component
+    {
+        GameObject root = new GameObject(typeof(T).Name);
+        root.SetActive(false);
+        T component = root.AddComponent<T>();
+        arrange(component);
+        Fill(component, names);
+        Host.Assets[path] = root;
+        root.SetActive(true);
+        return component;
+    }
 }
