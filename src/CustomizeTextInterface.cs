@@ -408,11 +408,11 @@ public class CustomizeTextInterface : GenericInterfaceController {
 			GarageProperties.Instance.MoveCameraInPosition(GarageCameraPosition.LeftWing);
 			SetColorPickerListener (LeftWingTextColorChange, defaultLeftWingTextColor);
 			slotText.text = TextLoaderManager.GetText(TextIds.Left.ToString()) + " " + TextLoaderManager.GetText(TextIds.Wing.ToString());
-		} else if (intCurrentSlot == 3) {
+		} else if (intCurrentSlot == 2) {
 			GarageProperties.Instance.MoveCameraInPosition(GarageCameraPosition.Body);
 			SetColorPickerListener (BodyTextColorChange, defaultBodyTextColor);
 			slotText.text = TextLoaderManager.GetText(TextIds.Body.ToString());
-		} else if (intCurrentSlot == 2) {
+		} else if (intCurrentSlot == 3) {
 			GarageProperties.Instance.MoveCameraInPosition(GarageCameraPosition.Tail);
 			SetColorPickerListener (TailTextColorChange, defaultTailTextColor);
 			slotText.text = TextLoaderManager.GetText(TextIds.Tail.ToString());

@@ -110,6 +110,12 @@ public class LevelManager : Singleton<LevelManager>
         {
             StartFlight();
         }
+        else
+        {
+            // The scene opens on the garage showing the selected plane.
+            Singleton<GarageProperties>.Instance.InstantiatePlane(GameStatus.SelectedPlane);
+            Singleton<GarageProperties>.Instance.ShowGarage(true);
+        }
     }
 
     private void OnDestroy()
