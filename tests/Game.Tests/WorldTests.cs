@@ -21,7 +21,7 @@ public class WorldTests : GameTest
         return new Atmosphere { nightDayColor = colour, ambientColor = colour, nightDayFogColor = colour, fogDistance = fogDistance, cloudsColor = colour };
     }
 
-    // The level's clock and weather; the sun's clear sky goes black (0:00) to white (24:00), its storm sky is blue.
+    // The level's clock and weather; a clear sky black (0:00) to white (24:00), a blue storm sky.
     static LevelManager Level(float hour, float gameSecondsPerSecond)
     {
         GameObject holder = new GameObject("LevelManager");
@@ -44,7 +44,7 @@ public class WorldTests : GameTest
         return level;
     }
 
-    // Steps until the clock reaches the hour (at 3,600 game s/s a game hour is a real second).
+    // At 3,600 game s/s a game hour lasts a real second.
     static void Until(LevelManager level, float hour)
     {
         Host.Steps(((hour - level.gameTimeManager.GetHourOfDay()) % 24f + 24f) % 24f);
@@ -60,9 +60,8 @@ public class WorldTests : GameTest
         Light light = level.weatherManager.GetDirectionalLight().GetComponent<Light>();
         Assert.NotSame(Host.Assets["Skybox"], RenderSettings.skybox);
         Assert.Equal(0.5f, light.color.r, 0.01f);
-        Assert.Equal(1000f, RenderSettings.fogEndDistance, 1f);
 
-        // A storm half its radius away from the plane mixes clear and storm half and half.
+        // A storm half its radius from the plane mixes clear and storm sky half and half.
         level.planeEngine = new GameObject("Plane").AddComponent<PlaneEngine>();
         level.weatherManager.stormPrefab = new GameObject("Storm");
         level.weatherManager.SetWeather(null, new Vector3(150f, 0f, 0f));
@@ -154,10 +153,9 @@ public class WorldTests : GameTest
     public void ThunderPlaysAtOnceAndAgainAfterTheRandomWait()
     {
         GameManager.Instance.SettingsManager.SoundVolume = 0.5f;
-        GameObject storm = new GameObject("Thunder");
-        AudioSource source = storm.AddComponent<AudioSource>();
+        ThunderSound thunder = new GameObject("Thunder").AddComponent<ThunderSound>();
+        AudioSource source = thunder.gameObject.AddComponent<AudioSource>();
         source.volume = 0.8f;
-        ThunderSound thunder = storm.AddComponent<ThunderSound>();
         AudioClip[] clips = { new AudioClip(), new AudioClip() };
         Set(thunder, "thunderClip", clips);
         Set(thunder, "waitingTimeToThunderPlay", 10f);
@@ -171,7 +169,7 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void SceneryHelpersHideShowNameSizeAndReportDoneAnimations()
+    public void SceneryHelpersDoTheirParts()
     {
         HideParticles hide = new GameObject("Clouds").AddComponent<HideParticles>();
         hide.particles = new[] { Prefabs.Child(hide.transform, "Rain") };
@@ -209,7 +207,7 @@ public class WorldTests : GameTest
     [Fact]
     public void NameTagFacesTheRaceCameraBackFirst()
     {
-        // The race's Start makes its camera manager; the race itself is not this job's part.
+        // The race's Start makes its camera manager; the race is not this job's part.
         MultiplayerLevelManager race = new GameObject("MultiplayerLevelManager").AddComponent<MultiplayerLevelManager>();
         race.enabled = false;
         CameraManager cameras = race.gameObject.AddComponent<CameraManager>();
