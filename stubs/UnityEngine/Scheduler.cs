@@ -149,7 +149,7 @@ namespace UnityEngine
                 foreach (MonoBehaviour mb in pendingStart.ToArray())
                 {
                     if (mb.destroyed || mb.started) pendingStart.Remove(mb);
-                    if (mb.destroyed || mb.started || !mb.enabled || !mb.go.activeInHierarchy) continue;
+                    if (mb.destroyed || mb.started || !mb.enabled || !mb.go.activeInHierarchy || destroyQueue.Contains(mb) || destroyQueue.Contains(mb.go)) continue;
                     pendingStart.Remove(mb);
                     mb.started = any = true;
                     Call(mb, "Start");

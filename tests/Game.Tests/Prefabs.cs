@@ -30,6 +30,11 @@ public static class Prefabs
     {
         Screen<GarageInterface>();
         Popup<DailyRewardPopup>("watchVideoButton=ShowVideoButton", "watchText=WatchText");
+        string plane = "Airplanes/Graphics/" + PlaneName.Bombardier + "-Graphics";
+        if (!Host.Assets.ContainsKey(plane))
+        {
+            Make<PlaneVisuals>(plane);
+        }
         Host.RegisterScene("MainScene", () =>
         {
             Make<GarageProperties>(null);
