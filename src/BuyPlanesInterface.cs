@@ -502,9 +502,8 @@ public class BuyPlanesInterface : GenericInterfaceController
 
         planeVisual = GarageProperties.Instance.InstantiatePlane(currentPlane);
 
-        // After a past share, showing any plane re-runs the share reward. That reward does
-        // something only while the Fokker is unowned.
-        if (GameStatus.ShareOnFacebook)
+        // After a past share, showing the Fokker runs the share reward while it is unowned.
+        if (GameStatus.ShareOnFacebook && currentPlane == PlaneName.Fokker)
         {
             FacebookShareSuccess();
         }
