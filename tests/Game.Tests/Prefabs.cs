@@ -175,4 +175,22 @@ public static class Prefabs
     {
         return UnityEngine.Object.FindObjectOfType<T>();
     }
+
+    // Fills a [Serializable] row field (a struct, or an array with one row per key) with blanks; a row's other field takes its key.
+    public static void Rows(Component prefab, string field, Array keys = null)
+    {
+        FieldInfo info = prefab.GetType().GetField(field, Fields);
+        Type type = info.FieldType.IsArray ? info.FieldType.GetElementType() : info.FieldType;
+        Array rows = Array.CreateInstance(type, keys == null ? 1 : keys.Length);
+        for (int i = 0; i < rows.Length; i++)
+        {
+            object row = Activator.CreateInstance(type);
+            foreach (FieldInfo part in type.GetFields())
+            {
+                part.SetValue(row, Blank(part.FieldType, prefab.transform, field + i + part.Name) ?? keys.GetValue(i));
+            }
+            rows.SetValue(row, i);
+        }
+        info.SetValue(prefab, info.FieldType.IsArray ? rows : rows.GetValue(0));
+    }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -9,9 +8,9 @@ public class ShopTests : GameTest
 {
     GarageInterface garage;
 
-    GameStatusTracker Status { get { return Singleton<GameManager>.Instance.GameStatus; } }
+    GameStatusTracker Status => Singleton<GameManager>.Instance.GameStatus;
 
-    // The garage, a blank model for every plane, and the plane shop's prefab.
+    // The garage, a blank model for every plane, the shop prefabs.
     void StartGarage()
     {
         garage = Prefabs.StartGame();
@@ -19,66 +18,73 @@ public class ShopTests : GameTest
         {
             Prefabs.Make<PlaneVisuals>("Airplanes/Graphics/" + plane + "-Graphics").name = plane + "-Graphics";
         }
-        BuyPlanesInterface shop = Prefabs.Screen<BuyPlanesInterface>("buyCoinsPlaneButton=BuyCoinsPlaneButton", "buyCreditsPlaneButton=BuyCreditsPlaneButton",
-            "selectPlaneButton=SelectPlaneButton", "shareButton=ShareButton", "subscribeButton=SubscribeButton");
-        foreach (string name in new[] { "topSpeedChar", "rangeChar", "weightChar", "seatsChar" })
-        {
-            Rows(shop, name);
-        }
+        BuyPlanesInterface shop = Prefabs.Screen<BuyPlanesInterface>("buyCoinsPlaneButton=BuyCoinsPlaneButton",
+            "buyCreditsPlaneButton=BuyCreditsPlaneButton", "selectPlaneButton=SelectPlaneButton", "shareButton=ShareButton", "subscribeButton=SubscribeButton");
+        Array.ForEach(new[] { "topSpeedChar", "rangeChar", "weightChar", "seatsChar" }, row => Prefabs.Rows(shop, row));
+        Array.ForEach(new[] { "LeftArrowButton", "RightArrowButton" }, name => Prefabs.Button(shop, name));
         Prefabs.Get<Text>(shop, "timerText").transform.SetParent(Prefabs.Get<GameObject>(shop, "allPlanesTimerHolder").transform);
-        foreach (string name in new[] { "LeftArrowButton", "RightArrowButton", "BuyAllPlanesButton", "BackButton" })
-        {
-            Prefabs.Button(shop, name);
-        }
+        BuyAllPlanesPopup offer = Prefabs.Popup<BuyAllPlanesPopup>();
+        Prefabs.Get<Text>(offer, "timerText").transform.SetParent(Prefabs.Child(offer.transform, "TimerHolder").transform);
+        DollarsShopPopup dollars = Prefabs.Popup<DollarsShopPopup>("removeAdsButton=Button_1", "restorePurchaseButton=RestorePurchaseButton",
+            "rewardButtonDollars=WatchVideoDollarsButton", "rewardButtonCoins=WatchVideoCreditsButton");
+        Prefabs.Rows(dollars, "products", Enum.GetValues(typeof(ShopProductNames)));
+        Prefabs.Get<GameObject>(dollars, "removeAdsButton").AddComponent<MyButton>();
+        Prefabs.Get<GameObject>(dollars, "restorePurchaseButton").AddComponent<MyButton>();
+        RectTransform items = Prefabs.Get<RectTransform>(dollars, "itemsHolder");
+        items.gameObject.AddComponent<HorizontalLayoutGroup>();
+        Array.ForEach(new[] { "Button_0", "ChristmasButton", "HolidayButton" }, name => Prefabs.Button(items, name).gameObject.AddComponent<RectTransform>());
+        Prefabs.Button(dollars, "CloseButton");
     }
 
+    // The plane shop from the garage (after the given garage taps), in imperial units.
     BuyPlanesInterface OpenPlaneShop(params string[] garageButtons)
     {
         StartGarage();
         Singleton<GameManager>.Instance.SettingsManager.Metric = Metrics.Imperial;
-        foreach (string name in garageButtons)
-        {
-            Prefabs.Button(garage, name);
-            Prefabs.Click(garage, name);
-        }
-        Prefabs.Button(garage, "ChangePlaneButton");
-        Prefabs.Click(garage, "ChangePlaneButton");
+        Array.ForEach(garageButtons, name => Tap(garage, name));
+        Tap(garage, "ChangePlaneButton");
         Host.Steps(0.5f);
         return Prefabs.Current<BuyPlanesInterface>();
     }
 
-    // Fills the placeholders of a [Serializable] row (struct or struct array) of a prefab, as its inspector would.
-    static void Rows(Component prefab, string field, params ShopProductNames[] names)
+    DollarsShopPopup OpenDollarsShop()
     {
-        FieldInfo info = prefab.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-        Type type = info.FieldType.IsArray ? info.FieldType.GetElementType() : info.FieldType;
-        Array rows = Array.CreateInstance(type, Math.Max(1, names.Length));
-        for (int i = 0; i < rows.Length; i++)
-        {
-            object row = Activator.CreateInstance(type);
-            foreach (FieldInfo part in type.GetFields())
-            {
-                object value = typeof(Component).IsAssignableFrom(part.FieldType) ? Prefabs.Child(prefab.transform, field + i + part.Name).AddComponent(part.FieldType)
-                    : (object)(names.Length > 0 ? names[i] : null);
-                part.SetValue(row, value);
-            }
-            rows.SetValue(row, i);
-        }
-        info.SetValue(prefab, info.FieldType.IsArray ? rows : rows.GetValue(0));
+        StartGarage();
+        Tap(garage, "CreditsButton");
+        return Prefabs.Open<DollarsShopPopup>();
     }
 
-    static T Row<T>(Component screen, string field, string part)
+    // A popup over the title screen (missing: a bare one), reached by the garage's MainMenuButton.
+    T OverTitleScreen<T>(string popup) where T : GenericPopup
     {
-        object row = Prefabs.Get<object>(screen, field);
-        return (T)row.GetType().GetField(part).GetValue(row);
+        StartGarage();
+        Prefabs.Make<GenericInterfaceController>("Interfaces/TitleScreenInterface");
+        Tap(garage, "MainMenuButton");
+        Host.Steps(0.5f);
+        Singleton<GameManager>.Instance.AssetsLoader.Load(popup, Prefabs.Current<GenericInterfaceController>());
+        Host.Step();
+        return Prefabs.Open<T>();
     }
 
-    static bool Shown(Component screen, string name)
+    static void Tap(Component screen, string name)
     {
-        return Prefabs.Find(screen.transform, name).gameObject.activeSelf;
+        Prefabs.Button(screen, name);
+        Prefabs.Click(screen, name);
     }
 
-    void Step(Component screen, string arrow, int times)
+    // The named labels' texts.
+    static string Texts(Component screen, params string[] names) =>
+        string.Join(" ", Array.ConvertAll(names, name => Prefabs.Find(screen.transform, name).GetComponent<Text>().text));
+
+    static bool Shown(Component screen, string name) => Prefabs.Find(screen.transform, name).gameObject.activeSelf;
+
+    // The plane shop's buttons on show.
+    static string Buttons(Component shop) => string.Join(" ", Array.FindAll(new[] { "BuyCoinsPlaneButton", "BuyCreditsPlaneButton", "SelectPlaneButton",
+        "ShareButton", "SubscribeButton" }, name => Shown(shop, name)));
+
+    static string Plane() => GarageProperties.Instance.GetPlaneVisual().name;
+
+    static void Step(Component screen, string arrow, int times)
     {
         for (int i = 0; i < times; i++)
         {
@@ -88,99 +94,58 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void ArrowsBrowseThePlanesByPriceAndWrap()
+    public void ArrowsBrowseAndWrapAndTheSharedFokkerIsSelected()
     {
         BuyPlanesInterface shop = OpenPlaneShop();
         Assert.Equal("100,000", Prefabs.Text(shop, "priceCoinsText"));
-        Assert.True(Shown(shop, "SelectPlaneButton"));
-        Assert.False(Shown(shop, "BuyCoinsPlaneButton"));
-
+        Assert.Equal("SelectPlaneButton", Buttons(shop));
         Prefabs.Click(shop, "RightArrowButton");
         Prefabs.Click(shop, "RightArrowButton");
-        Assert.Equal("Embraer195-Graphics(Clone)", GarageProperties.Instance.GetPlaneVisual().name);
-        Assert.Equal("150,000", Prefabs.Text(shop, "priceCoinsText"));
-        Assert.Equal("1,500", Prefabs.Text(shop, "priceCreditsText"));
-        Assert.Equal("540", Row<Text>(shop, "topSpeedChar", "valueText").text);
-        Assert.Equal("MPH", Row<Text>(shop, "topSpeedChar", "valueUnitText").text);
-        Assert.Equal(540f / 1553f, Row<Image>(shop, "topSpeedChar", "circleImage").fillAmount, 4);
-        Assert.Equal("2,485", Row<Text>(shop, "rangeChar", "valueText").text);
-        Assert.True(Shown(shop, "BuyCoinsPlaneButton") && Shown(shop, "BuyCreditsPlaneButton"));
-        Assert.False(Shown(shop, "SelectPlaneButton"));
-
+        Assert.Equal("Embraer195-Graphics(Clone)", Plane());
+        Assert.Equal("150,000 1,500 540 MPH 2,485", Texts(shop, "priceCoinsText", "priceCreditsText", "topSpeedChar0valueText", "topSpeedChar0valueUnitText", "rangeChar0valueText"));
+        Assert.Equal(540f / 1553f, Prefabs.Find(shop.transform, "topSpeedChar0circleImage").GetComponent<Image>().fillAmount, 4);
+        Assert.Equal("BuyCoinsPlaneButton BuyCreditsPlaneButton", Buttons(shop));
         Host.Steps(1f);
-        Step(shop, "LeftArrowButton", 2);
-        Assert.Equal("Fokker-Graphics(Clone)", GarageProperties.Instance.GetPlaneVisual().name);
-        Assert.True(Shown(shop, "ShareButton"));
-        Assert.False(Shown(shop, "BuyCoinsPlaneButton") || Shown(shop, "SelectPlaneButton"));
-        Step(shop, "LeftArrowButton", 2);
-        Assert.Equal("B2Bomber-Graphics(Clone)", GarageProperties.Instance.GetPlaneVisual().name);
-        Assert.True(Shown(shop, "SubscribeButton"));
-        Assert.False(Shown(shop, "BuyCoinsPlaneButton"));
-    }
-
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void BuyingWithExactlyThePriceAddsSelectsAndSavesThePlane(bool dollars)
-    {
-        BuyPlanesInterface shop = OpenPlaneShop();
-        Status.TotalDollars = 350000;
-        Status.TotalCoins = 3500;
-        Step(shop, "RightArrowButton", 5);
-        PlaneVisuals browsed = GarageProperties.Instance.GetPlaneVisual();
-        Prefabs.Click(shop, dollars ? "BuyCoinsPlaneButton" : "BuyCreditsPlaneButton");
-        Host.Steps(0.5f);
-        Assert.NotSame(browsed, GarageProperties.Instance.GetPlaneVisual());
-        GameStatusTracker saved = new GameStatusTracker();
-        Assert.Equal(dollars ? 0 : 350000, saved.TotalDollars);
-        Assert.Equal(dollars ? 3500 : 0, saved.TotalCoins);
-        Assert.True(saved.OwnedPlane(PlaneName.Antonov));
-        Assert.Equal(PlaneName.Antonov, saved.SelectedPlane);
-        Assert.Equal(10, saved.NumberOfGameEntriesToShowSpecialOffer);
-        Assert.Equal(1, PlayerPrefs.GetInt("Achievement_achievement_trying_new_things"));
-        Assert.NotNull(Prefabs.Current<GarageInterface>());
-        Assert.Equal("Antonov-Graphics(Clone)", GarageProperties.Instance.GetPlaneVisual().name);
-    }
-
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void OneLessThanThePriceOpensTheDollarsShopAndChangesNothing(bool dollars)
-    {
-        BuyPlanesInterface shop = OpenPlaneShop();
-        Prefabs.Popup<DollarsShopPopup>();
-        Status.TotalDollars = 149999;
-        Status.TotalCoins = 1499;
-        Step(shop, "RightArrowButton", 1);
-        Prefabs.Click(shop, dollars ? "BuyCoinsPlaneButton" : "BuyCreditsPlaneButton");
-        Assert.NotNull(Prefabs.Open<DollarsShopPopup>());
-        Assert.Equal(149999, Status.TotalDollars);
-        Assert.Equal(1499, Status.TotalCoins);
-        Assert.False(Status.OwnedPlane(PlaneName.Embraer195));
-        Assert.Equal(PlaneName.Bombardier, Status.SelectedPlane);
-    }
-
-    [Fact]
-    public void SelectingAnOwnedPlaneSavesItAsSelected()
-    {
-        BuyPlanesInterface shop = OpenPlaneShop();
-        Step(shop, "RightArrowButton", 1);
-        Status.BuyPlane(new MyPlane(PlaneName.Embraer195, Status.GetMyPlaneVisualUpgrade(PlaneName.Bombardier)));
+        Step(shop, "LeftArrowButton", 4);
+        Assert.Equal("B2Bomber-Graphics(Clone)", Plane());
+        Assert.Equal("SubscribeButton", Buttons(shop));
+        Step(shop, "RightArrowButton", 2);
+        Assert.Equal("ShareButton", Buttons(shop));
+        Prefabs.Click(shop, "ShareButton");
+        Assert.Equal("SelectPlaneButton", Buttons(shop));
         Prefabs.Click(shop, "SelectPlaneButton");
         Host.Steps(0.5f);
-        Assert.Equal(PlaneName.Embraer195, new GameStatusTracker().SelectedPlane);
-        Assert.Equal("Embraer195-Graphics(Clone)", GarageProperties.Instance.GetPlaneVisual().name);
+        Assert.Equal(PlaneName.Fokker, new GameStatusTracker().SelectedPlane);
+        Assert.Equal("Fokker-Graphics(Clone)", Plane());
+        Assert.NotNull(Prefabs.Current<GarageInterface>());
     }
 
-    [Fact]
-    public void SharingOnFacebookGivesTheFokker()
+    [Theory]
+    [InlineData("BuyCoinsPlaneButton", "0 3500")]
+    [InlineData("BuyCreditsPlaneButton", "350000 0")]
+    public void BuyingNeedsThePriceThenAddsSelectsAndSavesThePlane(string button, string moneyLeft)
     {
         BuyPlanesInterface shop = OpenPlaneShop();
-        Step(shop, "LeftArrowButton", 1);
-        Prefabs.Click(shop, "ShareButton");
-        Assert.True(Status.OwnedPlane(PlaneName.Fokker));
-        Assert.True(Shown(shop, "SelectPlaneButton"));
-        Assert.False(Shown(shop, "ShareButton"));
+        Status.TotalDollars = 349999;
+        Status.TotalCoins = 3499;
+        Step(shop, "RightArrowButton", 5);
+        Prefabs.Click(shop, button);
+        Assert.False(Status.OwnedPlane(PlaneName.Antonov));
+        Assert.Equal("349999 3499", Status.TotalDollars + " " + Status.TotalCoins);
+        Prefabs.Click(Prefabs.Open<DollarsShopPopup>(), "CloseButton");
+        Status.TotalDollars++;
+        Status.TotalCoins++;
+        PlaneVisuals browsed = GarageProperties.Instance.GetPlaneVisual();
+        browsed.bodyColor.material.SetColor("_Color", Color.red);
+        Prefabs.Click(shop, button);
+        Host.Steps(0.5f);
+        GameStatusTracker saved = new GameStatusTracker();
+        Assert.Equal(moneyLeft, saved.TotalDollars + " " + saved.TotalCoins);
+        Assert.Equal(1f, saved.GetMyPlaneVisualUpgrade(PlaneName.Antonov).bodyColors[0].r);
+        Assert.Equal("Antonov 10", saved.SelectedPlane + " " + saved.NumberOfGameEntriesToShowSpecialOffer);
+        Assert.Equal(1, PlayerPrefs.GetInt("Achievement_achievement_trying_new_things"));
+        Assert.NotSame(browsed, GarageProperties.Instance.GetPlaneVisual());
+        Assert.Equal("Antonov-Graphics(Clone)", Plane());
     }
 
     [Fact]
@@ -189,9 +154,95 @@ public class ShopTests : GameTest
         BuyPlanesInterface shop = OpenPlaneShop("FacebookButton");
         Step(shop, "RightArrowButton", 1);
         Assert.False(Status.OwnedPlane(PlaneName.Embraer195));
-        Assert.True(Shown(shop, "BuyCoinsPlaneButton"));
         Step(shop, "LeftArrowButton", 2);
         Assert.True(Status.OwnedPlane(PlaneName.Fokker));
-        Assert.True(Shown(shop, "SelectPlaneButton"));
+    }
+
+    [Fact]
+    public void BuyAllPlanesShowsTheOfferAndOnlyAPaidOneGivesTheTotal()
+    {
+        BuyPlanesInterface shop = OpenPlaneShop();
+        Tap(shop, "BuyAllPlanesButton");
+        Host.Step();
+        BuyAllPlanesPopup offer = Prefabs.Open<BuyAllPlanesPopup>();
+        Assert.Equal("6,800,000 $69 $29 41 BUY NOW $39.99", Texts(offer, "totalCoinsText", "oldPrice", "youSevaPrice", "discount", "buttonText"));
+        Assert.Matches("^00:(29:[0-5][0-9]|30:00)$", Prefabs.Text(offer, "timerText"));
+        Assert.True(Shown(offer, "TimerHolder"));
+        Tap(offer, "BuyAllPlanesButton");
+        Assert.Equal(10, Status.TotalCoins);
+        Billing.PayNext();
+        Prefabs.Click(offer, "BuyAllPlanesButton");
+        Assert.Equal(6800010, new GameStatusTracker().TotalCoins);
+        Assert.Equal("6,800,010", Prefabs.Text(shop, "creditsTopBarText"));
+        Assert.Null(Prefabs.Open<BuyAllPlanesPopup>());
+    }
+
+    [Fact]
+    public void BuyAllPlanesFromTheTitleScreenShowsNoCountdown()
+    {
+        BuyAllPlanesPopup offer = OverTitleScreen<BuyAllPlanesPopup>(PopupNames.BuyAllPlanesPopup.ToString());
+        Assert.Equal("6,800,000", Prefabs.Text(offer, "totalCoinsText"));
+        Assert.False(Shown(offer, "TimerHolder"));
+    }
+
+    [Fact]
+    public void DollarsShopShowsProductsAndPaidOnesGiveTheirAmounts()
+    {
+        DollarsShopPopup shop = OpenDollarsShop();
+        Assert.Equal("300,000 $2.99 REMOVE ADS 10,000,000 100,000 $19.99", Texts(shop, "products0valueReceived", "products0price",
+            "products1valueReceived", "products4valueReceived", "products4value2Received", "products4price"));
+        Billing.Paying = true;
+        Prefabs.Click(shop, "Button_0");
+        Assert.Equal("300,010", Prefabs.Text(garage, "creditsValueText"));
+        Prefabs.Click(shop, "Button_1");
+        Assert.False(Shown(shop, "Button_1") || Advertisements.Instance.BannerShown);
+        Prefabs.Click(shop, "ChristmasButton");
+        GameStatusTracker saved = new GameStatusTracker();
+        Assert.Equal("True 3600000 330010", saved.AdsFree + " " + saved.TotalDollars + " " + saved.TotalCoins);
+        Assert.Equal("3,600,000", Prefabs.Text(garage, "coinsValueText"));
+    }
+
+    [Fact]
+    public void AnUnpaidPurchaseGrantsNothingAndLeavesNoCategoryForTheNext()
+    {
+        DollarsShopPopup shop = OpenDollarsShop();
+        Prefabs.Click(shop, "Button_0");
+        Assert.Equal(10, Status.TotalCoins);
+        Assert.Contains("Analytics design event: Shop:Failed", Host.Logs);
+        Billing.PayNext();
+        Prefabs.Click(shop, "HolidayButton");
+        Assert.Equal("11100000 100010", Status.TotalDollars + " " + Status.TotalCoins);
+    }
+
+    // The code hides RestorePurchaseButton on opening; the test taps it all the same.
+    [Fact]
+    public void VideosPayOnceEachRestoreAsksTheStoreCloseReturns()
+    {
+        DollarsShopPopup shop = OpenDollarsShop();
+        Prefabs.Click(shop, "WatchVideoDollarsButton");
+        Assert.Matches("^00:0[45]:[0-5][0-9]$", Prefabs.Text(shop, "freeCoinsPriceText"));
+        Prefabs.Click(shop, "WatchVideoDollarsButton");
+        Prefabs.Click(shop, "WatchVideoCreditsButton");
+        Host.Steps(1f);
+        Assert.Equal("125000 30", Status.TotalDollars + " " + Status.TotalCoins);
+        Billing.Owned.Add(ShopProductNames.AdsFree.ToString());
+        Prefabs.Click(shop, "RestorePurchaseButton");
+        Assert.True(Status.AdsFree);
+        Prefabs.Click(shop, "CloseButton");
+        Assert.Null(Prefabs.Open<DollarsShopPopup>());
+        Assert.True(garage.buttonsAreEnabled && !garage.popUpIsActive);
+    }
+
+    [Fact]
+    public void SpecialOfferShowsThePackPricesAndOpensTheDollarsShop()
+    {
+        Prefabs.Popup<SpecialOfferPopup>();
+        SpecialOfferPopup offer = OverTitleScreen<SpecialOfferPopup>(typeof(SpecialOfferPopup).Name);
+        Assert.Equal("$9.99 $19.99", Prefabs.Text(offer, "price1") + " " + Prefabs.Text(offer, "price2"));
+        Tap(offer, "BuyPlaneButton");
+        Prefabs.Click(Prefabs.Open<DollarsShopPopup>(), "CloseButton");
+        Tap(offer, "CloseButton");
+        Assert.Null(Prefabs.Open<SpecialOfferPopup>());
+        Assert.False(Prefabs.Current<GenericInterfaceController>().popUpIsActive);
     }
 }
