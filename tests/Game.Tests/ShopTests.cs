@@ -13,11 +13,11 @@ public class ShopTests : GameTest
     // The garage, a blank model for every plane, the shop prefabs.
     void StartGarage()
     {
-        garage = Prefabs.StartGame();
         foreach (PlaneName plane in Enum.GetValues(typeof(PlaneName)))
         {
             Prefabs.Make<PlaneVisuals>("Airplanes/Graphics/" + plane + "-Graphics").name = plane + "-Graphics";
         }
+        garage = Prefabs.StartGame();
         BuyPlanesInterface shop = Prefabs.Screen<BuyPlanesInterface>("buyCoinsPlaneButton=BuyCoinsPlaneButton",
             "buyCreditsPlaneButton=BuyCreditsPlaneButton", "selectPlaneButton=SelectPlaneButton", "shareButton=ShareButton", "subscribeButton=SubscribeButton");
         Array.ForEach(new[] { "topSpeedChar", "rangeChar", "weightChar", "seatsChar" }, row => Prefabs.Rows(shop, row));
