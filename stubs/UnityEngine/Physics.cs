@@ -25,6 +25,7 @@ namespace UnityEngine
         {
             gravity = new Vector3(0f, -9.81f, 0f);
             touching.Clear();
+            all.Clear();
         }
 
         internal static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, Func<Collider, bool> skip, out RaycastHit hitInfo)
@@ -67,14 +68,13 @@ namespace UnityEngine
             return near >= 0 && near <= far;
         }
 
+        // Every collider made registers itself, so casts need not walk the whole scene.
+        internal static readonly List<Collider> all = new List<Collider>();
+
         static List<Collider> Colliders()
         {
-            var list = new List<Collider>();
-            foreach (GameObject go in Engine.objects)
-            {
-                if (!go.destroyed && go.activeInHierarchy) foreach (Component c in go.components) if (c is Collider col && col.enabled) list.Add(col);
-            }
-            return list;
+            all.RemoveAll(c => c.destroyed);
+            return all.FindAll(c => c.enabled && !c.gameObject.isAsset && c.gameObject.activeInHierarchy);
         }
 
         // One fixed step: integrate the bodies, report contacts, then lift bodies out of the boxes they sank into.
@@ -194,6 +194,8 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
 
+        public Collider() { Physics.all.Add(this); }
+
         public Rigidbody attachedRigidbody
         {
             get
@@ -236,18 +238,19 @@ namespace UnityEngine
         public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * radius); } }
 
         // A ray straight down from the wheel centre against the boxes of other bodies, as long as radius + suspension.
-        // force: the body's last supportForce shared by its grounded wheels.
+        // force: what stops the body's fall (its downward momentum over a fixed step, or the last support) shared by
+        // its grounded wheels.
         public bool GetGroundHit(out WheelHit hit)
         {
             hit = default(WheelHit);
             Rigidbody rb = attachedRigidbody;
-            if (!Ground(rb, out RaycastHit ray)) return false;
+            if (!enabled || !Ground(rb, out RaycastHit ray)) return false;
             int grounded = 0;
             foreach (WheelCollider w in rb is null ? new[] { this } : rb.GetComponentsInChildren<WheelCollider>())
             {
                 if (w.enabled && w.Ground(rb, out _)) grounded++;
             }
-            hit = new WheelHit { collider = ray.collider, point = ray.point, normal = ray.normal, force = rb is null ? 0f : rb.supportForce / grounded };
+            hit = new WheelHit { collider = ray.collider, point = ray.point, normal = ray.normal, force = rb is null ? 0f : Math.Max(rb.supportForce, rb.mass * -rb.velocity.y / Time.fixedDeltaTime) / grounded };
             return true;
         }
 
