@@ -3,11 +3,8 @@
 /// </summary>
 public class ControlTower
 {
-    public PathToDestination path;
-
     public void UpdateRequired(RadarManager radar, PathToDestination path)
     {
-        this.path = path;
         radar.SetDestination(path.destinationPosition);
     }
 }

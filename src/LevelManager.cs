@@ -18,9 +18,6 @@ public class LevelManager : Singleton<LevelManager>
     public ControlTower controlTower = new ControlTower();
     public RadarManager radarManager = new RadarManager();
     public bool tiltCalibrated;
-    /// <summary>
-    /// Set when a job is chosen: an engine may catch fire once the plane is airborne.
-    /// </summary>
     public bool possibleDamage;
 
     [SerializeField] private PlaneCamera[] planeCameras = new PlaneCamera[0];
@@ -65,10 +62,6 @@ public class LevelManager : Singleton<LevelManager>
     }
 
     /// <summary>
-    /// Above this altitude a possible engine fire breaks out.
-    /// </summary>
-    private const int fireAltitude = 300;
-    /// <summary>
     /// Seconds from a crash to the reload of the level.
     /// </summary>
     private const float crashReloadDelay = 3f;
@@ -79,7 +72,6 @@ public class LevelManager : Singleton<LevelManager>
     private bool flying;
     private bool paused;
     private bool crashed;
-    private bool turbulence;
     private float tiltOrigin;
     private float traveledDistance;
     private Vector3 lastPosition;
@@ -180,7 +172,6 @@ public class LevelManager : Singleton<LevelManager>
         }
         cameraManager = gameObject.AddComponent<CameraManager>();
         cameraManager.InitializeCameraManager(planeEngine.transform, planeCameras, defaultCamera, Singleton<GameManager>.Instance.SettingsManager.QualityLevel, audioListener, planeEngine.GetCameraProperties());
-        cameraManager.PrepareCameraForShake();
         cameraManager.GetActiveCameraScript().ActivateDisplay();
 
         // The first flight with tilt input asks the flight screen for the neutral position of the device.
@@ -206,14 +197,6 @@ public class LevelManager : Singleton<LevelManager>
         Vector3 position = planeEngine.transform.position;
         traveledDistance += Vector3.Distance(new Vector3(position.x, 0, position.z), new Vector3(lastPosition.x, 0, lastPosition.z));
         lastPosition = position;
-
-        if (possibleDamage && planeEngine.GetAltitide() > fireAltitude)
-        {
-            possibleDamage = false;
-            GameStatus.PlaneDamage = Random.Range(0, 2) * 2 - 1;
-            planeEngine.DamagePlane(GameStatus.PlaneDamage);
-            ShowMessage("Engine fire! Land at the nearest airport.", 0);
-        }
     }
 
     private void Update()
@@ -240,28 +223,6 @@ public class LevelManager : Singleton<LevelManager>
         CameraInputProperties cameraInputProperties = cameraInput.GetCameraInput();
         cameraManager.RotateCamera(cameraInputProperties.rotateCamera);
         cameraManager.ZoomCamera(cameraInputProperties.zoomCamera);
-
-        // Flying into the storm starts a turbulence; the camera manager ends it.
-        if (weatherManager.GetStormDistance() < 1)
-        {
-            if (!turbulence)
-            {
-                turbulence = true;
-                cameraManager.ShakingCamera(true);
-                Singleton<SoundsEffects>.Instance.PlaySound(SoundEffectType.Turbulence, 1);
-                StartCanTakeOffSeatBelt(true);
-            }
-        }
-        else
-        {
-            turbulence = false;
-        }
-
-        // A burning engine shakes the camera.
-        if (GameStatus.PlaneDamage != 0)
-        {
-            cameraManager.CameraShakeForFire();
-        }
     }
 
     private void LateUpdate()
@@ -447,7 +408,6 @@ public class LevelManager : Singleton<LevelManager>
         if (flying)
         {
             planeEngine.DamagePlane(0);
-            cameraManager.StopShakingCamera();
         }
     }
 

@@ -7,14 +7,10 @@ using UnityEngine;
 /// </summary>
 public class PathToDestination
 {
-    public string startAirport;
-    public string destinationAirport;
     public Vector3 destinationPosition;
 
     public PathToDestination(string startAirport, string destinationAirport)
     {
-        this.startAirport = startAirport;
-        this.destinationAirport = destinationAirport;
         AirportProperties airports = Resources.Load<AirportProperties>("AirportsProperties");
         AirportSettings start = airports.airportList.First(a => a.airportName == startAirport);
         AirportSettings destination = airports.airportList.First(a => a.airportName == destinationAirport);

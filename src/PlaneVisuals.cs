@@ -18,7 +18,7 @@ public class PlaneVisuals : MonoBehaviour
     public TextMeshPro tailRightText;
     public GameObject planeShadow;
     public PlaneSounds planeSounds;
-    public ParticleSystem[] tireSmoke = new ParticleSystem[0];
+    public ParticleSystem[] tireSmoke;
 
     [SerializeField] private GameObject interior;
     [SerializeField] private GameObject landingGear;
