@@ -175,4 +175,118 @@ public static class Prefabs
     {
         return UnityEngine.Object.FindObjectOfType<T>();
     }
+
+    // The "Game" scene, flying at once (no garage): under the world root the ground, the current airport's runway
+    // with its start and, past 10 m of ground, another airport's runway; the plane (body box, a steering front wheel
+    // and two back wheels, all driven, at its centre of mass), its graphics, the exterior, nose and passenger
+    // cameras and the instrument display; the flight screen's control buttons on the LevelManager object.
+    public static LevelManager Level()
+    {
+        GameStatusTracker status = Singleton<GameManager>.Instance.GameStatus;
+        var airports = Resources.Load<AirportProperties>("AirportsProperties").airportList;
+        AirportSettings airport = airports.Find(a => a.airportName == status.GetCurrentAirport());
+        Transform world = new GameObject("World").transform;
+        Box(world, "Ground", new Vector3(0, -0.5f, 0), new Vector3(20000, 1, 20000));
+        Box(Child(world, "Runway_" + airport.airportName).transform, "Airport", new Vector3(0, -0.45f, -50), new Vector3(30, 1, 100));
+        Box(Child(world, "Runway_" + airports.Find(a => a != airport).airportName).transform, "Airport", new Vector3(0, -0.45f, 150), new Vector3(30, 1, 280));
+        Child(world, "StartPosition(Clone)_" + airport.airportPrefab + "_" + airport.airportName).transform.position = new Vector3(0, 0.55f, -80);
+        PlaneEngine plane = new GameObject("Plane").AddComponent<PlaneEngine>();
+        Rigidbody body = plane.gameObject.AddComponent<Rigidbody>();
+        body.mass = 100;
+        body.angularDrag = 3;
+        BoxCollider box = plane.gameObject.AddComponent<BoxCollider>();
+        box.center = new Vector3(0, 0.5f, 0);
+        box.size = new Vector3(1, 0.4f, 2);
+        AxleInfo[] wheels = new AxleInfo[3];
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject wheel = Child(plane.transform, ((Wheels)i).ToString());
+            wheel.transform.localPosition = new Vector3(i == 0 ? 0 : i - 1.5f, 0, i == 0 ? 1 : -0.5f);
+            wheels[i] = new AxleInfo { collider = wheel.AddComponent<WheelCollider>(), motor = true, steering = i == 0, wheelPosition = (Wheels)i };
+        }
+        Fill(plane);
+        Set(plane, "wheels", wheels);
+        Set(plane, "planeProperties", ScriptableObject.CreateInstance<PlaneProperties>());
+        Set(plane, "cameraProperties", ScriptableObject.CreateInstance<CameraProperties>());
+        GameObject graphics = new GameObject("Graphics");
+        graphics.SetActive(false);
+        PlaneVisuals visuals = graphics.AddComponent<PlaneVisuals>();
+        Fill(visuals);
+        Fill(visuals.planeSounds);
+        Set(visuals, "lights", new[] { Child(graphics.transform, "Light") });
+        visuals.HideJetFire();
+        visuals.TurnOnLights(false);
+        Host.Assets["Airplanes/Graphics/" + status.SelectedPlane + "-Graphics"] = graphics;
+        graphics.SetActive(true);
+        DisplayManager display = new GameObject("Display").AddComponent<DisplayManager>();
+        Fill(display);
+        Set(display, "gradationSpeed", Scale(display.transform, "Speed", 1));
+        Set(display, "gradationAltitude", Scale(display.transform, "Altitude", 1));
+        Set(display, "gradationPitch", Scale(display.transform, "Pitch", 2));
+        LevelManager level = new GameObject("LevelManager").AddComponent<LevelManager>();
+        level.planeEngine = plane;
+        Set(level, "planeCameras", new[] { Camera<ExteriorCamera>(null), Camera<CameraNose>(plane.transform), Camera<CameraPassenger>(plane.transform) });
+        Set(level, "audioListener", Child(level.transform, "AudioListener").transform);
+        Set(level, "displayManager", display);
+        Set(level, "world", world);
+        foreach (string name in new[] { "Engine", "Lights", "LandingGear", "SeatBelt", "Camera", "Brake", "Up", "Down", "Left", "Right" })
+        {
+            Button(level, name + "Button");
+        }
+        Host.Step();
+        return level;
+    }
+
+    // The throttle lever (AccelerationScript) dragged to a share of its travel.
+    public static void Throttle(float share)
+    {
+        AccelerationScript lever = Singleton<AccelerationScript>.Instance;
+        lever.OnDrag(new PointerEventData(null) { delta = new Vector2(0, (share - lever.Throttle) * 200) });
+    }
+
+    // A finger holding the named button down for a while.
+    public static void Press(Component screen, string name, float seconds)
+    {
+        MyButton button = Find(screen.transform, name).GetComponent<MyButton>();
+        button.OnPointerDown(new PointerEventData(null));
+        Host.Steps(seconds);
+        button.OnPointerUp(new PointerEventData(null));
+    }
+
+    public static void Set(object component, string field, object value)
+    {
+        component.GetType().GetField(field, Fields).SetValue(component, value);
+    }
+
+    static void Box(Transform parent, string tag, Vector3 position, Vector3 size)
+    {
+        GameObject box = Child(parent, tag);
+        box.tag = tag;
+        box.transform.position = position;
+        box.AddComponent<BoxCollider>().size = size;
+    }
+
+    // A camera prefab: myCamera under zoomTransform under rotateAroundTransform.
+    static PlaneCamera Camera<T>(Transform parent) where T : GenericCameraScript
+    {
+        T camera = Make<T>("Cameras/" + typeof(T).Name);
+        camera.zoomTransform.SetParent(camera.rotateAroundTransform, false);
+        camera.myCamera.transform.SetParent(camera.zoomTransform, false);
+        return new PlaneCamera { camera = camera.gameObject, parentObject = parent };
+    }
+
+    // A scale of the display: its holder and row in the holder (the row's label under one or two sides) and readout.
+    static DisplayManager.Gradations Scale(Transform display, string name, int sides)
+    {
+        GameObject holder = Child(Child(display, name).transform, "Holder");
+        holder.AddComponent<RectTransform>();
+        holder.AddComponent<VerticalLayoutGroup>();
+        GameObject row = Child(holder.transform, "Row");
+        for (int i = 0; i < sides; i++)
+        {
+            GameObject side = Child(row.transform, "Side" + i);
+            (sides == 1 ? side : Child(side.transform, "Label")).AddComponent<Text>();
+        }
+        return new DisplayManager.Gradations { holder = holder.transform, prefab = row, indicatorText = Child(display, name + "Text").AddComponent<Text>() };
+    }
 }
