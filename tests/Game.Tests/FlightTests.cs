@@ -33,7 +33,7 @@ public class FlightTests : GameTest, IDisposable
         for (int i = 0; i < 300 && !done(); i++) Step();
     }
 
-    // Take-off, then past the ground over the other runway a push of the nose down: its length sets the touchdown.
+    // Take-off, then over the other runway a push of the nose down; its length sets the touchdown.
     void Land(float dive)
     {
         Settings.SelectedInput = InputOptions.Arrows;
@@ -99,7 +99,7 @@ public class FlightTests : GameTest, IDisposable
         Settings.SelectedInput = InputOptions.Arrows;
         Begin();
         Click(level, "EngineButton");
-        // A locked lever does not move: the engine stays at idle.
+        // A locked lever: the engine stays at idle.
         Lever.DisableInput();
         Throttle(1);
         Steps(4);
@@ -160,10 +160,11 @@ public class FlightTests : GameTest, IDisposable
     {
         Screen<InGameInterface>();
         Begin();
-        Status.SaveMission(true, (AirportsEnum)Enum.Parse(typeof(AirportsEnum), OtherAirport()), 1000, 100, 10, 0);
+        string other = OtherAirport();
+        Status.SaveMission(true, (AirportsEnum)Enum.Parse(typeof(AirportsEnum), other), 1000, 100, 10, 0);
         Land(0.15f);
         // A hangar of the destination airport on the runway ahead.
-        GameObject hangar = Child(GameObject.Find("Runway_" + OtherAirport()).transform, "Hangar");
+        GameObject hangar = Child(GameObject.Find("Runway_" + other).transform, "Hangar");
         hangar.tag = "Airport";
         hangar.transform.position = plane.transform.position + new Vector3(0, 0, 8);
         hangar.AddComponent<BoxCollider>().size = new Vector3(30, 4, 1);
