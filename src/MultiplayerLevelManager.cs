@@ -235,12 +235,13 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
     }
 
     /// <summary>
-    /// The race's XP: a tenth of the distance from the start to the finish, and 10 per star of the
-    /// last landing.
+    /// The race's XP, as a mission's: a tenth of the kilometres from the start to the finish, and as
+    /// much again scaled by the last landing's stars out of 5.
     /// </summary>
     public int GetXP()
     {
-        return (int)(raceDistance / 10) + landingStars * 10;
+        int xp = (int)(raceDistance / 1000f / 10);
+        return xp + xp * landingStars / 5;
     }
 
     public void ChangeCamera()

@@ -188,4 +188,111 @@ public static class Prefabs
         root.SetActive(true);
         return component;
     }
+
+    // The race as the waiting room's GameOn starts it for Ann, master of room "Race": the MultiplayerGame scene (runway,
+    // plane, start, the finish 30 km ahead, the Sync view, two cameras), its screen (display, radar, stars, buttons),
+    // the popups it opens and the lobby as a placeholder.
+    public static MultiplayerInGameInterface Race(InputOptions input)
+    {
+        T Set<T>(object component, string field, T value)
+        {
+            component.GetType().GetField(field, Fields).SetValue(component, value);
+            return value;
+        }
+        Transform Spot(string name, float y, float z)
+        {
+            Transform spot = new GameObject(name).transform;
+            spot.position = new Vector3(0, y + 0.5f, z);
+            return spot;
+        }
+        T Dialog<T>(string name, params string[] buttons) where T : GenericPopup
+        {
+            return Make<T>("Popups/" + name, p => Array.ForEach(buttons, b => Button(p, b)));
+        }
+        PlaneCamera View<T>(Transform parent) where T : GenericCameraScript
+        {
+            return new PlaneCamera { camera = Make<T>("Cameras/" + typeof(T).Name).gameObject, parentObject = parent };
+        }
+        StartGame();
+        Singleton<GameManager>.Instance.SettingsManager.SelectedInput = input;
+        PhotonNetwork.playerName = "Ann";
+        PhotonNetwork.ConnectUsingSettings("1");
+        Host.Step();
+        PhotonNetwork.CreateRoom("Race", new RoomOptions(), null);
+        Host.Step();
+        Make<MultiplayerInGameInterface>("Interfaces/MultiplayerInGameInterface", s =>
+        {
+            foreach (string name in new[] { "arrowsButtons", "tiltButtons", "joystickButtons" })
+            {
+                Set(s, name, new[] { Child(s.transform, name) });
+            }
+            Fill(Set(s, "radarManager", Child(s.transform, "Radar").AddComponent<MultiplayerRadarManager>()));
+            Transform stars = Set(s, "starsHolder", Child(s.transform, "Stars").transform);
+            for (int i = 0; i < 5; i++)
+            {
+                Child(stars, "Star").AddComponent<Image>();
+            }
+            foreach (string name in new[] { "CameraButton", "MenuButton", "RadarButton", "ChatButton", "LightsButton", "EngineButton" })
+            {
+                Button(s, name);
+            }
+            // The display lays each scale's rows (two sides, each with a label) out in itself.
+            DisplayManager display = Set(s, "displayManager", Child(s.transform, "Display").AddComponent<DisplayManager>());
+            display.gameObject.AddComponent<RectTransform>().gameObject.AddComponent<VerticalLayoutGroup>();
+            Fill(display);
+            GameObject row = Child(display.transform, "Row");
+            for (int i = 0; i < 2; i++)
+            {
+                Child(row.transform, "Side").AddComponent<Text>();
+                Child(row.transform.GetChild(i), "Label").AddComponent<Text>();
+            }
+            Text readout = display.gameObject.AddComponent<Text>();
+            foreach (string name in new[] { "gradationSpeed", "gradationAltitude", "gradationPitch" })
+            {
+                Set(display, name, new DisplayManager.Gradations { holder = display.transform, prefab = row, indicatorText = readout });
+            }
+        }, "landingGearButton=LandingGearButton");
+        Make<PlaneVisuals>("Airplanes/Graphics/Bombardier-Graphics", v =>
+        {
+            Fill(v.planeSounds = Child(v.transform, "Sounds").AddComponent<PlaneSounds>());
+            v.gameObject.AddComponent<PhotonView>();
+            v.gameObject.AddComponent<TransformSync>();
+        });
+        MultiplayerLevelComplete done = Dialog<MultiplayerLevelComplete>("MultiplayerLevelCompletePopup", "ContinueButton", "RewardVideoButton");
+        Set(done, "videoRewardButton", Find(done.transform, "RewardVideoButton").GetComponent<MyButton>());
+        Dialog<MultiplayerLevelFailed>("MultiplayerLevelFailPopup", "ContinueButton");
+        Dialog<CalibrateTiltPopup>("CalibrateTiltPopup", "OkButton");
+        Dialog<InGameMenuPopup>("MultiplayerPausePopup", "ResumeButton");
+        Dialog<GenericPopup>("MultiplayerMapPopup");
+        Make<GenericInterfaceController>("Interfaces/MultiplayerInterface");
+        Host.RegisterScene("MultiplayerGame", () =>
+        {
+            Transform runway = Spot("Runway", -1, 0);
+            runway.tag = "Airport";
+            runway.gameObject.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100000);
+            // The plane: a body box above one driven wheel at the centre of mass.
+            PlaneEngine engine = Spot("Plane", 0, 0).gameObject.AddComponent<PlaneEngine>();
+            engine.gameObject.AddComponent<Rigidbody>().mass = 100;
+            BoxCollider body = engine.gameObject.AddComponent<BoxCollider>();
+            body.center = new Vector3(0, 0.5f, 0);
+            body.size = new Vector3(1, 0.4f, 2);
+            Fill(engine);
+            Set(engine, "wheels", new[] { new AxleInfo { collider = Child(engine.transform, "Wheel").AddComponent<WheelCollider>(), motor = true } });
+            Set(engine, "planeProperties", ScriptableObject.CreateInstance<PlaneProperties>());
+            Set(engine, "cameraProperties", ScriptableObject.CreateInstance<CameraProperties>());
+            GameObject root = new GameObject("MultiplayerLevelManager");
+            root.SetActive(false);
+            MultiplayerLevelManager level = root.AddComponent<MultiplayerLevelManager>();
+            level.planeEngine = engine;
+            level.destination = Spot("Finish", 0, 30000);
+            level.destination.gameObject.AddComponent<MultiplayerCompleteMissionPoint>();
+            Set(level, "startPositions", new[] { Spot("Start", 0, 0) });
+            Set(level, "syncView", Spot("Sync", 0, 0).gameObject.AddComponent<PhotonView>()).gameObject.AddComponent<Sync>();
+            Set(level, "planeCameras", new[] { View<ExteriorCamera>(null), View<CameraNose>(engine.transform) });
+            root.SetActive(true);
+        });
+        Singleton<GameManager>.Instance.AssetsLoader.Load(SceneNames.MultiplayerGame.ToString(), "MultiplayerInGameInterface", InterfaceLoadingType.UseLoadingScreen, true);
+        Host.Steps(0.1f);
+        return Current<MultiplayerInGameInterface>();
+    }
 }
