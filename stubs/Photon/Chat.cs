@@ -33,11 +33,8 @@ namespace ExitGames.Client.Photon.Chat
 
     public class ChatChannel
     {
-        public readonly string Name;
         public readonly List<string> Senders = new List<string>();
         public readonly List<object> Messages = new List<object>();
-
-        public ChatChannel(string name) { Name = name; }
 
         // One "sender: message" line per message.
         public string ToStringMessages()
@@ -52,9 +49,8 @@ namespace ExitGames.Client.Photon.Chat
         readonly IChatClientListener listener;
         readonly List<Action> queue = new List<Action>();
         readonly Dictionary<string, ChatChannel> channels = new Dictionary<string, ChatChannel>();
-        int status;
 
-        public ChatClient(IChatClientListener listener, ConnectionProtocol protocol = ConnectionProtocol.Udp)
+        public ChatClient(IChatClientListener listener)
         {
             this.listener = listener;
         }
@@ -82,16 +78,14 @@ namespace ExitGames.Client.Photon.Chat
         {
             if (State != ChatState.ConnectedToFrontEnd) return false;
             foreach (var name in channelNames)
-                if (!channels.ContainsKey(name)) channels[name] = new ChatChannel(name);
+                if (!channels.ContainsKey(name)) channels[name] = new ChatChannel();
             queue.Add(() => listener.OnSubscribed(channelNames, channelNames.Select(n => true).ToArray()));
             return true;
         }
 
         public bool SetOnlineStatus(int status)
         {
-            if (State != ChatState.ConnectedToFrontEnd) return false;
-            this.status = status;
-            return true;
+            return State == ChatState.ConnectedToFrontEnd;
         }
 
         // Goes to every client subscribed to the channel, this one included.

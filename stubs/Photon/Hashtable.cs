@@ -1,4 +1,4 @@
-// Stand-in for ExitGames.Client.Photon (Photon3Unity3D): Hashtable, DebugLevel, ConnectionProtocol.
+// Stand-in for ExitGames.Client.Photon (Photon3Unity3D): Hashtable, DebugLevel.
 using System.Collections.Generic;
 
 namespace ExitGames.Client.Photon
@@ -25,6 +25,4 @@ namespace ExitGames.Client.Photon
     }
 
     public enum DebugLevel { ERROR = 1 }
-
-    public enum ConnectionProtocol { Udp, Tcp }
 }

@@ -60,18 +60,12 @@ public static class PhotonServer
         return r;
     }
 
-    // Another client joins the given room (default: this client's room); OnPhotonPlayerConnected follows next frame.
-    public static PhotonPlayer AddPlayer(string nickName, Hashtable customProperties = null, Room inRoom = null)
+    // Another client joins this client's room; OnPhotonPlayerConnected follows next frame.
+    public static PhotonPlayer AddPlayer(string nickName, Hashtable customProperties = null)
     {
-        var r = inRoom ?? room ?? throw new InvalidOperationException("not in a room");
+        var r = room ?? throw new InvalidOperationException("not in a room");
         var p = new PhotonPlayer(nickName);
         p.CustomProperties.Merge(customProperties);
-        if (r != room)
-        {
-            AddTo(r, p);
-            RoomChanged();
-            return p;
-        }
         p.ID = r.nextActor++;
         Later(() =>
         {
@@ -98,31 +92,20 @@ public static class PhotonServer
         });
     }
 
-    public static void SetMasterClient(PhotonPlayer p)
-    {
-        Later(() =>
-        {
-            var r = RoomOf(p);
-            if (r == null || r.master == p) return;
-            r.master = p;
-            if (r == room) Send("OnMasterClientSwitched", p);
-        });
-    }
-
     // An RPC from another client on this view; it runs next frame if the target includes this client.
-    public static void SendRpc(PhotonPlayer sender, PhotonView view, string methodName, PhotonTargets target, params object[] args)
+    public static void SendRpc(PhotonView view, string methodName, PhotonTargets target, params object[] args)
     {
         Later(() =>
         {
             if (room == null || view == null || target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient) return;
-            view.Execute(methodName, args ?? new object[0], sender);
+            view.Execute(methodName, args ?? new object[0]);
         });
     }
 
     // The owner's serialized values for a remote view; its components read them next frame.
     public static void Feed(PhotonView view, params object[] values)
     {
-        Later(() => { if (view != null) view.Serialize(new PhotonStream(false, values), view.owner); });
+        Later(() => { if (view != null) view.Serialize(new PhotonStream(false, values)); });
     }
 
     // The values this client's view wrote in its last serialization (null before any).
@@ -180,7 +163,7 @@ public static class PhotonServer
         lobbyChanged = false;
         if (room == null) return;
         foreach (var v in views.ToArray())
-            if (v != null && v.isMine && v.gameObject.activeInHierarchy) v.Serialize(new PhotonStream(true, null), player);
+            if (v != null && v.isMine && v.gameObject.activeInHierarchy) v.Serialize(new PhotonStream(true, null));
     }
 
     internal static Room FindRoom(string name) { return Rooms.FirstOrDefault(r => r.Name == name); }

@@ -13,10 +13,8 @@ public enum LobbyType { Default }
 public class TypedLobby
 {
     public static readonly TypedLobby Default = new TypedLobby("", LobbyType.Default);
-    public string Name;
-    public LobbyType Type;
 
-    public TypedLobby(string name, LobbyType type) { Name = name; Type = type; }
+    public TypedLobby(string name, LobbyType type) { }
 }
 
 public class ServerSettings
@@ -44,14 +42,6 @@ public class PhotonStream
 
 public struct PhotonMessageInfo
 {
-    public readonly PhotonPlayer sender;
-    public readonly double timestamp;
-    public readonly PhotonView photonView;
-
-    internal PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView view)
-    {
-        this.sender = sender; this.timestamp = timestamp; photonView = view;
-    }
 }
 
 namespace Photon

@@ -36,33 +36,31 @@ public class PhotonView : UnityEngine.MonoBehaviour
         }
         PhotonServer.SentRpcs.Add(new SentRpc(this, methodName, target, parameters));
         if (target == PhotonTargets.All || target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient)
-            Execute(methodName, parameters, PhotonNetwork.player);
+            Execute(methodName, parameters);
     }
 
-    internal void Execute(string methodName, object[] args, PhotonPlayer sender)
+    internal void Execute(string methodName, object[] args)
     {
-        var info = new PhotonMessageInfo(sender, PhotonNetwork.time, this);
         bool found = false;
         foreach (var mb in GetComponents<UnityEngine.MonoBehaviour>())
         {
             var m = Find(mb.GetType(), methodName, true, args.Length);
             if (m == null) continue;
             found = true;
-            Call(mb, m, args, info);
+            Call(mb, m, args);
         }
         if (!found) Debug.Log("PhotonView " + viewID + " has no [PunRPC] method " + methodName);
     }
 
     // Writing: the owner's components fill the stream. Reading: the components take the values in the same order.
-    internal void Serialize(PhotonStream stream, PhotonPlayer sender)
+    internal void Serialize(PhotonStream stream)
     {
-        var info = new PhotonMessageInfo(sender, PhotonNetwork.time, this);
         foreach (var mb in GetComponents<UnityEngine.MonoBehaviour>())
         {
             // A script writes only once its Start has run.
             if (stream.isWriting && !mb.started) continue;
             var m = Find(mb.GetType(), "OnPhotonSerializeView", false, 1);
-            if (m != null) Call(mb, m, new object[] { stream }, info);
+            if (m != null) Call(mb, m, new object[] { stream });
         }
         if (stream.isWriting) lastState = stream.ToArray();
     }
@@ -83,9 +81,9 @@ public class PhotonView : UnityEngine.MonoBehaviour
         return null;
     }
 
-    static void Call(object target, MethodInfo m, object[] args, PhotonMessageInfo info)
+    static void Call(object target, MethodInfo m, object[] args)
     {
-        if (m.GetParameters().Length > args.Length) args = args.Append(info).ToArray();
+        if (m.GetParameters().Length > args.Length) args = args.Append(new PhotonMessageInfo()).ToArray();
         try { m.Invoke(target, args); }
         catch (TargetInvocationException e) when (e.InnerException != null) { ExceptionDispatchInfo.Throw(e.InnerException); }
     }

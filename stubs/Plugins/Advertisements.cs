@@ -22,7 +22,6 @@ public class Advertisements
     // What the game asked for.
     public bool BannerShown;
     public BannerPosition BannerPosition;
-    public BannerType BannerType;
     public int RewardedVideosShown;
     public int InterstitialsShown;
 
@@ -30,7 +29,6 @@ public class Advertisements
     {
         BannerShown = true;
         BannerPosition = position;
-        BannerType = type;
     }
 
     public void HideBanner() { BannerShown = false; }

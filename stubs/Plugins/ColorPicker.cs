@@ -6,9 +6,7 @@ namespace uCPf
 {
     public struct HSV
     {
-        public float h, s, v;
-
-        public HSV(float h, float s, float v) { this.h = h; this.s = s; this.v = v; }
+        public HSV(float h, float s, float v) { }
     }
 
     public class ColorEvent : UnityEvent<Color> { }
@@ -20,8 +18,6 @@ namespace uCPf
 
         public ColorEvent OnChange { get; set; } = new ColorEvent();
         public HSV hsv { get; set; }
-        // The colour the picker's graphics show, brought up to date by UpdateUI.
-        public Color shownColor { get; private set; }
 
         public Color color
         {
@@ -34,6 +30,7 @@ namespace uCPf
             }
         }
 
-        public void UpdateUI() { shownColor = current; }
+        // Redraws the picker's graphics: draws nothing here.
+        public void UpdateUI() { }
     }
 }

@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace Facebook.Unity
 {
-    public delegate void InitDelegate();
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
     public interface IResult
@@ -37,11 +36,7 @@ namespace Facebook.Unity
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get; private set; }
 
-        public static void Init(InitDelegate onInitComplete = null)
-        {
-            IsInitialized = true;
-            onInitComplete?.Invoke();
-        }
+        public static void Init() { IsInitialized = true; }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
@@ -49,7 +44,7 @@ namespace Facebook.Unity
             callback?.Invoke(new FBResult { Error = IsLoggedIn ? null : "Facebook sign-in is not available" });
         }
 
-        public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+        public static void ShareLink(Uri contentURL = null, FacebookDelegate<IShareResult> callback = null)
         {
             if (!ShareCancelled) SharedLinks.Add(contentURL);
             callback?.Invoke(new FBResult { Cancelled = ShareCancelled });

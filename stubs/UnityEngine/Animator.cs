@@ -6,11 +6,8 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public List<string> Triggers = new List<string>();
-        public List<string> Played = new List<string>();
 
         public void SetTrigger(string name) { Triggers.Add(name); }
-        public void ResetTrigger(string name) { Triggers.Remove(name); }
-        public void Play(string stateName) { Played.Add(stateName); }
     }
 
     public struct AnimatorStateInfo

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static string identifier { get; set; } = "com.example.flightsim";
-        public static string persistentDataPath { get { return Host.SaveFolder; } }
 
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
 
@@ -20,7 +19,6 @@ namespace UnityEngine
         {
             systemLanguage = SystemLanguage.English;
             identifier = "com.example.flightsim";
-            Handheld.ActivityIndicatorShown = false;
         }
     }
 
@@ -38,9 +36,7 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static bool ActivityIndicatorShown { get; internal set; }
-
-        public static void StartActivityIndicator() { ActivityIndicatorShown = true; }
-        public static void StopActivityIndicator() { ActivityIndicatorShown = false; }
+        public static void StartActivityIndicator() { }
+        public static void StopActivityIndicator() { }
     }
 }

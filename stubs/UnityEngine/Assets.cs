@@ -16,7 +16,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text;
-        public Color color = Color.white;
     }
 
     public class Terrain : Behaviour

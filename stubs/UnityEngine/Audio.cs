@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { OneShots.Add(clip); isPlaying = true; }
     }
 }

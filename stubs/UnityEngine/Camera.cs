@@ -5,12 +5,10 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
     }
 
     public class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1f;
     }
 }

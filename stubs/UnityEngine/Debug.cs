@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Host.Logs.Add(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Host.Logs.Add("Warning: " + message); }
 
         public static void LogError(object message)
         {
@@ -17,6 +16,5 @@ namespace UnityEngine
         public static void LogException(Exception exception) { LogError(exception); }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color)) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color)) { }
     }
 }

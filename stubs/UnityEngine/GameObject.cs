@@ -12,8 +12,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -22,7 +20,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return self; } }
 
         public bool activeInHierarchy
@@ -70,8 +67,6 @@ namespace UnityEngine
             foreach (Component c in components) if (c is T t) return t;
             return default(T);
         }
-
-        public Component GetComponent(Type type) { return components.Find(type.IsInstanceOfType); }
 
         public T[] GetComponents<T>()
         {

@@ -18,7 +18,7 @@ namespace UnityEngine
         public static event Action Resetting;
         internal static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 
-        // Application.persistentDataPath; PlayerPrefs lives here. Starts as a fresh temp folder.
+        // PlayerPrefs lives here. Starts as a fresh temp folder.
         public static string SaveFolder
         {
             get { return saveFolder ?? (SaveFolder = Path.Combine(Path.GetTempPath(), "unity-saves-" + Guid.NewGuid().ToString("N"))); }
@@ -33,10 +33,10 @@ namespace UnityEngine
         // One frame: Start, FixedUpdate + physics, FrameHooks, Update, coroutines and Invokes, LateUpdate, destroys.
         public static void Step(float deltaTime = 1f / 30f) { Engine.Step(deltaTime); }
 
-        public static void Steps(float seconds, float deltaTime = 1f / 30f)
+        public static void Steps(float seconds)
         {
-            int n = (int)Math.Ceiling(seconds / deltaTime - 1e-4);
-            for (int i = 0; i < n; i++) Step(deltaTime);
+            int n = (int)Math.Ceiling(seconds * 30f - 1e-4);
+            for (int i = 0; i < n; i++) Step();
         }
 
         public static void RegisterScene(string name, Action builder) { Scenes[name] = builder; }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Material, Renderer, MeshRenderer and RenderSettings: property bags, no drawing.
+// Stand-in for UnityEngine.Material, Renderer and RenderSettings: property bags, no drawing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,11 +17,9 @@ namespace UnityEngine
             floats = new Dictionary<string, float>(source.floats);
         }
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : default;
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) => floats.TryGetValue(name, out float f) ? f : 0f;
     }
 
     // material/materials give this renderer its own copies on first use, as Unity does.
@@ -29,14 +27,6 @@ namespace UnityEngine
     {
         Material[] shared = new Material[0];
         bool instanced;
-
-        public bool enabled = true;
-
-        public Material sharedMaterial
-        {
-            get => shared.Length > 0 ? shared[0] : null;
-            set { shared = new[] { value }; instanced = false; }
-        }
 
         public Material[] materials
         {
@@ -59,15 +49,10 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer
-    {
-    }
-
     public static class RenderSettings
     {
         public static Color ambientLight, fogColor;
-        public static float fogStartDistance, fogEndDistance;
-        public static bool fog;
+        public static float fogEndDistance;
         public static Material skybox;
 
         static RenderSettings() { Host.Resetting += Clear; Clear(); }
@@ -76,9 +61,7 @@ namespace UnityEngine
         {
             ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
             fogColor = Color.grey;
-            fogStartDistance = 0f;
             fogEndDistance = 300f;
-            fog = false;
             skybox = null;
         }
     }

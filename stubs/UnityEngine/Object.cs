@@ -15,7 +15,6 @@ namespace UnityEngine
         [NonSerialized] string objectName = "";
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
-        public int GetInstanceID() { return id; }
 
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
         public static bool operator ==(Object a, Object b) { return IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b); }
@@ -23,7 +22,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
         public override int GetHashCode() { return id; }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         // Takes effect at the end of the frame, as in Unity.
         public static void Destroy(Object obj)
@@ -32,7 +30,6 @@ namespace UnityEngine
         }
 
         public static void DestroyObject(Object obj) { Destroy(obj); }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -51,7 +48,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, null); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
 

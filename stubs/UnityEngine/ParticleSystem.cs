@@ -5,11 +5,9 @@ namespace UnityEngine
     {
         int maxParticlesValue = 1000;
 
-        public bool isPlaying { get; private set; }
         public MainModule main => new MainModule(this);
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
 
         public struct MainModule
         {

@@ -11,14 +11,14 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         // Hits the nearest enabled box collider (triggers too) whose box the ray does not start in.
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
         {
-            return Cast(origin, direction, maxDistance, c => false, out hitInfo);
+            return Cast(origin, direction, Mathf.Infinity, c => false, out hitInfo);
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
         {
-            return Raycast(start, end - start, out hitInfo, (end - start).magnitude);
+            return Cast(start, end - start, (end - start).magnitude, c => false, out hitInfo);
         }
 
         internal static void Reset()
@@ -36,20 +36,19 @@ namespace UnityEngine
             bool hit = false;
             foreach (Collider c in Colliders())
             {
-                if (!(c is BoxCollider) || skip(c) || !RayBox(origin, dir, c.bounds, out float d, out Vector3 normal) || d > maxDistance) continue;
+                if (!(c is BoxCollider) || skip(c) || !RayBox(origin, dir, c.bounds, out float d) || d > maxDistance) continue;
                 maxDistance = d;
                 hit = true;
-                hitInfo = new RaycastHit { collider = c, distance = d, point = origin + dir * d, normal = normal };
+                hitInfo = new RaycastHit { collider = c, distance = d };
             }
             return hit;
         }
 
-        static bool RayBox(Vector3 origin, Vector3 dir, Bounds b, out float distance, out Vector3 normal)
+        static bool RayBox(Vector3 origin, Vector3 dir, Bounds b, out float distance)
         {
             float[] o = { origin.x, origin.y, origin.z }, d = { dir.x, dir.y, dir.z };
             float[] lo = { b.min.x, b.min.y, b.min.z }, hi = { b.max.x, b.max.y, b.max.z };
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
-            int axis = 0;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(d[i]) < 1e-9f)
@@ -58,13 +57,10 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                if (Math.Min(t1, t2) > near) { near = Math.Min(t1, t2); axis = i; }
+                near = Math.Max(near, Math.Min(t1, t2));
                 far = Math.Min(far, Math.Max(t1, t2));
             }
             distance = near;
-            float[] n = new float[3];
-            n[axis] = d[axis] > 0 ? -1f : 1f;
-            normal = new Vector3(n[0], n[1], n[2]);
             return near >= 0 && near <= far;
         }
 
@@ -104,9 +100,8 @@ namespace UnityEngine
                         }
                         var key = mine.id < other.id ? (mine, other) : (other, mine);
                         if (!now.Add(key) || touching.Contains(key)) continue;
-                        Vector3 relative = rb.velocity - (other.attachedRigidbody is object ? other.attachedRigidbody.velocity : Vector3.zero);
-                        Send(rb.gameObject, "OnCollisionEnter", new Collision(other, relative));
-                        Send(otherReceiver, "OnCollisionEnter", new Collision(mine, -relative));
+                        Send(rb.gameObject, "OnCollisionEnter", new Collision(other));
+                        Send(otherReceiver, "OnCollisionEnter", new Collision(mine));
                     }
                 }
             }
@@ -137,7 +132,6 @@ namespace UnityEngine
         public void AddForce(Vector3 f) { force += f; }
         public void AddTorque(Vector3 t) { torque += t; }
         public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
 
         // Forces and gravity change the velocity, drag scales it down by drag * dt. Turning uses the inertia of the
         // first own box collider as a solid box (a unit value per kg without one).
@@ -233,8 +227,6 @@ namespace UnityEngine
         public float radius = 0.5f, suspensionDistance = 0.3f;
         public float motorTorque, brakeTorque, steerAngle;
 
-        public float rpm { get; private set; }
-
         public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * radius); } }
 
         // A ray straight down from the wheel centre against the boxes of other bodies, as long as radius + suspension.
@@ -250,7 +242,7 @@ namespace UnityEngine
             {
                 if (w.enabled && w.Ground(rb, out _)) grounded++;
             }
-            hit = new WheelHit { collider = ray.collider, point = ray.point, normal = ray.normal, force = rb is null ? 0f : Math.Max(rb.supportForce, rb.mass * -rb.velocity.y / Time.fixedDeltaTime) / grounded };
+            hit = new WheelHit { collider = ray.collider, force = rb is null ? 0f : Math.Max(rb.supportForce, rb.mass * -rb.velocity.y / Time.fixedDeltaTime) / grounded };
             return true;
         }
 
@@ -264,14 +256,12 @@ namespace UnityEngine
         // tyre takes away half the sideways slip each step; each force acts at the wheel, so steering turns the body.
         internal void Drive(Rigidbody rb, float dt)
         {
-            rpm = 0f;
             if (!Ground(rb, out _)) return;
             Quaternion steer = transform.rotation * Quaternion.AngleAxis(steerAngle, Vector3.up);
             Vector3 forward = Flat(steer * Vector3.forward), side = Flat(steer * Vector3.right);
             Vector3 arm = transform.TransformPoint(center) - rb.worldCenterOfMass;
             Vector3 v = rb.velocity + Vector3.Cross(rb.angularVelocity, arm);
             float speed = Vector3.Dot(v, forward);
-            rpm = speed / (2f * Mathf.PI * radius) * 60f;
             float brake = Math.Min(brakeTorque / radius, Math.Abs(speed) * rb.mass / dt) * -Math.Sign(speed);
             int wheels = Math.Max(1, rb.GetComponentsInChildren<WheelCollider>().Length);
             Vector3 f = forward * (motorTorque / radius + brake) - side * (Vector3.Dot(v, side) * rb.mass / dt * 0.5f / wheels);
@@ -296,7 +286,6 @@ namespace UnityEngine
             extents = size * 0.5f;
         }
 
-        public Vector3 size { get { return extents * 2f; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
 
@@ -309,40 +298,27 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; set; }
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Transform transform { get { return collider is null ? null : collider.transform; } }
     }
 
     public struct WheelHit
     {
         public Collider collider { get; set; }
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float force { get; set; }
     }
 
     public class Collision
     {
-        public Collision(Collider collider, Vector3 relativeVelocity = default(Vector3))
-        {
-            this.collider = collider;
-            this.relativeVelocity = relativeVelocity;
-        }
+        public Collision(Collider collider) { this.collider = collider; }
 
         public Collider collider { get; }
-        public Vector3 relativeVelocity { get; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public struct LayerMask
     {
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>
         {
-            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "Garage", 8 }
+            { "Default", 0 }, { "Garage", 8 }
         };
 
         public static int NameToLayer(string layerName) { return layerName != null && layers.TryGetValue(layerName, out int l) ? l : -1; }

@@ -10,7 +10,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -33,26 +32,17 @@ namespace UnityEngine
         internal static void Reload() { store = null; }
 
         public static int GetInt(string key, int defaultValue = 0) { return Data.Ints.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Data.Floats.TryGetValue(key, out float v) ? v : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return Data.Strings.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { return Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key); }
+        public static string GetString(string key) { return Data.Strings.TryGetValue(key, out string v) ? v : ""; }
+        public static bool HasKey(string key) { return Data.Ints.ContainsKey(key) || Data.Strings.ContainsKey(key); }
 
         public static void SetInt(string key, int value) { Remove(key); Data.Ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Remove(key); Data.Floats[key] = value; Save(); }
         public static void SetString(string key, string value) { Remove(key); Data.Strings[key] = value; Save(); }
         public static void DeleteKey(string key) { Remove(key); Save(); }
 
         static void Remove(string key)
         {
             Data.Ints.Remove(key);
-            Data.Floats.Remove(key);
             Data.Strings.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            Save();
         }
 
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Data)); }

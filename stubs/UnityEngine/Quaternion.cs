@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Quaternion (Euler order Z, X, Y; angles in degrees).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -57,8 +56,6 @@ namespace UnityEngine
             if (a < -1e-4f) a += 360f;
             return (a >= 360f ? a - 360f : a) + 0f;
         }
-
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
@@ -159,8 +156,5 @@ namespace UnityEngine
 
         public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
     }
 }

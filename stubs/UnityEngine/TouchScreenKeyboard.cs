@@ -8,20 +8,19 @@ namespace UnityEngine
 
     public class TouchScreenKeyboard
     {
-        public enum Status { Visible, Done, Canceled, LostFocus }
+        public enum Status { Visible, Done }
 
         public static TouchScreenKeyboard Last { get; private set; }
 
         public string text;
         public Status status;
-        public bool active;
 
         static TouchScreenKeyboard() { Host.Resetting += () => Last = null; }
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default,
             bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false)
         {
-            Last = new TouchScreenKeyboard { text = text, status = Status.Visible, active = true };
+            Last = new TouchScreenKeyboard { text = text, status = Status.Visible };
             return Last;
         }
     }

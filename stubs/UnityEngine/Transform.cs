@@ -46,7 +46,6 @@ namespace UnityEngine
             return Divide(v, ls);
         }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
@@ -97,11 +96,6 @@ namespace UnityEngine
             else Engine.Activate(g);
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentT is null ? Engine.objects.FindAll(o => o.transform.parentT is null).IndexOf(gameObject) : parentT.children.IndexOf(this);
-        }
-
         public void SetAsFirstSibling() { Move(0); }
         public void SetAsLastSibling() { Move(-1); }
 
@@ -127,10 +121,10 @@ namespace UnityEngine
         }
     }
 
-    // No layout pass: rect is centred on the pivot and as large as sizeDelta.
+    // No layout pass: rect is as large as sizeDelta.
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; }
-        public Rect rect { get { return new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect { get { return new Rect { width = sizeDelta.x, height = sizeDelta.y }; } }
     }
 }

@@ -233,7 +233,7 @@ public class LobbyTests : GameTest
         Assert.Equal("Bob", waiting.playerUI[1].playerName.text);
         PhotonPlayer bob = PhotonNetwork.otherPlayers[0];
         PhotonNetwork.player.SetCustomProperties(new Hashtable { { "Color", 1 } });
-        PhotonServer.SendRpc(bob, Prefabs.Open<PhotonView>(), "SetPlayerColor", PhotonTargets.Others, "Ann");
+        PhotonServer.SendRpc(Prefabs.Open<PhotonView>(), "SetPlayerColor", PhotonTargets.Others, "Ann");
         Host.Step();
         Assert.Equal("supportedColors1", waiting.playerUI[0].playerColor.sprite.name);
         PhotonServer.RemovePlayer(bob);
