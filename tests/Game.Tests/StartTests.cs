@@ -4,12 +4,13 @@ using Xunit;
 // Unity runs one world per process and the game keeps static state: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts from a clean world and a fresh save folder.
+// Each test starts from a clean world, a fresh save folder and out of a race (a static flag of the game).
 public abstract class GameTest
 {
     protected GameTest()
     {
         Host.Reset();
+        GameManager.multiplayer = false;
     }
 }
 
