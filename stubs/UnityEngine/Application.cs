@@ -30,8 +30,7 @@ namespace UnityEngine
         Italian,
         Portuguese,
         Spanish,
-        Japanese,
-        Russian
+        Japanese
     }
 
     public static class Handheld

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -25,8 +24,7 @@ public class CustomizeTests : GameTest
         Model(PlaneName.Bombardier);
         GarageInterface garage = Prefabs.StartGame();
         Prefabs.Screen<CustomizeInterface>();
-        Prefabs.Button(garage, "CustomizeButton");
-        Prefabs.Click(garage, "CustomizeButton");
+        Prefabs.Tap(garage, "CustomizeButton");
         Host.Step();
         return Prefabs.Current<CustomizeInterface>();
     }
@@ -35,8 +33,7 @@ public class CustomizeTests : GameTest
     {
         Prefabs.Screen<CustomizeTextInterface>("buyColorTextButton=ApplyTextColorButton", "buyTextButton=ApplyTextButton",
             "discardTextButton=DiscardTextButton", "writeTextButton=WriteButton");
-        Prefabs.Button(menu, "CustomizeTextButton");
-        Prefabs.Click(menu, "CustomizeTextButton");
+        Prefabs.Tap(menu, "CustomizeTextButton");
         Host.Step();
         CustomizeTextInterface texts = Prefabs.Current<CustomizeTextInterface>();
         Prefabs.Button(texts, "LeftArrow");
@@ -52,22 +49,6 @@ public class CustomizeTests : GameTest
         Host.Step();
         TouchScreenKeyboard.Last.status = TouchScreenKeyboard.Status.Done;
         Host.Step();
-    }
-
-    // The dollars shop as its prefab would be, with no product rows.
-    static void Shop()
-    {
-        DollarsShopPopup shop = Prefabs.Popup<DollarsShopPopup>("rewardButtonDollars=WatchVideoDollarsButton");
-        typeof(DollarsShopPopup).GetField("products", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(shop, new DollarsShopPopup.ProductVariable[0]);
-        RectTransform items = Prefabs.Get<RectTransform>(shop, "itemsHolder");
-        items.gameObject.AddComponent<HorizontalLayoutGroup>();
-        Prefabs.Child(items, "Item").AddComponent<RectTransform>();
-        Prefabs.Button(shop, "CloseButton");
-    }
-
-    static bool Shown(Component screen, string name)
-    {
-        return Prefabs.Find(screen.transform, name).gameObject.activeSelf;
     }
 
     [Fact]
@@ -107,7 +88,7 @@ public class CustomizeTests : GameTest
         CustomizeInterface menu = OpenMenu();
         Assert.Equal("100,000", Prefabs.Text(menu, "coinsValueText"));
         Assert.Equal("10", Prefabs.Text(menu, "creditsValueText"));
-        Shop();
+        Prefabs.Shop();
         foreach (string name in new[] { "CreditsButton", "CustomizePaintButton", "BackButton" })
         {
             Prefabs.Button(menu, name);
@@ -138,10 +119,10 @@ public class CustomizeTests : GameTest
         TouchScreenKeyboard.Last.text = "ACE 1";
         Host.Step();
         Assert.Equal("ACE 1", look.rightWingText.text);
-        Assert.False(Shown(texts, "ApplyTextButton"));
+        Assert.False(Prefabs.Shown(texts, "ApplyTextButton"));
         TouchScreenKeyboard.Last.status = TouchScreenKeyboard.Status.Done;
         Host.Step();
-        Assert.True(Shown(texts, "ApplyTextButton") && Shown(texts, "DiscardTextButton"));
+        Assert.True(Prefabs.Shown(texts, "ApplyTextButton") && Prefabs.Shown(texts, "DiscardTextButton"));
         Prefabs.Click(texts, "ApplyTextButton");
         Assert.Equal("99,000", Prefabs.Text(texts, "coinsValueText"));
 
@@ -161,7 +142,7 @@ public class CustomizeTests : GameTest
     public void TextWithTooLittleMoneyOpensTheShopAndDiscardRestoresTheSavedText()
     {
         CustomizeTextInterface texts = OpenTexts(OpenMenu());
-        Shop();
+        Prefabs.Shop();
         Status.TotalDollars = 999;
         Type(texts, "ACE 1");
         Prefabs.Click(texts, "ApplyTextButton");
@@ -173,7 +154,7 @@ public class CustomizeTests : GameTest
         Host.Steps(1f);
         Prefabs.Click(texts, "DiscardTextButton");
         Assert.Equal("", Garage.GetPlaneVisual().rightWingText.text);
-        Assert.True(Shown(texts, "WriteButton"));
+        Assert.True(Prefabs.Shown(texts, "WriteButton"));
     }
 
     [Fact]
@@ -231,7 +212,7 @@ public class CustomizeTests : GameTest
 
         Prefabs.Click(texts, "RightArrow");
         Assert.Equal("", look.bodyRightText.text);
-        Assert.False(Shown(texts, "ApplyTextButton"));
+        Assert.False(Prefabs.Shown(texts, "ApplyTextButton"));
         Assert.Equal("100,000", Prefabs.Text(texts, "coinsValueText"));
     }
 }

@@ -67,8 +67,7 @@ public class GarageTests : GameTest
         loader.Load(PopupNames.ParentPopup.ToString());
         Prefabs.Click(garage, "CreditsButton");
         DollarsShopPopup shop = Prefabs.Open<DollarsShopPopup>();
-        Prefabs.Button(shop, "WatchVideoDollarsButton");
-        Prefabs.Click(shop, "WatchVideoDollarsButton");
+        Prefabs.Tap(shop, "WatchVideoDollarsButton");
         Assert.Equal("125,000", Prefabs.Text(garage, "coinsValueText"));
         Status.TotalCoins = 70;
         loader.Load(PopupNames.ParentPopup.ToString());
@@ -84,8 +83,7 @@ public class GarageTests : GameTest
         Prefabs.Click(garage, "ChangePlaneButton");
         Assert.NotNull(Prefabs.Current<BuyPlanesInterface>());
         garage = Reopen();
-        Prefabs.Button(garage, "CustomizeButton");
-        Prefabs.Click(garage, "CustomizeButton");
+        Prefabs.Tap(garage, "CustomizeButton");
         Assert.NotNull(Prefabs.Current<CustomizeInterface>());
     }
 
@@ -96,13 +94,11 @@ public class GarageTests : GameTest
         Prefabs.Click(garage, "WatchVideoButton");
         DailyRewardPopup reward = Prefabs.Open<DailyRewardPopup>();
         Prefabs.Click(reward, "ShowVideoButton");
-        Prefabs.Button(reward, "CancelButton");
-        Prefabs.Click(reward, "CancelButton");
+        Prefabs.Tap(reward, "CancelButton");
         Assert.Null(Prefabs.Open<DailyRewardPopup>());
         garage = Reopen();
         Assert.StartsWith("05:59:5", Prefabs.Text(garage, "watchText"));
-        Prefabs.Button(garage, "WatchVideoButton");
-        Prefabs.Click(garage, "WatchVideoButton");
+        Prefabs.Tap(garage, "WatchVideoButton");
         Host.Step();
         reward = Prefabs.Open<DailyRewardPopup>();
         Assert.StartsWith("05:59:5", Prefabs.Text(reward, "watchText"));
@@ -143,8 +139,7 @@ public class GarageTests : GameTest
         Timer("SeasonEvent_Time", TimeSpan.FromHours(2));
         Timer("RewardedVideo_Time", TimeSpan.FromSeconds(1));
         GarageInterface garage = Reopen();
-        Prefabs.Button(garage, "WatchVideoButton");
-        Prefabs.Click(garage, "WatchVideoButton");
+        Prefabs.Tap(garage, "WatchVideoButton");
         Host.Step();
         DailyRewardPopup reward = Prefabs.Open<DailyRewardPopup>();
         Assert.StartsWith("00:00:0", Prefabs.Text(reward, "watchText"));
@@ -164,8 +159,7 @@ public class GarageTests : GameTest
         Prefabs.Make<SpecialMissionPopup>("Popups/SpecialMissiosPopup");
         Status.MissionCompleted = 16;
         Status.CurrentClaimedPrizes = 1;
-        Prefabs.Button(garage, "SeasonalEvent");
-        Prefabs.Click(garage, "SeasonalEvent");
+        Prefabs.Tap(garage, "SeasonalEvent");
         SpecialMissionPopup popup = Prefabs.Open<SpecialMissionPopup>();
         Assert.Equal("16/50", Prefabs.Text(popup, "remainingMissions"));
         Assert.Equal("3,000,000", Prefabs.Text(popup, "stage3PrizeDollarsText"));
@@ -174,8 +168,7 @@ public class GarageTests : GameTest
         Assert.Equal(0.4f, Prefabs.Get<Image>(popup, "loadingBar2").fillAmount, 4);
         Assert.Equal(0f, Prefabs.Get<Image>(popup, "loadingBar3").fillAmount);
         Assert.Equal("completeSprite1", Prefabs.Get<Image>(popup, "stage1Image").sprite.name);
-        Prefabs.Button(popup, "CloseButton");
-        Prefabs.Click(popup, "CloseButton");
+        Prefabs.Tap(popup, "CloseButton");
         Assert.Null(Prefabs.Open<SpecialMissionPopup>());
         Assert.False(garage.popUpIsActive);
     }
@@ -192,8 +185,7 @@ public class GarageTests : GameTest
         {
             ClaimPrizePopup claim = Prefabs.Open<ClaimPrizePopup>();
             Assert.Equal(expected, Status.TotalDollars);
-            Prefabs.Button(claim, "ClaimPrizeButton");
-            Prefabs.Click(claim, "ClaimPrizeButton");
+            Prefabs.Tap(claim, "ClaimPrizeButton");
         }
         Assert.Null(Prefabs.Open<ClaimPrizePopup>());
         Assert.Equal(5010, Status.TotalCoins);

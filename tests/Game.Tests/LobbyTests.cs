@@ -101,7 +101,10 @@ public class LobbyTests : GameTest
         PhotonServer.FailNextConnect = true;
         MultiplayerInterface lobby = Lobby();
         Assert.Equal("FAILED TO CONNECT", lobby.log.text);
-        Prefabs.Click(Prefabs.Open<MultiplayerErrorPopup>(), "CloseButton");
+        MultiplayerErrorPopup error = Prefabs.Open<MultiplayerErrorPopup>();
+        Assert.Equal((TextLoaderManager.GetText("ConnectionErrorTitle"), TextLoaderManager.GetText("ConnectionErrorBody")), (error.title.text, error.body.text));
+        Prefabs.Click(error, "CloseButton");
+        Assert.Null(Prefabs.Open<MultiplayerErrorPopup>());
         Host.Steps(9.5f);
         Assert.False(PhotonNetwork.connected);
         Host.Steps(1f);
@@ -183,8 +186,9 @@ public class LobbyTests : GameTest
         Type(lobby.roomNameText, "Nope");
         Prefabs.Click(lobby, "JoinPrivate");
         Host.Step();
-        Assert.Equal("Nope", Prefabs.Text(Prefabs.Open<PrivateRoomErrorPopup>(), "roomName"));
-        Prefabs.Click(Prefabs.Open<PrivateRoomErrorPopup>(), "CloseButton");
+        PrivateRoomErrorPopup error = Prefabs.Open<PrivateRoomErrorPopup>();
+        Assert.Equal(("Nope", TextLoaderManager.GetText("PrivateRoomErrorText")), (error.roomName.text, error.body.text));
+        Prefabs.Click(error, "CloseButton");
         Type(lobby.roomNameText, "Secret");
         Enter(lobby, "JoinPrivate");
         Assert.Equal("Secret", PhotonNetwork.room.Name);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -23,14 +22,14 @@ public class MissionTests : GameTest
         plane.transform.position = new Vector3(0, 1, 0);
         plane.gameObject.AddComponent<Rigidbody>().mass = 100;
         Prefabs.Fill(plane);
-        Set(plane, "wheels", new[] { new AxleInfo { collider = Prefabs.Child(plane.transform, "Wheel").AddComponent<WheelCollider>() } });
-        Set(plane, "planeProperties", ScriptableObject.CreateInstance<PlaneProperties>());
-        Set(plane, "cameraProperties", ScriptableObject.CreateInstance<CameraProperties>());
+        Prefabs.Set(plane, "wheels", new[] { new AxleInfo { collider = Prefabs.Child(plane.transform, "Wheel").AddComponent<WheelCollider>() } });
+        Prefabs.Set(plane, "planeProperties", ScriptableObject.CreateInstance<PlaneProperties>());
+        Prefabs.Set(plane, "cameraProperties", ScriptableObject.CreateInstance<CameraProperties>());
         Prefabs.Fill(Prefabs.Make<PlaneVisuals>("Airplanes/Graphics/" + status.SelectedPlane + "-Graphics").planeSounds);
         level = new GameObject("LevelManager").AddComponent<LevelManager>();
         level.planeEngine = plane;
-        Set(level, "planeCameras", new[] { new PlaneCamera { camera = Prefabs.Make<ExteriorCamera>("Cameras/ExteriorCamera").gameObject } });
-        Set(level, "world", world);
+        Prefabs.Set(level, "planeCameras", new[] { new PlaneCamera { camera = Prefabs.Make<ExteriorCamera>("Cameras/ExteriorCamera").gameObject } });
+        Prefabs.Set(level, "world", world);
         WeatherManager weather = level.gameObject.AddComponent<WeatherManager>();
         weather.stormPrefab = weather.fogPrefab = new GameObject("Weather");
         Host.Assets["Weather"] = weather.fogPrefab;
@@ -58,17 +57,12 @@ public class MissionTests : GameTest
         JobsPrefab();
     }
 
-    static void Set(object component, string field, object value)
-    {
-        component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
-    }
-
     // A pad of an airport's prefab, named "<pad>_<prefab>_<airport>".
     GameObject Pad(Point type, string airport, float x)
     {
         GameObject pad = Prefabs.Child(world, type + "_Airport_" + airport);
         pad.transform.position = new Vector3(x, 0.5f, 0);
-        Set(pad.AddComponent<ServicesPoints>(), "type", type);
+        Prefabs.Set(pad.AddComponent<ServicesPoints>(), "type", type);
         return pad;
     }
 
@@ -132,7 +126,7 @@ public class MissionTests : GameTest
         body.velocity = Vector3.forward;
         Taxi(10);
         Assert.Equal(Vector3.zero, body.velocity);
-        PopupTests.Tap(Prefabs.Open<SelectMissionPopup>(), "CloseButton");
+        Prefabs.Tap(Prefabs.Open<SelectMissionPopup>(), "CloseButton");
         Host.Steps(1f);
         Assert.Null(Prefabs.Open<SelectMissionPopup>());
         Taxi(0);
@@ -179,7 +173,7 @@ public class MissionTests : GameTest
         SelectMissionPopup popup = OpenJobs();
         string[] first = Destinations();
         Assert.Equal(4, first.Length);
-        PopupTests.Tap(popup, "CloseButton");
+        Prefabs.Tap(popup, "CloseButton");
         OpenJobs();
         Assert.Equal(first, Destinations());
         Choose(first[0]);
@@ -239,11 +233,11 @@ public class MissionTests : GameTest
         status.currentLoadingOption = LoadGameOptions.CrashedAnywhere;
         new GameObject("StartPosition(Clone)_Airport_SanFrancisco").transform.position = new Vector3(50, 1, 0);
         Prefabs.Popup<SOSPopup>();
-        PopupTests.Tap(garage, "SosButton");
+        Prefabs.Tap(garage, "SosButton");
         SOSPopup sos = Prefabs.Open<SOSPopup>();
         Assert.Equal("10,000", Prefabs.Text(sos, "rescueValueText"));
         Assert.Equal("RESCUE", Prefabs.Text(sos, "rescueText"));
-        PopupTests.Tap(sos, "RescueButton");
+        Prefabs.Tap(sos, "RescueButton");
         Host.Step();
         Assert.Null(Prefabs.Open<SOSPopup>());
         Assert.Equal(90000, status.TotalDollars);
@@ -261,19 +255,15 @@ public class MissionTests : GameTest
         GarageInterface garage = Scene<GarageInterface>();
         status.TotalDollars = 5000;
         Prefabs.Popup<SOSPopup>();
-        DollarsShopPopup shop = Prefabs.Popup<DollarsShopPopup>();
-        Set(shop, "products", new DollarsShopPopup.ProductVariable[0]);
-        RectTransform items = Prefabs.Get<RectTransform>(shop, "itemsHolder");
-        items.gameObject.AddComponent<HorizontalLayoutGroup>();
-        Prefabs.Child(items, "Item").AddComponent<RectTransform>();
-        PopupTests.Tap(garage, "SosButton");
+        Prefabs.Shop();
+        Prefabs.Tap(garage, "SosButton");
         SOSPopup sos = Prefabs.Open<SOSPopup>();
-        PopupTests.Tap(sos, "RescueButton");
+        Prefabs.Tap(sos, "RescueButton");
         Assert.NotNull(Prefabs.Open<SOSPopup>());
         Assert.Equal(5000, status.TotalDollars);
-        PopupTests.Tap(Prefabs.Open<DollarsShopPopup>(), "CloseButton");
+        Prefabs.Tap(Prefabs.Open<DollarsShopPopup>(), "CloseButton");
         status.TotalDollars = 15000;
-        PopupTests.Tap(sos, "RescueButton");
+        Prefabs.Tap(sos, "RescueButton");
         Assert.Equal(5000, status.TotalDollars);
         Assert.Equal("Game", Host.LoadedScenes.Last());
     }

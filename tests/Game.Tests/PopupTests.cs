@@ -1,6 +1,5 @@
 using Facebook.Unity;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class PopupTests : GameTest
@@ -13,21 +12,11 @@ public class PopupTests : GameTest
         return Prefabs.Open<T>();
     }
 
-    // A tap on the named button, made where the prefab would hold it.
-    internal static void Tap(Component popup, string button)
-    {
-        if (Prefabs.Find(popup.transform, button) == null)
-        {
-            Prefabs.Button(popup, button);
-        }
-        Prefabs.Click(popup, button);
-    }
-
     // The garage's FlyButton opens the flight screen.
     static InGameInterface Fly(GarageInterface garage)
     {
         Prefabs.Screen<InGameInterface>();
-        Tap(garage, "FlyButton");
+        Prefabs.Tap(garage, "FlyButton");
         Host.Step();
         return Prefabs.Current<InGameInterface>();
     }
@@ -36,12 +25,12 @@ public class PopupTests : GameTest
     public void PauseMenuGoesToTheGarageResumesAndPicksTheInput()
     {
         InGameInterface flight = Fly(Prefabs.StartGame());
-        Tap(Open<InGameMenuPopup>(flight), "KeyBoardButton");
+        Prefabs.Tap(Open<InGameMenuPopup>(flight), "KeyBoardButton");
         Assert.Equal(InputOptions.Keyboard, new SettingsManager().SelectedInput);
         Assert.Null(Prefabs.Open<InGameMenuPopup>());
-        Tap(Open<InGameMenuPopup>(flight), "ResumeButton");
+        Prefabs.Tap(Open<InGameMenuPopup>(flight), "ResumeButton");
         Assert.Null(Prefabs.Open<InGameMenuPopup>());
-        Tap(Open<InGameMenuPopup>(flight), "GarageButton");
+        Prefabs.Tap(Open<InGameMenuPopup>(flight), "GarageButton");
         Host.Step();
         Assert.Equal("Garage", Host.LoadedScenes[1]);
         Assert.NotNull(Prefabs.Current<GarageInterface>());
@@ -54,7 +43,7 @@ public class PopupTests : GameTest
         CalibrateTiltPopup popup = Open<CalibrateTiltPopup>(flight);
         Assert.Equal("THEN TAP THE BUTTON TO CALIBRATE.", Prefabs.Text(popup, "secondText"));
         Input.acceleration = new Vector3(0, 0, -0.6f);
-        Tap(popup, "OkButton");
+        Prefabs.Tap(popup, "OkButton");
         Assert.Equal(-0.6f, Prefabs.Get<float>(LevelManager.Instance, "tiltOrigin"));
         Assert.Null(Prefabs.Open<CalibrateTiltPopup>());
     }
@@ -68,11 +57,11 @@ public class PopupTests : GameTest
         Assert.Equal("PRIVACY POLICY", Prefabs.Text(about, "privacyPolicyText"));
         foreach (string link in new[] { "SelvonexButton", "FacebookButton", "InstagramButton", "YoutubeButton", "GooglePlusButton", "PrivacyPolicyButton" })
         {
-            Tap(about, link);
+            Prefabs.Tap(about, link);
         }
         Assert.Equal(6, Host.OpenedUrls.Count);
         Assert.Equal("http://www.studio.example/privacy-policy/", Host.OpenedUrls[5]);
-        Tap(about, "CloseButton");
+        Prefabs.Tap(about, "CloseButton");
         Assert.Null(Prefabs.Open<AboutPopup>());
     }
 
@@ -81,11 +70,11 @@ public class PopupTests : GameTest
     {
         GarageInterface garage = Prefabs.StartGame();
         ExitPopup exit = Open<ExitPopup>(garage);
-        Tap(exit, "MoreGamesButton");
+        Prefabs.Tap(exit, "MoreGamesButton");
         Assert.Single(Host.OpenedUrls);
-        Tap(exit, "YesButton");
+        Prefabs.Tap(exit, "YesButton");
         Assert.True(Host.QuitCalled);
-        Tap(exit, "NoButton");
+        Prefabs.Tap(exit, "NoButton");
         Assert.Null(Prefabs.Open<ExitPopup>());
     }
 
@@ -94,7 +83,7 @@ public class PopupTests : GameTest
     {
         GarageInterface garage = Prefabs.StartGame();
         InstallGamesPopup install = Open<InstallGamesPopup>(garage);
-        Tap(install, "InstallButton");
+        Prefabs.Tap(install, "InstallButton");
         GameStatusTracker saved = new GameStatusTracker();
         Assert.Equal(20, saved.TotalCoins);
         Assert.Equal(10, saved.AllTimeCoins);
@@ -103,7 +92,7 @@ public class PopupTests : GameTest
 
         install = Open<InstallGamesPopup>(garage);
         Assert.True(Prefabs.Get<GameObject>(install, "installWithoutPrizeHolder").activeSelf);
-        Tap(install, "InstallButton");
+        Prefabs.Tap(install, "InstallButton");
         Assert.Equal(20, Singleton<GameManager>.Instance.GameStatus.TotalCoins);
         Assert.Equal(2, Host.OpenedUrls.Count);
     }
@@ -118,9 +107,9 @@ public class PopupTests : GameTest
         CrossPromoPopup popup = Open<CrossPromoPopup>(garage);
         Assert.Same(promo, popup.bg.sprite);
         Assert.Null(GameManager.Instance.PromoImage);
-        Tap(popup, "CloseButton");
+        Prefabs.Tap(popup, "CloseButton");
         Assert.Equal(1, new GameStatusTracker().CrossPromo);
-        Tap(Open<CrossPromoPopup>(garage), "BG");
+        Prefabs.Tap(Open<CrossPromoPopup>(garage), "BG");
         Assert.Equal(4, new GameStatusTracker().CrossPromo);
         Assert.Equal("https://promo.example/", Host.OpenedUrls[0]);
         Assert.Null(Prefabs.Open<CrossPromoPopup>());
@@ -133,13 +122,13 @@ public class PopupTests : GameTest
         Prefabs.Make<GenericPopup>("Popups/SaveLoadCloudPopup");
         FB.LoginAllowed = true;
         CloudPopup cloud = Open<CloudPopup>(garage);
-        Tap(cloud, "LoginButton");
+        Prefabs.Tap(cloud, "LoginButton");
         Assert.True(FB.IsLoggedIn);
-        Tap(cloud, "LoadGameButton");
+        Prefabs.Tap(cloud, "LoadGameButton");
         Assert.Equal(Operation.Load, Singleton<GameManager>.Instance.GameStatus.saveLoadCloudOperation);
         Assert.Null(Prefabs.Open<CloudPopup>());
         GameObject saveLoad = Prefabs.Find(garage.transform, "SaveLoadCloudPopup").gameObject;
-        Tap(Open<CloudPopup>(garage), "CloseButton");
+        Prefabs.Tap(Open<CloudPopup>(garage), "CloseButton");
         Assert.Null(Prefabs.Open<CloudPopup>());
         Assert.True(saveLoad != null && garage.popUpIsActive);
     }
@@ -153,9 +142,9 @@ public class PopupTests : GameTest
         status.TotalCoins = 500;
         status.currentLoadingOption = LoadGameOptions.CrashedAnywhere;
         Advertisements.Instance.ShowBanner(BannerPosition.BOTTOM, BannerType.Banner);
-        Tap(Open<AreYouSurePopup>(garage), "NoButton");
+        Prefabs.Tap(Open<AreYouSurePopup>(garage), "NoButton");
         Assert.Equal(500, status.TotalCoins);
-        Tap(Open<AreYouSurePopup>(garage), "YesButton");
+        Prefabs.Tap(Open<AreYouSurePopup>(garage), "YesButton");
         Assert.False(Advertisements.Instance.BannerShown);
         Assert.Equal(10, new GameStatusTracker().TotalCoins);
         Assert.Equal(LoadGameOptions.NewGame, status.currentLoadingOption);
@@ -172,43 +161,5 @@ public class PopupTests : GameTest
         Assert.Equal(new[] { "Start" }, animator.Triggers);
         intro.GetComponent<IntroPopup>().LoadNewScene();
         Assert.Equal(new[] { "MainScene" }, Host.LoadedScenes);
-    }
-
-    // The lobby as its prefab holds it, opened from the garage.
-    static MultiplayerInterface Lobby()
-    {
-        Prefabs.StartGame();
-        Prefabs.Screen<MultiplayerInterface>().joinPrivateButton.gameObject.AddComponent<Image>();
-        Singleton<GameManager>.Instance.AssetsLoader.Load("MultiplayerInterface", LoadingType.Interface, InterfaceLoadingType.UseInterfaceAnimation);
-        Host.Steps(0.5f);
-        return Prefabs.Current<MultiplayerInterface>();
-    }
-
-    [Fact]
-    public void ConnectionErrorShowsItsTextsAndCloses()
-    {
-        PhotonServer.FailNextConnect = true;
-        Prefabs.Popup<MultiplayerErrorPopup>();
-        Lobby();
-        MultiplayerErrorPopup error = Prefabs.Open<MultiplayerErrorPopup>();
-        Assert.Equal(TextLoaderManager.GetText("ConnectionErrorTitle"), error.title.text);
-        Assert.Equal(TextLoaderManager.GetText("ConnectionErrorBody"), error.body.text);
-        Tap(error, "CloseButton");
-        Assert.Null(Prefabs.Open<MultiplayerErrorPopup>());
-    }
-
-    [Fact]
-    public void PrivateRoomErrorShowsTheRoomNameTypedInTheLobby()
-    {
-        Prefabs.Popup<PrivateRoomErrorPopup>();
-        MultiplayerInterface lobby = Lobby();
-        lobby.roomNameText.text = "Nowhere";
-        Tap(lobby, "JoinPrivate");
-        Host.Steps(0.2f);
-        PrivateRoomErrorPopup error = Prefabs.Open<PrivateRoomErrorPopup>();
-        Assert.Equal("Nowhere", error.roomName.text);
-        Assert.Equal(TextLoaderManager.GetText("PrivateRoomErrorText"), error.body.text);
-        Tap(error, "CloseButton");
-        Assert.Null(Prefabs.Open<PrivateRoomErrorPopup>());
     }
 }

@@ -10,19 +10,7 @@ public static class Prefabs
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
     // A prefab holding T, with a blank object for each empty serialized field ("field=Name" renames one), stored at path.
-    public static T Make<T>(string path, params string[] names) where T : Component
-    {
-        GameObject root = new GameObject(typeof(T).Name);
-        root.SetActive(false);
-        T component = root.AddComponent<T>();
-        Fill(component, names);
-        if (path != null)
-        {
-            Host.Assets[path] = root;
-        }
-        root.SetActive(true);
-        return component;
-    }
+    public static T Make<T>(string path, params string[] names) where T : Component { return Make<T>(path, null, names); }
 
     // The game's start as Unity runs it: the intro's animation event loads the main scene, whose builder creates
     // the GameManager and opens the garage through AssetsLoader.
@@ -152,17 +140,43 @@ public static class Prefabs
         Host.Step();
     }
 
-    public static T Get<T>(object component, string field)
+    // A tap on the named button, made where the prefab would hold it.
+    public static void Tap(Component screen, string name)
+    {
+        if (Find(screen.transform, name) == null)
+        {
+            Button(screen, name);
+        }
+        Click(screen, name);
+    }
+
+    public static bool Shown(Component screen, string name)
+    {
+        return Find(screen.transform, name).gameObject.activeSelf;
+    }
+
+    static FieldInfo Field(object component, string field)
     {
         for (Type type = component.GetType(); type != null; type = type.BaseType)
         {
             FieldInfo info = type.GetField(field, Fields);
             if (info != null)
             {
-                return (T)info.GetValue(component);
+                return info;
             }
         }
         throw new ArgumentException(field);
+    }
+
+    public static T Get<T>(object component, string field)
+    {
+        return (T)Field(component, field).GetValue(component);
+    }
+
+    public static T Set<T>(object component, string field, T value)
+    {
+        Field(component, field).SetValue(component, value);
+        return value;
     }
 
     public static string Text(object component, string field)
@@ -205,9 +219,12 @@ public static class Prefabs
         GameObject root = new GameObject(typeof(T).Name);
         root.SetActive(false);
         T component = root.AddComponent<T>();
-        arrange(component);
+        arrange?.Invoke(component);
         Fill(component, names);
-        Host.Assets[path] = root;
+        if (path != null)
+        {
+            Host.Assets[path] = root;
+        }
         root.SetActive(true);
         return component;
     }
@@ -289,9 +306,16 @@ public static class Prefabs
         button.OnPointerUp(new PointerEventData(null));
     }
 
-    public static void Set(object component, string field, object value)
+    // The dollars shop as its prefab would be, with no product rows.
+    public static DollarsShopPopup Shop()
     {
-        component.GetType().GetField(field, Fields).SetValue(component, value);
+        DollarsShopPopup shop = Popup<DollarsShopPopup>("rewardButtonDollars=WatchVideoDollarsButton");
+        Set(shop, "products", new DollarsShopPopup.ProductVariable[0]);
+        RectTransform items = Get<RectTransform>(shop, "itemsHolder");
+        items.gameObject.AddComponent<HorizontalLayoutGroup>();
+        Child(items, "Item").AddComponent<RectTransform>();
+        Button(shop, "CloseButton");
+        return shop;
     }
 
     static void Box(Transform parent, string tag, Vector3 position, Vector3 size)
@@ -331,11 +355,6 @@ public static class Prefabs
     // the popups it opens and the lobby as a placeholder.
     public static MultiplayerInGameInterface Race(InputOptions input)
     {
-        T Set<T>(object component, string field, T value)
-        {
-            component.GetType().GetField(field, Fields).SetValue(component, value);
-            return value;
-        }
         Transform Spot(string name, float y, float z)
         {
             Transform spot = new GameObject(name).transform;
@@ -345,10 +364,6 @@ public static class Prefabs
         T Dialog<T>(string name, params string[] buttons) where T : GenericPopup
         {
             return Make<T>("Popups/" + name, p => Array.ForEach(buttons, b => Button(p, b)));
-        }
-        PlaneCamera View<T>(Transform parent) where T : GenericCameraScript
-        {
-            return new PlaneCamera { camera = Make<T>("Cameras/" + typeof(T).Name).gameObject, parentObject = parent };
         }
         StartGame();
         Singleton<GameManager>.Instance.SettingsManager.SelectedInput = input;
@@ -425,7 +440,7 @@ public static class Prefabs
             level.destination.gameObject.AddComponent<MultiplayerCompleteMissionPoint>();
             Set(level, "startPositions", new[] { Spot("Start", 0, 0) });
             Set(level, "syncView", Spot("Sync", 0, 0).gameObject.AddComponent<PhotonView>()).gameObject.AddComponent<Sync>();
-            Set(level, "planeCameras", new[] { View<ExteriorCamera>(null), View<CameraNose>(engine.transform) });
+            Set(level, "planeCameras", new[] { Camera<ExteriorCamera>(null), Camera<CameraNose>(engine.transform) });
             root.SetActive(true);
         });
         Singleton<GameManager>.Instance.AssetsLoader.Load(SceneNames.MultiplayerGame.ToString(), "MultiplayerInGameInterface", InterfaceLoadingType.UseLoadingScreen, true);

@@ -3,7 +3,6 @@ using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.Chat;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Prefabs;
@@ -27,13 +26,6 @@ public class RaceTests : GameTest
         screen = Race(InputOptions.Arrows);
         Host.Steps(5f);
         Assert.Equal("GO!", screen.goText.text);
-    }
-
-    static void Lever(float throttle)
-    {
-        AccelerationScript lever = Singleton<AccelerationScript>.Instance;
-        lever.OnDrag(new PointerEventData(null) { delta = new Vector2(0, (throttle - lever.Throttle) * 200) });
-        Host.Step();
     }
 
     static void Touch(TouchPhase phase, int taps, float swipe)
@@ -89,7 +81,8 @@ public class RaceTests : GameTest
         Assert.Equal((on, off, on, false), (F<Image>("landingOnImage").sprite, F<Image>("seatBeltOnImage").sprite, F<Image>("lightsOnImage").sprite, F<MyButton>("landingGearButton").interactable));
         for (int phase = 0; phase < 3; phase++)
         {
-            Lever(new[] { 0f, 0.5f, 0.7f }[phase]);
+            Throttle(new[] { 0f, 0.5f, 0.7f }[phase]);
+            Host.Step();
             Assert.Equal(F<Sprite[]>("accelerationSprites")[phase], F<Image[]>("mainEngineLight")[0].sprite);
         }
         Assert.Equal((true, false), (F<GameObject[]>("arrowsButtons")[0].activeSelf, F<GameObject[]>("tiltButtons")[0].activeSelf));
@@ -184,7 +177,8 @@ public class RaceTests : GameTest
         Go();
         (int dollars, int coins, int xp) = (Status.TotalDollars, Status.TotalCoins, Status.TotalXP);
         Click(screen, "EngineButton");
-        Lever(0.3f);
+        Throttle(0.3f);
+        Host.Step();
         Host.Steps(5f);
         Assert.True(Level.planeEngine.GetComponent<Rigidbody>().velocity.z > 0);
         // A landing of 5 stars on the way doubles the race's XP (30 km: 3).

@@ -13,12 +13,10 @@ public class ScreenTests : GameTest
         Prefabs.Click(garage, "WatchVideoButton");
         DailyRewardPopup reward = Prefabs.Open<DailyRewardPopup>();
         Assert.True(garage.popUpIsActive);
-        Prefabs.Button(reward, "SeasonalEvent");
-        Prefabs.Click(reward, "SeasonalEvent");
+        Prefabs.Tap(reward, "SeasonalEvent");
         Prefabs.Click(garage, "SeasonalEvent");
         Assert.Null(Prefabs.Open<SpecialMissionPopup>());
-        Prefabs.Button(reward, "CancelButton");
-        Prefabs.Click(reward, "CancelButton");
+        Prefabs.Tap(reward, "CancelButton");
         Assert.Null(Prefabs.Open<DailyRewardPopup>());
         Prefabs.Click(garage, "SeasonalEvent");
         Assert.NotNull(Prefabs.Open<SpecialMissionPopup>());
@@ -34,8 +32,7 @@ public class ScreenTests : GameTest
         loader.Load(PopupNames.SpecialMissiosPopup.ToString(), garage);
         Host.Step();
         DailyRewardPopup reward = Prefabs.Open<DailyRewardPopup>();
-        Prefabs.Button(reward, "CancelButton");
-        Prefabs.Click(reward, "CancelButton");
+        Prefabs.Tap(reward, "CancelButton");
         Assert.NotNull(Prefabs.Open<DailyRewardPopup>());
         loader.Load(PopupNames.ParentPopup.ToString());
         Host.Step();
@@ -55,8 +52,7 @@ public class ScreenTests : GameTest
         int middle = 0;
         UnityAction count = () => middle++;
         AssetsLoaderManager.onMiddleTransitionReached += count;
-        Prefabs.Button(garage, "FlyButton");
-        Prefabs.Click(garage, "FlyButton");
+        Prefabs.Tap(garage, "FlyButton");
         AssetsLoaderManager.onMiddleTransitionReached -= count;
         Host.Step();
         Assert.Equal(1, middle);
@@ -70,8 +66,7 @@ public class ScreenTests : GameTest
     {
         GarageInterface garage = Prefabs.StartGame();
         Prefabs.Screen<ARInterface>();
-        Prefabs.Button(garage, "ARButton");
-        Prefabs.Click(garage, "ARButton");
+        Prefabs.Tap(garage, "ARButton");
         Host.Step();
         Assert.Equal("ARScene", Host.LoadedScenes[1]);
         Assert.Contains("Analytics design event: AugmentedReality:Garage", Host.Logs);

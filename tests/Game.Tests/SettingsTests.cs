@@ -63,12 +63,12 @@ public class SettingsTests : GameTest
         Assert.Equal("Tilt", Part<Image>(popup, "steering", "valueImage").sprite.name);
         Assert.Equal(0.3f, Part<Slider>(popup, "volume", "slider").value);
 
-        PopupTests.Tap(popup, "RightArrowUnitsButton");
-        PopupTests.Tap(popup, "RightArrowSteeringButton");
-        PopupTests.Tap(popup, "RightArrowSteeringButton");
-        PopupTests.Tap(popup, "LeftArrowGraphicsButton");
-        PopupTests.Tap(popup, "RightArrowResolutionButton");
-        PopupTests.Tap(popup, "RightArrowControlTypeButton");
+        Prefabs.Tap(popup, "RightArrowUnitsButton");
+        Prefabs.Tap(popup, "RightArrowSteeringButton");
+        Prefabs.Tap(popup, "RightArrowSteeringButton");
+        Prefabs.Tap(popup, "LeftArrowGraphicsButton");
+        Prefabs.Tap(popup, "RightArrowResolutionButton");
+        Prefabs.Tap(popup, "RightArrowControlTypeButton");
         Part<Slider>(popup, "tiltSensivity", "slider").value = 0.9f;
 
         Assert.Equal("KNOTS", Label(popup, "units"));
@@ -84,7 +84,7 @@ public class SettingsTests : GameTest
         Assert.Equal(GeneralControlType.Simulation, saved.SelectedControlType);
         Assert.Equal(0.9f, saved.TiltSensitivity);
 
-        PopupTests.Tap(popup, "CloseButton");
+        Prefabs.Tap(popup, "CloseButton");
         Assert.Null(Prefabs.Open<SettingsPopup>());
     }
 
@@ -92,9 +92,9 @@ public class SettingsTests : GameTest
     public void UnitsWrapAtBothEnds()
     {
         SettingsPopup popup = Open(Prefabs.StartGame());
-        PopupTests.Tap(popup, "LeftArrowUnitsButton");
+        Prefabs.Tap(popup, "LeftArrowUnitsButton");
         Assert.Equal("KNOTS", Label(popup, "units"));
-        PopupTests.Tap(popup, "RightArrowUnitsButton");
+        Prefabs.Tap(popup, "RightArrowUnitsButton");
         Assert.Equal("KMH", Label(popup, "units"));
         Assert.Equal(Metrics.Metric, new SettingsManager().Metric);
     }
@@ -103,7 +103,7 @@ public class SettingsTests : GameTest
     public void LanguageArrowTurnsEveryLabelToTheNewLanguage()
     {
         SettingsPopup popup = Open(Prefabs.StartGame());
-        PopupTests.Tap(popup, "RightArrowLanguageButton");
+        Prefabs.Tap(popup, "RightArrowLanguageButton");
         Assert.Equal(SuportedLanguages.FR, Singleton<GameManager>.Instance.SettingsManager.Language);
         Assert.Equal("FR", Part<Image>(popup, "language", "flagHolder").sprite.name);
         Assert.Equal("RÉGLAGES", Prefabs.Text(popup, "titleText"));

@@ -41,8 +41,8 @@ public class ShopTests : GameTest
     {
         StartGarage();
         Singleton<GameManager>.Instance.SettingsManager.Metric = Metrics.Imperial;
-        Array.ForEach(garageButtons, name => Tap(garage, name));
-        Tap(garage, "ChangePlaneButton");
+        Array.ForEach(garageButtons, name => Prefabs.Tap(garage, name));
+        Prefabs.Tap(garage, "ChangePlaneButton");
         Host.Steps(0.5f);
         return Prefabs.Current<BuyPlanesInterface>();
     }
@@ -50,7 +50,7 @@ public class ShopTests : GameTest
     DollarsShopPopup OpenDollarsShop()
     {
         StartGarage();
-        Tap(garage, "CreditsButton");
+        Prefabs.Tap(garage, "CreditsButton");
         return Prefabs.Open<DollarsShopPopup>();
     }
 
@@ -59,28 +59,20 @@ public class ShopTests : GameTest
     {
         StartGarage();
         Prefabs.Make<GenericInterfaceController>("Interfaces/TitleScreenInterface");
-        Tap(garage, "MainMenuButton");
+        Prefabs.Tap(garage, "MainMenuButton");
         Host.Steps(0.5f);
         Singleton<GameManager>.Instance.AssetsLoader.Load(popup, Prefabs.Current<GenericInterfaceController>());
         Host.Step();
         return Prefabs.Open<T>();
     }
 
-    static void Tap(Component screen, string name)
-    {
-        Prefabs.Button(screen, name);
-        Prefabs.Click(screen, name);
-    }
-
     // The named labels' texts.
     static string Texts(Component screen, params string[] names) =>
         string.Join(" ", Array.ConvertAll(names, name => Prefabs.Find(screen.transform, name).GetComponent<Text>().text));
 
-    static bool Shown(Component screen, string name) => Prefabs.Find(screen.transform, name).gameObject.activeSelf;
-
     // The plane shop's buttons on show.
     static string Buttons(Component shop) => string.Join(" ", Array.FindAll(new[] { "BuyCoinsPlaneButton", "BuyCreditsPlaneButton", "SelectPlaneButton",
-        "ShareButton", "SubscribeButton" }, name => Shown(shop, name)));
+        "ShareButton", "SubscribeButton" }, name => Prefabs.Shown(shop, name)));
 
     static string Plane() => GarageProperties.Instance.GetPlaneVisual().name;
 
@@ -162,13 +154,13 @@ public class ShopTests : GameTest
     public void BuyAllPlanesShowsTheOfferAndOnlyAPaidOneGivesTheTotal()
     {
         BuyPlanesInterface shop = OpenPlaneShop();
-        Tap(shop, "BuyAllPlanesButton");
+        Prefabs.Tap(shop, "BuyAllPlanesButton");
         Host.Step();
         BuyAllPlanesPopup offer = Prefabs.Open<BuyAllPlanesPopup>();
         Assert.Equal("6,800,000 $69 $29 41 BUY NOW $39.99", Texts(offer, "totalCoinsText", "oldPrice", "youSevaPrice", "discount", "buttonText"));
         Assert.Matches("^00:(29:[0-5][0-9]|30:00)$", Prefabs.Text(offer, "timerText"));
-        Assert.True(Shown(offer, "TimerHolder"));
-        Tap(offer, "BuyAllPlanesButton");
+        Assert.True(Prefabs.Shown(offer, "TimerHolder"));
+        Prefabs.Tap(offer, "BuyAllPlanesButton");
         Assert.Equal(10, Status.TotalCoins);
         Billing.PayNext();
         Prefabs.Click(offer, "BuyAllPlanesButton");
@@ -182,7 +174,7 @@ public class ShopTests : GameTest
     {
         BuyAllPlanesPopup offer = OverTitleScreen<BuyAllPlanesPopup>(PopupNames.BuyAllPlanesPopup.ToString());
         Assert.Equal("6,800,000", Prefabs.Text(offer, "totalCoinsText"));
-        Assert.False(Shown(offer, "TimerHolder"));
+        Assert.False(Prefabs.Shown(offer, "TimerHolder"));
     }
 
     [Fact]
@@ -195,7 +187,7 @@ public class ShopTests : GameTest
         Prefabs.Click(shop, "Button_0");
         Assert.Equal("300,010", Prefabs.Text(garage, "creditsValueText"));
         Prefabs.Click(shop, "Button_1");
-        Assert.False(Shown(shop, "Button_1") || Advertisements.Instance.BannerShown);
+        Assert.False(Prefabs.Shown(shop, "Button_1") || Advertisements.Instance.BannerShown);
         Prefabs.Click(shop, "ChristmasButton");
         GameStatusTracker saved = new GameStatusTracker();
         Assert.Equal("True 3600000 330010", saved.AdsFree + " " + saved.TotalDollars + " " + saved.TotalCoins);
@@ -239,9 +231,9 @@ public class ShopTests : GameTest
         Prefabs.Popup<SpecialOfferPopup>();
         SpecialOfferPopup offer = OverTitleScreen<SpecialOfferPopup>(typeof(SpecialOfferPopup).Name);
         Assert.Equal("$9.99 $19.99", Prefabs.Text(offer, "price1") + " " + Prefabs.Text(offer, "price2"));
-        Tap(offer, "BuyPlaneButton");
+        Prefabs.Tap(offer, "BuyPlaneButton");
         Prefabs.Click(Prefabs.Open<DollarsShopPopup>(), "CloseButton");
-        Tap(offer, "CloseButton");
+        Prefabs.Tap(offer, "CloseButton");
         Assert.Null(Prefabs.Open<SpecialOfferPopup>());
         Assert.False(Prefabs.Current<GenericInterfaceController>().popUpIsActive);
     }

@@ -26,8 +26,7 @@ public class StartTests : GameTest
         Prefabs.Click(garage, "WatchVideoButton");
         DailyRewardPopup reward = Prefabs.Open<DailyRewardPopup>();
         Prefabs.Click(reward, "ShowVideoButton");
-        Prefabs.Button(reward, "CancelButton");
-        Prefabs.Click(reward, "CancelButton");
+        Prefabs.Tap(reward, "CancelButton");
         Assert.Equal("150,000", Prefabs.Text(garage, "coinsValueText"));
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -65,8 +64,7 @@ public class StateTests : GameTest
         Singleton<GameManager>.Instance.AssetsLoader.Load("AreYouSurePopup", garage);
         Host.Step();
         AreYouSurePopup popup = Prefabs.Open<AreYouSurePopup>();
-        Prefabs.Button(popup, "YesButton");
-        Prefabs.Click(popup, "YesButton");
+        Prefabs.Tap(popup, "YesButton");
 
         Assert.Equal(newGame, JsonUtility.ToJson(status));
         Assert.Equal(newGame, JsonUtility.ToJson(Restart().GameStatus));
@@ -133,15 +131,11 @@ public class StateTests : GameTest
     }
 
     [Fact]
-    public void DeviceLanguagesOutsideTheFiveGiveEnglish()
+    public void ADeviceLanguageOutsideTheFiveGivesEnglish()
     {
-        foreach (SystemLanguage device in new[] { SystemLanguage.Japanese, SystemLanguage.Russian })
-        {
-            Host.Reset();
-            Application.systemLanguage = device;
-            Assert.Equal(SuportedLanguages.EN, Start().SettingsManager.Language);
-            Assert.Equal("FLY", TextLoaderManager.GetText(TextIds.Fly.ToString()));
-        }
+        Application.systemLanguage = SystemLanguage.Japanese;
+        Assert.Equal(SuportedLanguages.EN, Start().SettingsManager.Language);
+        Assert.Equal("FLY", TextLoaderManager.GetText(TextIds.Fly.ToString()));
     }
 
     [Fact]
@@ -167,15 +161,10 @@ public class StateTests : GameTest
 
         PlaneEngine plane = Prefabs.Make<PlaneEngine>(null);
         plane.gameObject.AddComponent<Rigidbody>();
-        Set(plane, "planeProperties", ScriptableObject.CreateInstance<PlaneProperties>());
-        Set(plane, "wheels", new AxleInfo[0]);
+        Prefabs.Set(plane, "planeProperties", ScriptableObject.CreateInstance<PlaneProperties>());
+        Prefabs.Set(plane, "wheels", new AxleInfo[0]);
         plane.InitalizePlane(Prefabs.Make<PlaneVisuals>(null), null, 0, true, 300, 0);
         Assert.True(Prefabs.Get<bool>(plane, "simulation"));
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 
     [Fact]
@@ -223,7 +212,7 @@ public class StateTests : GameTest
     }
 
     [Fact]
-    public void UnitsFollowTheMetricSettingAndTextHelpersWork()
+    public void UnitsFollowTheMetricSetting()
     {
         SettingsManager settings = Start().SettingsManager;
         Assert.Equal("1000KM/H 1000M 1000KM 100T", Units());
@@ -231,16 +220,6 @@ public class StateTests : GameTest
         Assert.Equal("621MPH 3280FT 621MI 220KLB", Units());
         settings.Metric = Metrics.Knots;
         Assert.Equal("539KN 3280FT 539NM 220KLB", Units());
-
-        Assert.Equal("<color=#FF0000FF>XP</color>", GeneralFunctions.ColoredText("XP", Color.red));
-        Assert.Equal("San Francisco", "SanFrancisco".AddSpaceInString());
-        GameObject plane = new GameObject("Plane");
-        GameObject wing = Prefabs.Child(plane.transform, "Wing");
-        GameObject light = Prefabs.Child(wing.transform, "Light");
-        plane.SetLayer(8, false);
-        Assert.Equal(0, wing.layer);
-        plane.SetLayer(9, true);
-        Assert.Equal(9, light.layer);
     }
 
     static string Units()

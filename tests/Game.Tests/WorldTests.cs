@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -6,11 +5,6 @@ using Atmosphere = DayTimeLightProperties.DayNightAtmosphereProperties;
 
 public class WorldTests : GameTest
 {
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     static Gradient Ramp(Color from, Color to)
     {
         return new Gradient { colorKeys = new[] { new GradientColorKey(from, 0f), new GradientColorKey(to, 1f) } };
@@ -35,9 +29,9 @@ public class WorldTests : GameTest
         sun.lightCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(12f, 1f), new Keyframe(24f, 0f));
         Gradient day = Ramp(Color.black, Color.white);
         AnimationCurve flat = new AnimationCurve();
-        Set(sun, "clearSky", Sky(day, 1000f));
-        Set(sun, "stormSky", Sky(Ramp(Color.blue, Color.blue), 200f));
-        Set(sun, "skyProperties", new DayTimeLightProperties.SkyProperties { skyGradientCurve = flat, sunSizeCurve = flat, sunTintColor = day, skyTopColor = day, skyMiddleColor = day, skyEquatorColor = day, skyGroundColor = day });
+        Prefabs.Set(sun, "clearSky", Sky(day, 1000f));
+        Prefabs.Set(sun, "stormSky", Sky(Ramp(Color.blue, Color.blue), 200f));
+        Prefabs.Set(sun, "skyProperties", new DayTimeLightProperties.SkyProperties { skyGradientCurve = flat, sunSizeCurve = flat, sunTintColor = day, skyTopColor = day, skyMiddleColor = day, skyEquatorColor = day, skyGroundColor = day });
         LevelManager level = holder.AddComponent<LevelManager>();
         level.gameTimeManager = clock;
         level.weatherManager = weather;
@@ -157,8 +151,8 @@ public class WorldTests : GameTest
         AudioSource source = thunder.gameObject.AddComponent<AudioSource>();
         source.volume = 0.8f;
         AudioClip[] clips = { new AudioClip(), new AudioClip() };
-        Set(thunder, "thunderClip", clips);
-        Set(thunder, "waitingTimeToThunderPlay", 10f);
+        Prefabs.Set(thunder, "thunderClip", clips);
+        Prefabs.Set(thunder, "waitingTimeToThunderPlay", 10f);
         Host.Step();
         Assert.Contains(Assert.Single(source.OneShots), clips);
         Assert.Equal(0.4f, source.volume, 0.001f);
@@ -213,7 +207,7 @@ public class WorldTests : GameTest
         CameraManager cameras = race.gameObject.AddComponent<CameraManager>();
         GameObject exterior = Prefabs.Make<GenericCameraScript>("Cameras/Exterior").gameObject;
         cameras.InitializeCameraManager(null, new[] { new PlaneCamera { camera = exterior } }, 0, QualityLevel.High, null, null);
-        Set(race, "cameraManager", cameras);
+        Prefabs.Set(race, "cameraManager", cameras);
         cameras.GetActiveCameraTransform().position = new Vector3(10f, 5f, 0f);
         FaceCamera face = new GameObject("NameTag").AddComponent<FaceCamera>();
         Host.Step();
@@ -230,7 +224,7 @@ public class WorldTests : GameTest
         foreach (PlaneName name in Prefabs.Get<PlaneName[]>(flyBys, "planesName"))
         {
             PlaneVisuals model = Prefabs.Make<PlaneVisuals>("Airplanes/Graphics/" + name + "-Graphics");
-            Set(model, "lights", new[] { Prefabs.Child(model.transform, "Light") });
+            Prefabs.Set(model, "lights", new[] { Prefabs.Child(model.transform, "Light") });
             model.gameObject.AddComponent<PhotonView>();
             model.gameObject.AddComponent<TransformSync>();
         }
