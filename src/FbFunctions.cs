@@ -25,10 +25,6 @@ public class FbFunctions : MonoBehaviour
 
     private void Awake()
     {
-        if (instance == null)
-        {
-            instance = this;
-        }
         if (!FB.IsInitialized)
         {
             FB.Init();

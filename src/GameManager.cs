@@ -56,12 +56,4 @@ public class GameManager : Singleton<GameManager>
         T component = GetComponent<T>();
         return component != null ? component : gameObject.AddComponent<T>();
     }
-
-    private void OnApplicationQuit()
-    {
-        if (GameStatus != null)
-        {
-            GameStatus.SaveGameStatus();
-        }
-    }
 }

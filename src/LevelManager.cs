@@ -327,7 +327,6 @@ public class LevelManager : Singleton<LevelManager>
         ServicesPoints.TriggerActivateServicePointEvent(ServicesPointType.SelectMission);
         ShowMessage(TextLoaderManager.GetText(TextIds.JobComplete.ToString()) + " " + GeneralFunctions.GetDistance(traveledDistance / 1000f) + " " + GeneralFunctions.GetDistanceUnit(), landingStars);
         landingStars = 0;
-        GameResume();
     }
 
     /// <summary>
@@ -410,7 +409,6 @@ public class LevelManager : Singleton<LevelManager>
     public void RepairPlane()
     {
         GameStatus.PlaneDamage = 0;
-        possibleDamage = false;
         if (flying)
         {
             planeEngine.DamagePlane(0);

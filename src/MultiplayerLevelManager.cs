@@ -170,17 +170,6 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
         input.ButtonHeld(button.name, false);
     }
 
-    // Another player came or left: the radar shows the players again.
-    private void OnPhotonPlayerConnected(PhotonPlayer player)
-    {
-        inGameInterface.RefreshRadarPlayers();
-    }
-
-    private void OnPhotonPlayerDisconnected(PhotonPlayer player)
-    {
-        inGameInterface.RefreshRadarPlayers();
-    }
-
     private void LevelComplete()
     {
         if (started && !ended)

@@ -47,7 +47,7 @@ public class WeatherManager : MonoBehaviour
     /// The plane's distance to the storm as a fraction of stormRadius: 0 at its centre, 1 at its
     /// edge or beyond, and 1 when there is no storm.
     /// </summary>
-    public float GetStormDistance()
+    private float GetStormDistance()
     {
         if (storm == null || LevelManager.Instance.planeEngine == null)
         {

@@ -172,10 +172,11 @@ public class RaceTests : GameTest
         Host.Steps(3f);
         Assert.True(remote.transform.position == new Vector3(0, 0, 60) && remote.transform.rotation == Quaternion.Euler(0, 90, 0));
         Assert.Equal((3000f, false), (look.GetRPM(), look.GetLandingGearStatus()));
-        // Bob's arrival refreshed the radar a second later, in his colour.
-        Assert.Equal(F<Sprite[]>("supportedColors")[1], Get<List<Image>>(F<MultiplayerRadarManager>("radarManager"), "marks")[0].sprite);
         Transform mine = Level.planeEngine.transform;
         Assert.Equal(new object[] { mine.position, mine.rotation, 1000f, true }, PhotonServer.LastState(mine.GetComponentInChildren<PhotonView>()));
+        // A second after the GO the radar shows Bob in his colour.
+        Host.Steps(3f);
+        Assert.Equal(F<Sprite[]>("supportedColors")[1], Get<List<Image>>(F<MultiplayerRadarManager>("radarManager"), "marks")[0].sprite);
     }
 
     [Fact]
