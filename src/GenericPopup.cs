@@ -10,8 +10,6 @@ public class GenericPopup : MonoBehaviour
     public GenericInterfaceController parent;
 
     private bool buttonsAreEnabled = true;
-    private bool enableInterface = true;
-    private UnityAction actionWhenClosed;
 
     public GameStatusTracker GameStatus
     {
@@ -40,14 +38,8 @@ public class GenericPopup : MonoBehaviour
     {
     }
 
-    /// <summary>
-    /// Closes the popup. With _enableInterface the parent screen hears PopupWasClosed and takes
-    /// clicks again once no other popup is open over it; the action runs last.
-    /// </summary>
     public virtual void ClosePopup(bool _enableInterface = true, UnityAction actionWhenPopupCLoses = null)
     {
-        enableInterface = _enableInterface;
-        actionWhenClosed = actionWhenPopupCLoses;
         DestroyPopup();
     }
 
@@ -64,17 +56,16 @@ public class GenericPopup : MonoBehaviour
         buttonsAreEnabled = true;
     }
 
+    /// <summary>
+    /// Closes the popup; the parent screen hears PopupWasClosed once no other popup is open over it.
+    /// </summary>
     public virtual void DestroyPopup()
     {
         AssetsLoader.RemovePopup(this);
         Destroy(gameObject);
-        if (enableInterface && !AssetsLoader.HasPopupOver(parent))
+        if (!AssetsLoader.HasPopupOver(parent))
         {
             AssetsLoaderManager.TriggerPopupWasClosedEvent(name);
-        }
-        if (actionWhenClosed != null)
-        {
-            actionWhenClosed();
         }
     }
 

@@ -10,58 +10,27 @@ public class TweenMover : MonoBehaviour
     private Vector3 from;
     private Vector3 to;
     private float time;
-    private float delay;
     private float elapsed;
-    private bool started;
     private iTween.EaseType easeType;
-    private bool isLocal;
-    private string onComplete;
-    private GameObject onCompleteTarget;
-    private string onCompleteParams;
 
-    public void Move(Vector3 target, float time, iTween.EaseType easeType, bool isLocal, string onComplete, GameObject onCompleteTarget, float delay, string onCompleteParams)
+    public void Move(Vector3 target, float time, iTween.EaseType easeType)
     {
+        from = transform.position;
         to = target;
         this.time = time;
         this.easeType = easeType;
-        this.isLocal = isLocal;
-        this.onComplete = onComplete;
-        this.onCompleteTarget = onCompleteTarget;
-        this.delay = delay;
-        this.onCompleteParams = onCompleteParams;
         elapsed = 0;
-        started = false;
         enabled = true;
     }
 
     void Update()
     {
         elapsed += Time.deltaTime;
-        if (elapsed < delay)
-            return;
-        // The start is taken when the delay is over, so a delayed tween starts from where the object is then.
-        if (!started)
-        {
-            from = isLocal ? transform.localPosition : transform.position;
-            started = true;
-        }
-        float t = time > 0 ? Mathf.Clamp01((elapsed - delay) / time) : 1f;
-        Vector3 position = Vector3.LerpUnclamped(from, to, Ease(t));
-        if (isLocal)
-            transform.localPosition = position;
-        else
-            transform.position = position;
-
+        float t = time > 0 ? Mathf.Clamp01(elapsed / time) : 1f;
+        transform.position = Vector3.LerpUnclamped(from, to, Ease(t));
         if (t >= 1f)
         {
             enabled = false;
-            if (!string.IsNullOrEmpty(onComplete))
-            {
-                if (string.IsNullOrEmpty(onCompleteParams))
-                    onCompleteTarget.SendMessage(onComplete);
-                else
-                    onCompleteTarget.SendMessage(onComplete, onCompleteParams);
-            }
         }
     }
 
