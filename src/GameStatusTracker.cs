@@ -237,12 +237,8 @@ public class GameStatusTracker
         return myPlanes.Count;
     }
 
-    /// <summary>
-    /// Adds the plane with its look; buying an owned plane again replaces its look.
-    /// </summary>
     public void BuyPlane(MyPlane plane)
     {
-        myPlanes.RemoveAll(p => p.name == plane.name);
         myPlanes.Add(plane);
     }
 
