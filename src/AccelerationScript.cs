@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Throttle lever. Dragging it up or down moves it along its travel and sets the throttle the level
-/// reads, from 0 at the bottom to 1 at the top; drags are ignored while input is disabled.
+/// Throttle lever: a drag sets the throttle from 0 (bottom) to 1 (top) while input is enabled.
 /// </summary>
 public class AccelerationScript : MonoBehaviour, IDragHandler
 {

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Design events ("Shop:Failed", "VideoWatched:DailyReward" ...) for the game's statistics, written to
-/// the log.
+/// Design events ("Shop:Failed" ...) for the game's statistics, written to the log.
 /// </summary>
 public class Analytics
 {

@@ -5,8 +5,7 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Opens screens from Resources/Interfaces and popups from Resources/Popups. A popup opens over its
-/// parent screen (the current screen when none is given); a screen replaces the current one.
+/// Opens screens (Resources/Interfaces) and popups (Resources/Popups) over their parent screen.
 /// </summary>
 public class AssetsLoaderManager : MonoBehaviour
 {

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// One wheel of the plane: its collider, whether it drives or steers (inverse steers the other
-/// way) and where it sits.
+/// One wheel of the plane; inverse steers the other way.
 /// </summary>
 [System.Serializable]
 public class AxleInfo

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Reads the camera gestures of the frame: one finger dragging turns the camera (up-down movement
-/// pitches, sideways movement turns around), two fingers pinching zoom.
+/// Camera gestures of the frame: one finger turns the camera, two fingers pinch to zoom.
 /// </summary>
 public class CameraInput
 {

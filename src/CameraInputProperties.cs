@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Camera input of one frame: rotateCamera.x turns the camera up and down, rotateCamera.y around;
-/// zoomCamera is positive when the fingers close in.
+/// Camera input of one frame: rotateCamera.x pitches, .y turns; zoomCamera &gt; 0 when fingers close in.
 /// </summary>
 public class CameraInputProperties
 {

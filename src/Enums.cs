@@ -1,6 +1,5 @@
 /// <summary>
-/// The game's enums. Enums walked by index (SuportedLanguages, GeneralControlType, Metrics, InputOptions,
-/// QualityLevel, PlaneName, ShopProductNames) keep the order their callers rely on.
+/// The game's enums; those walked by index keep the order their callers rely on.
 /// </summary>
 public enum SuportedLanguages { EN, FR, ES, DE, IT, PT }
 

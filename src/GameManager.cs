@@ -1,13 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Lives for the whole game: loads the settings and the saved game, reads the texts, and holds the
-/// managers every screen reaches through it.
+/// Lives for the whole game and holds the managers every screen reaches through it.
 /// </summary>
 public class GameManager : Singleton<GameManager>
 {
     /// <summary>
-    /// True while a multiplayer race runs; the single-player and multiplayer level managers set it.
+    /// True while a multiplayer scene runs.
     /// </summary>
     public static bool multiplayer;
     /// <summary>

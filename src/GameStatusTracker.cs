@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The player's game: balances, XP, owned planes, airports, mission, flags and counters. Saved as
-/// JSON under the PlayerPrefs key "GameStatus"; a first start (no save) begins a new game.
+/// The player's game, saved as JSON under the PlayerPrefs key "GameStatus".
 /// </summary>
 [Serializable]
 public class GameStatusTracker
@@ -200,8 +199,7 @@ public class GameStatusTracker
     }
 
     /// <summary>
-    /// Pays the active mission (prize and the XPManager's mission and bonus XP), ends it, counts it
-    /// and makes its destination the current airport.
+    /// Pays and ends the active mission; its destination becomes the current airport.
     /// </summary>
     public void CompleteMission()
     {

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The game clock: the hour of day (0-24) advances gameSecondsPerSecond times faster than real time,
-/// so the default 60 makes a game hour last a real minute.
+/// The game clock: the hour of day (0-24), running gameSecondsPerSecond times faster than real time.
 /// </summary>
 public class GameTimeManager : MonoBehaviour
 {

@@ -2,8 +2,7 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// Helpers: units for the Metric setting, rich-text colour, names, layers and the loading indicator.
-/// Speeds come in km/h, altitudes and distances in metres, weights in tonnes.
+/// Helpers: units for the Metric setting (from km/h, metres, tonnes), rich text, names, layers.
 /// </summary>
 public static class GeneralFunctions
 {

@@ -1,10 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of the plane's cameras. The prefab root carries this script; myCamera sits under
-/// rotateAroundTransform (orbit) and zoomTransform (zoom) where a camera uses them. Interior
-/// cameras are parented to the plane and so follow it by themselves; the exterior one follows in
-/// its own Follow.
+/// Base of the plane's cameras; myCamera sits under rotateAroundTransform and zoomTransform.
 /// </summary>
 public class GenericCameraScript : MonoBehaviour
 {
@@ -86,7 +83,7 @@ public class GenericCameraScript : MonoBehaviour
 		myCamera.transform.rotation = Quaternion.LookRotation(myCamera.transform.forward, Vector3.up);
 	}
 
-	// The hooks below are what the subclasses add to; each camera does its own work in its override.
+	// Each camera overrides the ones it uses.
 	public virtual void Follow()
 	{
 	}

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of every screen. A click reaches PerformClickActions only for a button of this screen,
-/// while its buttons are enabled and no popup is open over it.
+/// Base of every screen: it takes clicks on its own buttons while enabled and no popup is open.
 /// </summary>
 public class GenericInterfaceController : MonoBehaviour
 {

@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Base of every popup. The loader opens it over its parent screen; only the top open popup takes
-/// clicks, and only while it is enabled.
+/// Base of every popup: only the top open popup takes clicks, while enabled.
 /// </summary>
 public class GenericPopup : MonoBehaviour
 {

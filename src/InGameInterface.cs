@@ -3,8 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Single-player flight screen. It relays the level's messages, opens the mission choice and
-/// blinks the seat-belt prompt.
+/// Single-player flight screen: the mission choice and the blinking seat-belt prompt.
 /// </summary>
 public class InGameInterface : GenericInterfaceController
 {

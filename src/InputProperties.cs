@@ -1,9 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The pilot's input for one physics step. Rotations go from -1 to 1 (rotationX above 0 raises the
-/// nose, rotationZ above 0 banks right), accelerationPercent from 0 to 1. The level fills it from
-/// the flight screen's controls.
+/// The pilot's input for one physics step; rotations -1 to 1 (rotationX &gt; 0 raises the nose).
 /// </summary>
 public class InputProperties
 {
@@ -90,9 +88,7 @@ public class InputProperties
     }
 
     /// <summary>
-    /// Takes the throttle and, for the Tilt and Arrows options, pitch and roll. Tilt measures the
-    /// pitch from the calibrated z value (the device tipped back raises the nose) and the roll from
-    /// y, the long side of a landscape device, both scaled by the sensitivity.
+    /// The throttle, and pitch and roll for Tilt (z from the calibrated origin, y) or Arrows.
     /// </summary>
     public void ReadControls(float throttle, InputOptions option, float tiltOrigin, float tiltSensitivity)
     {

@@ -2,11 +2,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Runs the single-player level. The scene holds the plane (planeEngine), the world root, the
-/// garage and the camera prefabs; the flight starts when the garage is left (DisableGarage), or at
-/// once in a scene without a garage. In flight it feeds the plane the pilot's input every physics
-/// step, drives the cameras and the instrument display, and answers the missions, the service pads
-/// and the popups.
+/// Runs the single-player level: the flight from the garage or the scene's start, and what missions ask of it.
 /// </summary>
 public class LevelManager : Singleton<LevelManager>
 {
@@ -25,8 +21,7 @@ public class LevelManager : Singleton<LevelManager>
     [SerializeField] private Transform audioListener;
     [SerializeField] private DisplayManager displayManager;
     /// <summary>
-    /// Parent of everything placed in the world (airports, pads, weather); it is moved when the
-    /// plane is brought back to the origin. Its local space is the current airport's map tile.
+    /// Parent of everything placed in the world; moved when the plane goes back to the origin.
     /// </summary>
     [SerializeField] private Transform world;
     /// <summary>
@@ -130,8 +125,7 @@ public class LevelManager : Singleton<LevelManager>
     }
 
     /// <summary>
-    /// Puts the selected plane's model on the scene's plane at the current airport's start, makes
-    /// the cameras, the clock and the weather, and shows the display.
+    /// Puts the selected plane's model on the plane at the current airport's start and starts the flight.
     /// </summary>
     private void StartFlight()
     {
@@ -310,8 +304,7 @@ public class LevelManager : Singleton<LevelManager>
     }
 
     /// <summary>
-    /// A completed job at the destination pad: the landing's stars scale the bonus XP, then the
-    /// mission is paid and ended and the pads of the airport switch back to choosing a job.
+    /// A job done at the destination pad: the landing's stars scale the bonus XP.
     /// </summary>
     private void CompleteLevel()
     {
@@ -350,8 +343,7 @@ public class LevelManager : Singleton<LevelManager>
     }
 
     /// <summary>
-    /// The rating of a landing (3 to 5 stars) is shown, and the last one decides the bonus XP paid
-    /// with the job.
+    /// The last landing's stars (3 to 5) scale the bonus XP of the job.
     /// </summary>
     public void AddLandingBonus(int stars)
     {
@@ -453,8 +445,7 @@ public class LevelManager : Singleton<LevelManager>
     }
 
     /// <summary>
-    /// Brings the plane back to the origin on the ground plane and moves the world and the cameras
-    /// by the same amount, so that long flights stay near the origin.
+    /// Brings the plane back to the origin, moving the world and the cameras with it.
     /// </summary>
     public void ResetPlayerPosition()
     {

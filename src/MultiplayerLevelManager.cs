@@ -3,11 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Runs the multiplayer race (the MultiplayerGame scene): puts the player's networked plane model
-/// on the scene's plane at the start place of his colour, counts down to the start time the master
-/// sends through Sync, drives the plane and the in-game screen like LevelManager does in single
-/// player, and ends the race on LevelManager's complete and fail events. Other players' planes
-/// (TransformSync) move under this object.
+/// Runs the race: the local plane at its colour's start, the countdown from Sync, the end on LevelManager's events.
 /// </summary>
 public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
 {
@@ -224,8 +220,7 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
     }
 
     /// <summary>
-    /// The race's XP, as a mission's: a tenth of the kilometres from the start to the finish, and as
-    /// much again scaled by the last landing's stars out of 5.
+    /// A mission's XP for the race's distance, and as much again scaled by the last landing's stars.
     /// </summary>
     public int GetXP()
     {

@@ -4,8 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Race radar on the in-game screen: the destination and the other players, drawn around the
-/// plane with its heading up, each player in the colour of his name's "_&lt;colour&gt;" suffix.
+/// Race radar: the destination and the other players around the plane, heading up.
 /// </summary>
 public class MultiplayerRadarManager : MonoBehaviour
 {
@@ -60,8 +59,7 @@ public class MultiplayerRadarManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds the players' marks a second later, once the planes of players who just came have
-    /// arrived under the level manager.
+    /// Rebuilds the players' marks a second later, once their planes have arrived.
     /// </summary>
     public IEnumerator UpdatePlayers()
     {

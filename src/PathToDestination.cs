@@ -2,8 +2,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The route of the active mission: from the airport the plane is at to the destination, whose
-/// position is given in the start airport's tile (the level's world space).
+/// The active mission's route: the destination's position in the start airport's tile.
 /// </summary>
 public class PathToDestination
 {

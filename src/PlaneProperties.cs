@@ -1,9 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Per-plane flight tuning read by PlaneEngine. Speeds are in the km/h units PlaneEngine reports;
-/// the RPM change speeds are in seconds for the whole RPM range (larger is slower). The defaults
-/// suit a Rigidbody of mass 100 with angular drag 3 and its centre of mass at the wheels' height.
+/// Per-plane flight tuning read by PlaneEngine (speeds in km/h).
 /// </summary>
 [CreateAssetMenu(fileName = "Plane", menuName = "Properties/Plane", order = 2)]
 public class PlaneProperties : ScriptableObject

@@ -3,9 +3,7 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The look of a plane model: paint and texts, lights, landing gear, propellers, engine fires, jet
-/// trails, interior and the multiplayer name tag. The same prefab serves the garage, the flight,
-/// the autolanding copy and the other players' planes.
+/// The look of a plane model: paint, texts, lights, gear, propellers, fires, trails, interior, name tag.
 /// </summary>
 public class PlaneVisuals : MonoBehaviour
 {
@@ -58,8 +56,7 @@ public class PlaneVisuals : MonoBehaviour
     }
 
     /// <summary>
-    /// Paints the body materials in order with the saved colours and writes the four texts: the
-    /// body and tail texts on both sides.
+    /// Paints the body materials in order and writes the texts (body and tail ones on both sides).
     /// </summary>
     public void UpdateVisualUpgrades(UpgradeVisual upgradeVisual)
     {

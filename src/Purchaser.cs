@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine.Purchasing;
 
 /// <summary>
-/// The shop catalogue and the purchases through the store. Only what the store reports as paid
-/// counts; anything else is a failure and grants nothing.
+/// The shop catalogue and the purchases; only what the store reports as paid counts.
 /// </summary>
 public class Purchaser
 {

@@ -3,8 +3,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// A named countdown in real time. A running one is saved (PlayerPrefs key = its name, the end time
-/// as DateTime ticks), so it goes on across restarts; TimeManagerWrapper checks it each frame.
+/// A named real-time countdown, saved (key = name, end as DateTime ticks) so it outlives restarts.
 /// </summary>
 public class TimeManager
 {

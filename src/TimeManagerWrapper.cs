@@ -11,8 +11,7 @@ public class TimeManagerWrapper : MonoBehaviour
     private readonly List<TimeManager> timeManagers = new List<TimeManager>();
 
     /// <summary>
-    /// A timer called saveName; writeNew starts it now, otherwise the saved one can be resumed. It
-    /// replaces an earlier timer of the same name.
+    /// A timer called saveName, started now with writeNew; it replaces an earlier one of that name.
     /// </summary>
     public TimeManager CreateNewTimeManager(string saveName, TimeSpan duration, UnityAction<string> onTimeExpired, bool writeNew = true)
     {

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Relays the pointer events of MyButton to whoever listens: screens and popups take the clicks,
-/// the level takes the presses and releases of its control buttons.
+/// Relays MyButton's pointer events to the screens, popups and the level.
 /// </summary>
 public static class UserInputManager
 {

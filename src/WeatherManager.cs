@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Weather of the level: keeps the sun's light and sky on the game hour and darkens them near a
-/// storm; puts a storm or a fog bank where it is asked for (the mission's destination).
+/// The level's weather: sun and sky on the game hour, darker near a storm; places storm and fog.
 /// </summary>
 public class WeatherManager : MonoBehaviour
 {
@@ -44,8 +43,7 @@ public class WeatherManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The plane's distance to the storm as a fraction of stormRadius: 0 at its centre, 1 at its
-    /// edge or beyond, and 1 when there is no storm.
+    /// The plane's distance to the storm in stormRadius units, 0 to 1 (1 without a storm).
     /// </summary>
     private float GetStormDistance()
     {
