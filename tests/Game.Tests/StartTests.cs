@@ -10,6 +10,7 @@ public abstract class GameTest
     protected GameTest()
     {
         Host.Reset();
+        GameManager.multiplayer = false;
     }
 }
 
