@@ -16,14 +16,12 @@ public static class GeneralFunctions
         get { return Singleton<GameManager>.Instance.SettingsManager.Metric; }
     }
 
+    /// <summary>
+    /// km/h converts as km do.
+    /// </summary>
     public static int GetSpeed(float kmh)
     {
-        switch (Metric)
-        {
-            case Metrics.Metric: return (int)kmh;
-            case Metrics.Imperial: return (int)(kmh * KmToMile);
-            default: return (int)(kmh * KmToNauticalMile);
-        }
+        return kmh.GetDistance();
     }
 
     public static string GetSpeedUnit()

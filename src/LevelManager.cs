@@ -4,21 +4,15 @@ using UnityEngine;
 /// <summary>
 /// Runs the single-player level: the flight from the garage or the scene's start, and what missions ask of it.
 /// </summary>
-public class LevelManager : Singleton<LevelManager>
+public class LevelManager : PlaneLevelManager<LevelManager>
 {
-    public PlaneEngine planeEngine;
     public InGameInterface inGameInterface;
     public GameTimeManager gameTimeManager;
     public WeatherManager weatherManager;
-    public CameraInput cameraInput = new CameraInput();
     public ControlTower controlTower = new ControlTower();
     public RadarManager radarManager = new RadarManager();
-    public bool tiltCalibrated;
     public bool possibleDamage;
 
-    [SerializeField] private PlaneCamera[] planeCameras = new PlaneCamera[0];
-    [SerializeField] private int defaultCamera;
-    [SerializeField] private Transform audioListener;
     [SerializeField] private DisplayManager displayManager;
     /// <summary>
     /// Parent of everything placed in the world; moved when the plane goes back to the origin.
@@ -61,29 +55,16 @@ public class LevelManager : Singleton<LevelManager>
     /// </summary>
     private const float crashReloadDelay = 3f;
 
-    private CameraManager cameraManager;
-    private InputProperties input = new InputProperties();
     private AirportProperties airportProperties;
-    private bool flying;
-    private bool paused;
     private bool crashed;
-    private float tiltOrigin;
     private float traveledDistance;
     private Vector3 lastPosition;
-    private int landingStars;
 
-    private GameStatusTracker GameStatus
+    protected override void Awake()
     {
-        get { return Singleton<GameManager>.Instance.GameStatus; }
-    }
-
-    private void Awake()
-    {
+        base.Awake();
         onLevelComplete += CompleteLevel;
         onLevelFail += FailLevel;
-        UserInputManager.onButtonClick += ButtonClicked;
-        UserInputManager.onButtonDown += ButtonDown;
-        UserInputManager.onButtonUp += ButtonUp;
         AssetsLoaderManager.onPopupWasClosed += PopupWasClosed;
     }
 
@@ -105,13 +86,11 @@ public class LevelManager : Singleton<LevelManager>
         }
     }
 
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         onLevelComplete -= CompleteLevel;
         onLevelFail -= FailLevel;
-        UserInputManager.onButtonClick -= ButtonClicked;
-        UserInputManager.onButtonDown -= ButtonDown;
-        UserInputManager.onButtonUp -= ButtonUp;
         AssetsLoaderManager.onPopupWasClosed -= PopupWasClosed;
     }
 
@@ -133,24 +112,12 @@ public class LevelManager : Singleton<LevelManager>
         {
             return;
         }
-        flying = true;
-
-        PlaneName plane = GameStatus.SelectedPlane;
-        PlaneVisuals planeVisuals = Instantiate(Resources.Load<GameObject>("Airplanes/Graphics/" + plane + "-Graphics"), planeEngine.transform).GetComponent<PlaneVisuals>();
-        Destroy(planeVisuals.GetComponent<PhotonView>());
-        Destroy(planeVisuals.GetComponent<TransformSync>());
-        planeVisuals.transform.localPosition = Vector3.zero;
-        planeVisuals.transform.localRotation = Quaternion.identity;
-        planeVisuals.HideMultiplayername();
-
         Transform start = GetStartPosition();
         if (start != null)
         {
             planeEngine.transform.position = start.position;
             planeEngine.transform.rotation = start.rotation;
         }
-        float topSpeed = PlanesCharacteristics.planesCharacteristics.First(p => p.planeName == plane).topSpeed;
-        planeEngine.InitalizePlane(planeVisuals, GameStatus.GetMyPlaneVisualUpgrade(plane), 0, input.landingGear, topSpeed, GameStatus.PlaneDamage);
         lastPosition = planeEngine.transform.position;
 
         gameTimeManager = GetComponent<GameTimeManager>();
@@ -170,9 +137,10 @@ public class LevelManager : Singleton<LevelManager>
         {
             displayManager.Initialize();
         }
-        cameraManager = gameObject.AddComponent<CameraManager>();
-        cameraManager.InitializeCameraManager(planeEngine.transform, planeCameras, defaultCamera, Singleton<GameManager>.Instance.SettingsManager.QualityLevel, audioListener, planeEngine.GetCameraProperties());
-        cameraManager.GetActiveCameraScript().ActivateDisplay();
+        PlaneVisuals planeVisuals = Instantiate(Resources.Load<GameObject>("Airplanes/Graphics/" + GameStatus.SelectedPlane + "-Graphics"), planeEngine.transform).GetComponent<PlaneVisuals>();
+        Destroy(planeVisuals.GetComponent<PhotonView>());
+        Destroy(planeVisuals.GetComponent<TransformSync>());
+        StartPlane(planeVisuals, GameStatus.PlaneDamage);
 
         // The first flight with tilt input asks the flight screen for the neutral position of the device.
         if (!tiltCalibrated && inGameInterface != null && Singleton<GameManager>.Instance.SettingsManager.SelectedInput == InputOptions.Tilt)
@@ -182,18 +150,13 @@ public class LevelManager : Singleton<LevelManager>
         }
     }
 
-    /// <summary>
-    /// Every physics step the plane gets the throttle, the selected controls and the switches.
-    /// </summary>
-    private void FixedUpdate()
+    protected override void FixedUpdate()
     {
+        base.FixedUpdate();
         if (!flying || paused)
         {
             return;
         }
-        input.ReadControls(Singleton<AccelerationScript>.Instance.Throttle, Singleton<GameManager>.Instance.SettingsManager.SelectedInput, tiltOrigin, Singleton<GameManager>.Instance.SettingsManager.TiltSensitivity);
-        planeEngine.Move(input);
-
         Vector3 position = planeEngine.transform.position;
         traveledDistance += Vector3.Distance(new Vector3(position.x, 0, position.z), new Vector3(lastPosition.x, 0, lastPosition.z));
         lastPosition = position;
@@ -219,41 +182,15 @@ public class LevelManager : Singleton<LevelManager>
         {
             displayManager.UpdateDisplay(planeEngine.GetForwardSpeed(), planeEngine.GetAltitide(), planeEngine.GetRotationX(), planeEngine.GetRotationY(), planeEngine.GetRotationZ());
         }
-
-        CameraInputProperties cameraInputProperties = cameraInput.GetCameraInput();
-        cameraManager.RotateCamera(cameraInputProperties.rotateCamera);
-        cameraManager.ZoomCamera(cameraInputProperties.zoomCamera);
     }
 
-    private void LateUpdate()
+    protected override void ButtonClicked(GameObject button, int pointerId, int clickCount)
     {
-        if (flying)
-        {
-            cameraManager.UpdateCamera();
-        }
-    }
-
-    private void ButtonClicked(GameObject button, int pointerId, int clickCount)
-    {
-        if (!flying)
-        {
-            return;
-        }
-        if (button.name == "CameraButton")
+        base.ButtonClicked(button, pointerId, clickCount);
+        if (flying && button.name == "CameraButton")
         {
             cameraManager.NextCamera();
         }
-        input.ButtonClicked(button.name);
-    }
-
-    private void ButtonDown(GameObject button, int pointerId)
-    {
-        input.ButtonHeld(button.name, true);
-    }
-
-    private void ButtonUp(GameObject button, int pointerId)
-    {
-        input.ButtonHeld(button.name, false);
     }
 
     private void PopupWasClosed(string name)
@@ -262,37 +199,6 @@ public class LevelManager : Singleton<LevelManager>
         {
             GameResume();
         }
-    }
-
-    public void GamePause()
-    {
-        if (flying && !paused)
-        {
-            paused = true;
-            planeEngine.PausePlane();
-        }
-    }
-
-    public void GameResume()
-    {
-        if (flying && paused)
-        {
-            paused = false;
-            planeEngine.ResumePlane();
-        }
-    }
-
-    public void TurnOffTheEngine()
-    {
-        input.engineOn = false;
-    }
-
-    /// <summary>
-    /// The tilt of the device on z that counts as level.
-    /// </summary>
-    public void UpdateOrigin(float z)
-    {
-        tiltOrigin = z;
     }
 
     public void ShowDisplayInfo(bool show)
@@ -342,15 +248,6 @@ public class LevelManager : Singleton<LevelManager>
         Singleton<GameManager>.Instance.AssetsLoader.Load(SceneNames.Game.ToString(), GUIInterfaceNames.InGameInterface.ToString(), InterfaceLoadingType.UseLoadingScreen, false);
     }
 
-    /// <summary>
-    /// The last landing's stars (3 to 5) scale the bonus XP of the job.
-    /// </summary>
-    public void AddLandingBonus(int stars)
-    {
-        landingStars = stars;
-        ShowMessage("Landing bonus", stars);
-    }
-
     public void PutYourSeatBelt()
     {
         ShowMessage("Please fasten your seat belt.", 0);
@@ -393,11 +290,6 @@ public class LevelManager : Singleton<LevelManager>
         }
     }
 
-    private void ShowMessage(string text, int stars)
-    {
-        InGameInterface.TriggerShowTextEvent(text, 50, SoundNames.Announcement, stars);
-    }
-
     public void RepairPlane()
     {
         GameStatus.PlaneDamage = 0;
@@ -423,14 +315,6 @@ public class LevelManager : Singleton<LevelManager>
             airportProperties = Resources.Load<AirportProperties>("AirportsProperties");
         }
         return airportProperties;
-    }
-
-    /// <summary>
-    /// The plane's position, or zero while no plane flies.
-    /// </summary>
-    public Vector3 GetPlaneLocalPosition()
-    {
-        return flying ? planeEngine.transform.position : Vector3.zero;
     }
 
     /// <summary>

@@ -1,18 +1,15 @@
 using System.Collections;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
 /// Runs the race: the local plane at its colour's start, the countdown from Sync, the end on LevelManager's events.
 /// </summary>
-public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
+public class MultiplayerLevelManager : PlaneLevelManager<MultiplayerLevelManager>
 {
-    public PlaneEngine planeEngine;
     /// <summary>
     /// The finish of the race.
     /// </summary>
     public Transform destination;
-    public bool tiltCalibrated;
 
     /// <summary>
     /// One start place per player colour.
@@ -22,9 +19,6 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
     /// The scene's view carrying Sync, through which the master starts the race.
     /// </summary>
     [SerializeField] private PhotonView syncView;
-    [SerializeField] private PlaneCamera[] planeCameras = new PlaneCamera[0];
-    [SerializeField] private int defaultCamera;
-    [SerializeField] private Transform audioListener;
 
     /// <summary>
     /// Seconds between the master's start message and the start.
@@ -32,24 +26,15 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
     private const double countdown = 5;
 
     private MultiplayerInGameInterface inGameInterface;
-    private CameraManager cameraManager;
-    private CameraInput cameraInput = new CameraInput();
-    private InputProperties input = new InputProperties();
-    private bool started;
-    private bool paused;
     private bool ended;
-    private float tiltOrigin;
     private float raceDistance;
-    private int landingStars;
 
-    private void Awake()
+    protected override void Awake()
     {
+        base.Awake();
         GameManager.multiplayer = true;
         LevelManager.onLevelComplete += LevelComplete;
         LevelManager.onLevelFail += LevelFail;
-        UserInputManager.onButtonClick += ButtonClicked;
-        UserInputManager.onButtonDown += ButtonDown;
-        UserInputManager.onButtonUp += ButtonUp;
     }
 
     /// <summary>
@@ -67,19 +52,7 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
         planeEngine.transform.rotation = start.rotation;
         raceDistance = Vector3.Distance(start.position, destination.position);
 
-        PlaneName plane = Singleton<GameManager>.Instance.GameStatus.SelectedPlane;
-        PlaneVisuals planeVisuals = PhotonNetwork.Instantiate("Airplanes/Graphics/" + plane + "-Graphics", start.position, start.rotation, 0).GetComponent<PlaneVisuals>();
-        planeVisuals.transform.SetParent(planeEngine.transform);
-        planeVisuals.transform.localPosition = Vector3.zero;
-        planeVisuals.transform.localRotation = Quaternion.identity;
-        planeVisuals.HideMultiplayername();
-        float topSpeed = PlanesCharacteristics.planesCharacteristics.First(p => p.planeName == plane).topSpeed;
-        planeEngine.InitalizePlane(planeVisuals, Singleton<GameManager>.Instance.GameStatus.GetMyPlaneVisualUpgrade(plane), 0, input.landingGear, topSpeed, 0);
-        started = true;
-
-        cameraManager = gameObject.AddComponent<CameraManager>();
-        cameraManager.InitializeCameraManager(planeEngine.transform, planeCameras, defaultCamera, Singleton<GameManager>.Instance.SettingsManager.QualityLevel, audioListener, planeEngine.GetCameraProperties());
-        cameraManager.GetActiveCameraScript().ActivateDisplay();
+        StartPlane(PhotonNetwork.Instantiate("Airplanes/Graphics/" + GameStatus.SelectedPlane + "-Graphics", start.position, start.rotation, 0).GetComponent<PlaneVisuals>(), 0);
 
         // Nobody flies before the start.
         GamePause();
@@ -89,13 +62,11 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
         }
     }
 
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         LevelManager.onLevelComplete -= LevelComplete;
         LevelManager.onLevelFail -= LevelFail;
-        UserInputManager.onButtonClick -= ButtonClicked;
-        UserInputManager.onButtonDown -= ButtonDown;
-        UserInputManager.onButtonUp -= ButtonUp;
     }
 
     /// <summary>
@@ -117,58 +88,20 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
         inGameInterface.RefreshRadarPlayers();
     }
 
-    private void FixedUpdate()
-    {
-        if (!started || paused)
-        {
-            return;
-        }
-        input.ReadControls(Singleton<AccelerationScript>.Instance.Throttle, Singleton<GameManager>.Instance.SettingsManager.SelectedInput, tiltOrigin, Singleton<GameManager>.Instance.SettingsManager.TiltSensitivity);
-        planeEngine.Move(input);
-    }
-
     private void Update()
     {
-        if (!started)
+        if (!flying)
         {
             return;
         }
         inGameInterface.UpdateInterface(planeEngine.GetAccPercent(), planeEngine.GetHorizontalSpeed(), planeEngine.GetRealVerticalSpeed(), (int)(planeEngine.GetSeaLevelAltitude() * PlaneEngine.heightScale), planeEngine.GetAltitide(),
             planeEngine.OneWheelGrounded(), planeEngine.GetLandingGearStatus(), planeEngine.GetLightStatus(), planeEngine.GetSeatBeltStatus(), planeEngine.GetDrivingPhase(), false);
         inGameInterface.UpdateDisplay(planeEngine.GetForwardSpeed(), planeEngine.GetAltitide(), planeEngine.GetRotationX(), planeEngine.GetRotationY(), planeEngine.GetRotationZ());
-
-        CameraInputProperties cameraInputProperties = cameraInput.GetCameraInput();
-        cameraManager.RotateCamera(cameraInputProperties.rotateCamera);
-        cameraManager.ZoomCamera(cameraInputProperties.zoomCamera);
-    }
-
-    private void LateUpdate()
-    {
-        if (started)
-        {
-            cameraManager.UpdateCamera();
-        }
-    }
-
-    // The camera button is the in-game screen's own.
-    private void ButtonClicked(GameObject button, int pointerId, int clickCount)
-    {
-        input.ButtonClicked(button.name);
-    }
-
-    private void ButtonDown(GameObject button, int pointerId)
-    {
-        input.ButtonHeld(button.name, true);
-    }
-
-    private void ButtonUp(GameObject button, int pointerId)
-    {
-        input.ButtonHeld(button.name, false);
     }
 
     private void LevelComplete()
     {
-        if (started && !ended)
+        if (flying && !ended)
         {
             ended = true;
             inGameInterface.LevelComplete();
@@ -177,7 +110,7 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
 
     private void LevelFail(FailedCause cause)
     {
-        if (started && !ended)
+        if (flying && !ended)
         {
             ended = true;
             GamePause();
@@ -185,38 +118,15 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
         }
     }
 
-    public void GamePause()
+    /// <summary>
+    /// After the race's end nothing resumes the plane.
+    /// </summary>
+    public override void GameResume()
     {
-        if (started && !paused)
+        if (!ended)
         {
-            paused = true;
-            planeEngine.PausePlane();
+            base.GameResume();
         }
-    }
-
-    public void GameResume()
-    {
-        if (started && paused && !ended)
-        {
-            paused = false;
-            planeEngine.ResumePlane();
-        }
-    }
-
-    public void TurnOffTheEngine()
-    {
-        input.engineOn = false;
-    }
-
-    public void UpdateOrigin(float z)
-    {
-        tiltOrigin = z;
-    }
-
-    public void AddLandingBonus(int stars)
-    {
-        landingStars = stars;
-        InGameInterface.TriggerShowTextEvent("Landing bonus", 50, SoundNames.Announcement, stars);
     }
 
     /// <summary>
@@ -251,10 +161,5 @@ public class MultiplayerLevelManager : Singleton<MultiplayerLevelManager>
     public void ShowDisplayInfo(bool show)
     {
         inGameInterface.displayManager.ShowDislpay(show);
-    }
-
-    public Vector3 GetPlaneLocalPosition()
-    {
-        return started ? planeEngine.transform.position : Vector3.zero;
     }
 }

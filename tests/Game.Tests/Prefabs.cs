@@ -291,7 +291,7 @@ public static class Prefabs
 
     public static void Set(object component, string field, object value)
     {
-        component.GetType().GetField(field, Fields).SetValue(component, value);
+        component.GetType().GetField(field, Fields & ~BindingFlags.DeclaredOnly).SetValue(component, value);
     }
 
     static void Box(Transform parent, string tag, Vector3 position, Vector3 size)
@@ -333,7 +333,7 @@ public static class Prefabs
     {
         T Set<T>(object component, string field, T value)
         {
-            component.GetType().GetField(field, Fields).SetValue(component, value);
+            Prefabs.Set(component, field, value);
             return value;
         }
         Transform Spot(string name, float y, float z)
