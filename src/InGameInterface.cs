@@ -19,15 +19,6 @@ public class InGameInterface : GenericInterfaceController
             onShowText(txt, priority, name, stars);
     }
 
-    /// <summary>
-    /// The level reaches this screen through its inGameInterface, so the screen registers itself.
-    /// </summary>
-    public override void Awake()
-    {
-        base.Awake();
-        Singleton<LevelManager>.Instance.inGameInterface = this;
-    }
-
     public void SelectMission()
     {
         AssetsLoader.Load(PopupNames.SelectMissionPopup.ToString(), this);

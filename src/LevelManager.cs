@@ -70,10 +70,6 @@ public class LevelManager : PlaneLevelManager<LevelManager>
 
     private void Start()
     {
-        if (inGameInterface == null)
-        {
-            inGameInterface = FindObjectOfType<InGameInterface>();
-        }
         if (FindObjectOfType<GarageProperties>() == null)
         {
             StartFlight();
@@ -119,6 +115,7 @@ public class LevelManager : PlaneLevelManager<LevelManager>
             planeEngine.transform.rotation = start.rotation;
         }
         lastPosition = planeEngine.transform.position;
+        inGameInterface = FindObjectOfType<InGameInterface>();
 
         gameTimeManager = GetComponent<GameTimeManager>();
         if (gameTimeManager == null)
