@@ -2,8 +2,7 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// Helpers: units for the Metric setting, rich-text colour, names, layers and the loading indicator.
-/// Speeds come in km/h, altitudes and distances in metres, weights in tonnes.
+/// Helpers: units for the Metric setting (from km/h, metres, tonnes), rich text, names, layers.
 /// </summary>
 public static class GeneralFunctions
 {
@@ -17,14 +16,12 @@ public static class GeneralFunctions
         get { return Singleton<GameManager>.Instance.SettingsManager.Metric; }
     }
 
+    /// <summary>
+    /// km/h converts as km do.
+    /// </summary>
     public static int GetSpeed(float kmh)
     {
-        switch (Metric)
-        {
-            case Metrics.Metric: return (int)kmh;
-            case Metrics.Imperial: return (int)(kmh * KmToMile);
-            default: return (int)(kmh * KmToNauticalMile);
-        }
+        return kmh.GetDistance();
     }
 
     public static string GetSpeedUnit()

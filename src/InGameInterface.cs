@@ -3,8 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Single-player flight screen. It relays the level's messages, opens the mission choice and
-/// blinks the seat-belt prompt.
+/// Single-player flight screen: the mission choice and the blinking seat-belt prompt.
 /// </summary>
 public class InGameInterface : GenericInterfaceController
 {
@@ -18,15 +17,6 @@ public class InGameInterface : GenericInterfaceController
     {
         if (onShowText != null)
             onShowText(txt, priority, name, stars);
-    }
-
-    /// <summary>
-    /// The level reaches this screen through its inGameInterface, so the screen registers itself.
-    /// </summary>
-    public override void Awake()
-    {
-        base.Awake();
-        Singleton<LevelManager>.Instance.inGameInterface = this;
     }
 
     public void SelectMission()

@@ -2,31 +2,20 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Runs the single-player level. The scene holds the plane (planeEngine), the world root, the
-/// garage and the camera prefabs; the flight starts when the garage is left (DisableGarage), or at
-/// once in a scene without a garage. In flight it feeds the plane the pilot's input every physics
-/// step, drives the cameras and the instrument display, and answers the missions, the service pads
-/// and the popups.
+/// Runs the single-player level: the flight from the garage or the scene's start, and what missions ask of it.
 /// </summary>
-public class LevelManager : Singleton<LevelManager>
+public class LevelManager : PlaneLevelManager<LevelManager>
 {
-    public PlaneEngine planeEngine;
     public InGameInterface inGameInterface;
     public GameTimeManager gameTimeManager;
     public WeatherManager weatherManager;
-    public CameraInput cameraInput = new CameraInput();
     public ControlTower controlTower = new ControlTower();
     public RadarManager radarManager = new RadarManager();
-    public bool tiltCalibrated;
     public bool possibleDamage;
 
-    [SerializeField] private PlaneCamera[] planeCameras = new PlaneCamera[0];
-    [SerializeField] private int defaultCamera;
-    [SerializeField] private Transform audioListener;
     [SerializeField] private DisplayManager displayManager;
     /// <summary>
-    /// Parent of everything placed in the world (airports, pads, weather); it is moved when the
-    /// plane is brought back to the origin. Its local space is the current airport's map tile.
+    /// Parent of everything placed in the world; moved when the plane goes back to the origin.
     /// </summary>
     [SerializeField] private Transform world;
     /// <summary>
@@ -66,38 +55,21 @@ public class LevelManager : Singleton<LevelManager>
     /// </summary>
     private const float crashReloadDelay = 3f;
 
-    private CameraManager cameraManager;
-    private InputProperties input = new InputProperties();
     private AirportProperties airportProperties;
-    private bool flying;
-    private bool paused;
     private bool crashed;
-    private float tiltOrigin;
     private float traveledDistance;
     private Vector3 lastPosition;
-    private int landingStars;
 
-    private GameStatusTracker GameStatus
+    protected override void Awake()
     {
-        get { return Singleton<GameManager>.Instance.GameStatus; }
-    }
-
-    private void Awake()
-    {
+        base.Awake();
         onLevelComplete += CompleteLevel;
         onLevelFail += FailLevel;
-        UserInputManager.onButtonClick += ButtonClicked;
-        UserInputManager.onButtonDown += ButtonDown;
-        UserInputManager.onButtonUp += ButtonUp;
         AssetsLoaderManager.onPopupWasClosed += PopupWasClosed;
     }
 
     private void Start()
     {
-        if (inGameInterface == null)
-        {
-            inGameInterface = FindObjectOfType<InGameInterface>();
-        }
         if (FindObjectOfType<GarageProperties>() == null)
         {
             StartFlight();
@@ -110,13 +82,11 @@ public class LevelManager : Singleton<LevelManager>
         }
     }
 
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         onLevelComplete -= CompleteLevel;
         onLevelFail -= FailLevel;
-        UserInputManager.onButtonClick -= ButtonClicked;
-        UserInputManager.onButtonDown -= ButtonDown;
-        UserInputManager.onButtonUp -= ButtonUp;
         AssetsLoaderManager.onPopupWasClosed -= PopupWasClosed;
     }
 
@@ -130,8 +100,7 @@ public class LevelManager : Singleton<LevelManager>
     }
 
     /// <summary>
-    /// Puts the selected plane's model on the scene's plane at the current airport's start, makes
-    /// the cameras, the clock and the weather, and shows the display.
+    /// Puts the selected plane's model on the plane at the current airport's start and starts the flight.
     /// </summary>
     private void StartFlight()
     {
@@ -139,25 +108,14 @@ public class LevelManager : Singleton<LevelManager>
         {
             return;
         }
-        flying = true;
-
-        PlaneName plane = GameStatus.SelectedPlane;
-        PlaneVisuals planeVisuals = Instantiate(Resources.Load<GameObject>("Airplanes/Graphics/" + plane + "-Graphics"), planeEngine.transform).GetComponent<PlaneVisuals>();
-        Destroy(planeVisuals.GetComponent<PhotonView>());
-        Destroy(planeVisuals.GetComponent<TransformSync>());
-        planeVisuals.transform.localPosition = Vector3.zero;
-        planeVisuals.transform.localRotation = Quaternion.identity;
-        planeVisuals.HideMultiplayername();
-
         Transform start = GetStartPosition();
         if (start != null)
         {
             planeEngine.transform.position = start.position;
             planeEngine.transform.rotation = start.rotation;
         }
-        float topSpeed = PlanesCharacteristics.planesCharacteristics.First(p => p.planeName == plane).topSpeed;
-        planeEngine.InitalizePlane(planeVisuals, GameStatus.GetMyPlaneVisualUpgrade(plane), 0, input.landingGear, topSpeed, GameStatus.PlaneDamage);
         lastPosition = planeEngine.transform.position;
+        inGameInterface = FindObjectOfType<InGameInterface>();
 
         gameTimeManager = GetComponent<GameTimeManager>();
         if (gameTimeManager == null)
@@ -176,9 +134,10 @@ public class LevelManager : Singleton<LevelManager>
         {
             displayManager.Initialize();
         }
-        cameraManager = gameObject.AddComponent<CameraManager>();
-        cameraManager.InitializeCameraManager(planeEngine.transform, planeCameras, defaultCamera, Singleton<GameManager>.Instance.SettingsManager.QualityLevel, audioListener, planeEngine.GetCameraProperties());
-        cameraManager.GetActiveCameraScript().ActivateDisplay();
+        PlaneVisuals planeVisuals = Instantiate(Resources.Load<GameObject>("Airplanes/Graphics/" + GameStatus.SelectedPlane + "-Graphics"), planeEngine.transform).GetComponent<PlaneVisuals>();
+        Destroy(planeVisuals.GetComponent<PhotonView>());
+        Destroy(planeVisuals.GetComponent<TransformSync>());
+        StartPlane(planeVisuals, GameStatus.PlaneDamage);
 
         // The first flight with tilt input asks the flight screen for the neutral position of the device.
         if (!tiltCalibrated && inGameInterface != null && Singleton<GameManager>.Instance.SettingsManager.SelectedInput == InputOptions.Tilt)
@@ -188,18 +147,13 @@ public class LevelManager : Singleton<LevelManager>
         }
     }
 
-    /// <summary>
-    /// Every physics step the plane gets the throttle, the selected controls and the switches.
-    /// </summary>
-    private void FixedUpdate()
+    protected override void FixedUpdate()
     {
+        base.FixedUpdate();
         if (!flying || paused)
         {
             return;
         }
-        input.ReadControls(Singleton<AccelerationScript>.Instance.Throttle, Singleton<GameManager>.Instance.SettingsManager.SelectedInput, tiltOrigin, Singleton<GameManager>.Instance.SettingsManager.TiltSensitivity);
-        planeEngine.Move(input);
-
         Vector3 position = planeEngine.transform.position;
         traveledDistance += Vector3.Distance(new Vector3(position.x, 0, position.z), new Vector3(lastPosition.x, 0, lastPosition.z));
         lastPosition = position;
@@ -225,41 +179,15 @@ public class LevelManager : Singleton<LevelManager>
         {
             displayManager.UpdateDisplay(planeEngine.GetForwardSpeed(), planeEngine.GetAltitide(), planeEngine.GetRotationX(), planeEngine.GetRotationY(), planeEngine.GetRotationZ());
         }
-
-        CameraInputProperties cameraInputProperties = cameraInput.GetCameraInput();
-        cameraManager.RotateCamera(cameraInputProperties.rotateCamera);
-        cameraManager.ZoomCamera(cameraInputProperties.zoomCamera);
     }
 
-    private void LateUpdate()
+    protected override void ButtonClicked(GameObject button, int pointerId, int clickCount)
     {
-        if (flying)
-        {
-            cameraManager.UpdateCamera();
-        }
-    }
-
-    private void ButtonClicked(GameObject button, int pointerId, int clickCount)
-    {
-        if (!flying)
-        {
-            return;
-        }
-        if (button.name == "CameraButton")
+        base.ButtonClicked(button, pointerId, clickCount);
+        if (flying && button.name == "CameraButton")
         {
             cameraManager.NextCamera();
         }
-        input.ButtonClicked(button.name);
-    }
-
-    private void ButtonDown(GameObject button, int pointerId)
-    {
-        input.ButtonHeld(button.name, true);
-    }
-
-    private void ButtonUp(GameObject button, int pointerId)
-    {
-        input.ButtonHeld(button.name, false);
     }
 
     private void PopupWasClosed(string name)
@@ -268,37 +196,6 @@ public class LevelManager : Singleton<LevelManager>
         {
             GameResume();
         }
-    }
-
-    public void GamePause()
-    {
-        if (flying && !paused)
-        {
-            paused = true;
-            planeEngine.PausePlane();
-        }
-    }
-
-    public void GameResume()
-    {
-        if (flying && paused)
-        {
-            paused = false;
-            planeEngine.ResumePlane();
-        }
-    }
-
-    public void TurnOffTheEngine()
-    {
-        input.engineOn = false;
-    }
-
-    /// <summary>
-    /// The tilt of the device on z that counts as level.
-    /// </summary>
-    public void UpdateOrigin(float z)
-    {
-        tiltOrigin = z;
     }
 
     public void ShowDisplayInfo(bool show)
@@ -310,8 +207,7 @@ public class LevelManager : Singleton<LevelManager>
     }
 
     /// <summary>
-    /// A completed job at the destination pad: the landing's stars scale the bonus XP, then the
-    /// mission is paid and ended and the pads of the airport switch back to choosing a job.
+    /// A job done at the destination pad: the landing's stars scale the bonus XP.
     /// </summary>
     private void CompleteLevel()
     {
@@ -327,7 +223,6 @@ public class LevelManager : Singleton<LevelManager>
         ServicesPoints.TriggerActivateServicePointEvent(ServicesPointType.SelectMission);
         ShowMessage(TextLoaderManager.GetText(TextIds.JobComplete.ToString()) + " " + GeneralFunctions.GetDistance(traveledDistance / 1000f) + " " + GeneralFunctions.GetDistanceUnit(), landingStars);
         landingStars = 0;
-        GameResume();
     }
 
     /// <summary>
@@ -348,16 +243,6 @@ public class LevelManager : Singleton<LevelManager>
     private void ReloadLevel()
     {
         Singleton<GameManager>.Instance.AssetsLoader.Load(SceneNames.Game.ToString(), GUIInterfaceNames.InGameInterface.ToString(), InterfaceLoadingType.UseLoadingScreen, false);
-    }
-
-    /// <summary>
-    /// The rating of a landing (3 to 5 stars) is shown, and the last one decides the bonus XP paid
-    /// with the job.
-    /// </summary>
-    public void AddLandingBonus(int stars)
-    {
-        landingStars = stars;
-        ShowMessage("Landing bonus", stars);
     }
 
     public void PutYourSeatBelt()
@@ -402,15 +287,9 @@ public class LevelManager : Singleton<LevelManager>
         }
     }
 
-    private void ShowMessage(string text, int stars)
-    {
-        InGameInterface.TriggerShowTextEvent(text, 50, SoundNames.Announcement, stars);
-    }
-
     public void RepairPlane()
     {
         GameStatus.PlaneDamage = 0;
-        possibleDamage = false;
         if (flying)
         {
             planeEngine.DamagePlane(0);
@@ -436,14 +315,6 @@ public class LevelManager : Singleton<LevelManager>
     }
 
     /// <summary>
-    /// The plane's position, or zero while no plane flies.
-    /// </summary>
-    public Vector3 GetPlaneLocalPosition()
-    {
-        return flying ? planeEngine.transform.position : Vector3.zero;
-    }
-
-    /// <summary>
     /// Puts the plane, standing still, where the transform is.
     /// </summary>
     public void PutPlaneOnStart(Transform t)
@@ -455,8 +326,7 @@ public class LevelManager : Singleton<LevelManager>
     }
 
     /// <summary>
-    /// Brings the plane back to the origin on the ground plane and moves the world and the cameras
-    /// by the same amount, so that long flights stay near the origin.
+    /// Brings the plane back to the origin, moving the world and the cameras with it.
     /// </summary>
     public void ResetPlayerPosition()
     {
