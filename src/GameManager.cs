@@ -55,4 +55,12 @@ public class GameManager : Singleton<GameManager>
         T component = GetComponent<T>();
         return component != null ? component : gameObject.AddComponent<T>();
     }
+
+    private void OnApplicationQuit()
+    {
+        if (GameStatus != null)
+        {
+            GameStatus.SaveGameStatus();
+        }
+    }
 }

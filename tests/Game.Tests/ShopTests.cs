@@ -148,6 +148,9 @@ public class ShopTests : GameTest
         Assert.False(Status.OwnedPlane(PlaneName.Embraer195));
         Step(shop, "LeftArrowButton", 2);
         Assert.True(Status.OwnedPlane(PlaneName.Fokker));
+        // Saved when the app closes.
+        Application.Quit();
+        Assert.True(new GameStatusTracker().OwnedPlane(PlaneName.Fokker));
     }
 
     [Fact]
