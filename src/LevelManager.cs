@@ -11,6 +11,9 @@ public class LevelManager : PlaneLevelManager<LevelManager>
     public WeatherManager weatherManager;
     public ControlTower controlTower = new ControlTower();
     public RadarManager radarManager = new RadarManager();
+    /// <summary>
+    /// Set when a job is chosen: an engine may catch fire once the plane is airborne.
+    /// </summary>
     public bool possibleDamage;
 
     [SerializeField] private DisplayManager displayManager;
@@ -51,12 +54,17 @@ public class LevelManager : PlaneLevelManager<LevelManager>
     }
 
     /// <summary>
+    /// Above this altitude a possible engine fire breaks out.
+    /// </summary>
+    private const int fireAltitude = 300;
+    /// <summary>
     /// Seconds from a crash to the reload of the level.
     /// </summary>
     private const float crashReloadDelay = 3f;
 
     private AirportProperties airportProperties;
     private bool crashed;
+    private bool turbulence;
     private float traveledDistance;
     private Vector3 lastPosition;
 
@@ -138,6 +146,7 @@ public class LevelManager : PlaneLevelManager<LevelManager>
         Destroy(planeVisuals.GetComponent<PhotonView>());
         Destroy(planeVisuals.GetComponent<TransformSync>());
         StartPlane(planeVisuals, GameStatus.PlaneDamage);
+        cameraManager.PrepareCameraForShake();
 
         // The first flight with tilt input asks the flight screen for the neutral position of the device.
         if (!tiltCalibrated && inGameInterface != null && Singleton<GameManager>.Instance.SettingsManager.SelectedInput == InputOptions.Tilt)
@@ -157,6 +166,14 @@ public class LevelManager : PlaneLevelManager<LevelManager>
         Vector3 position = planeEngine.transform.position;
         traveledDistance += Vector3.Distance(new Vector3(position.x, 0, position.z), new Vector3(lastPosition.x, 0, lastPosition.z));
         lastPosition = position;
+
+        if (possibleDamage && planeEngine.GetAltitide() > fireAltitude)
+        {
+            possibleDamage = false;
+            GameStatus.PlaneDamage = Random.Range(0, 2) * 2 - 1;
+            planeEngine.DamagePlane(GameStatus.PlaneDamage);
+            ShowMessage("Engine fire! Land at the nearest airport.", 0);
+        }
     }
 
     private void Update()
@@ -178,6 +195,28 @@ public class LevelManager : PlaneLevelManager<LevelManager>
         if (displayManager != null)
         {
             displayManager.UpdateDisplay(planeEngine.GetForwardSpeed(), planeEngine.GetAltitide(), planeEngine.GetRotationX(), planeEngine.GetRotationY(), planeEngine.GetRotationZ());
+        }
+
+        // Flying into the storm starts a turbulence; the camera manager ends it.
+        if (weatherManager.GetStormDistance() < 1)
+        {
+            if (!turbulence)
+            {
+                turbulence = true;
+                cameraManager.ShakingCamera(true);
+                Singleton<SoundsEffects>.Instance.PlaySound(SoundEffectType.Turbulence, 1);
+                StartCanTakeOffSeatBelt(true);
+            }
+        }
+        else
+        {
+            turbulence = false;
+        }
+
+        // A burning engine shakes the camera.
+        if (GameStatus.PlaneDamage != 0)
+        {
+            cameraManager.CameraShakeForFire();
         }
     }
 
@@ -290,9 +329,11 @@ public class LevelManager : PlaneLevelManager<LevelManager>
     public void RepairPlane()
     {
         GameStatus.PlaneDamage = 0;
+        possibleDamage = false;
         if (flying)
         {
             planeEngine.DamagePlane(0);
+            cameraManager.StopShakingCamera();
         }
     }
 

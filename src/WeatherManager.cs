@@ -45,7 +45,7 @@ public class WeatherManager : MonoBehaviour
     /// <summary>
     /// The plane's distance to the storm in stormRadius units, 0 to 1 (1 without a storm).
     /// </summary>
-    private float GetStormDistance()
+    public float GetStormDistance()
     {
         if (storm == null || LevelManager.Instance.planeEngine == null)
         {

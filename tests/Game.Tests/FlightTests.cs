@@ -232,22 +232,39 @@ public class FlightTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void TurbulenceShakesTheCameraThenStops()
+    public void AStormAheadShakesTheCameraThenStops()
     {
         Host.Assets["Sounds/Turbulence"] = new AudioClip();
         Begin();
         Click(level, "SeatBeltButton");
-        SoundsEffects effects = Singleton<SoundsEffects>.Instance;
-        effects.PlaySound(SoundEffectType.Turbulence, 1);
-        level.GetComponent<CameraManager>().ShakingCamera(true);
+        level.weatherManager.stormPrefab = new GameObject("Storm");
+        level.weatherManager.SetWeather(null, plane.transform.position + new Vector3(0, 0, 100));
         Transform camera = Open<ExteriorCamera>().myCamera.transform;
         Vector3 rest = camera.localPosition;
-        AudioSource sound = effects.GetComponent<AudioSource>();
         Steps(9.5f);
+        AudioSource sound = Singleton<SoundsEffects>.Instance.GetComponent<AudioSource>();
         Assert.True(rest != camera.localPosition && sound.isPlaying);
         Steps(10);
         Assert.True(rest == camera.localPosition && !sound.isPlaying);
         Assert.Contains("You may now take off your seat belt.", texts);
+    }
+
+    [Fact]
+    public void APossibleFireBreaksOutAboveItsAltitude()
+    {
+        Begin();
+        level.possibleDamage = true;
+        Settings.SelectedInput = InputOptions.Arrows;
+        Click(level, "EngineButton");
+        Throttle(1);
+        Steps(8);
+        Press(level, "UpButton", 3f);
+        Assert.True(plane.GetAltitide() > 0 && Status.PlaneDamage == 0);
+        for (int i = 0; i < 5000 && plane.GetAltitide() <= 300; i++) Step();
+        Assert.Equal(1, Math.Abs(Status.PlaneDamage));
+        Step();
+        PlaneVisuals visuals = plane.GetComponentInChildren<PlaneVisuals>();
+        Assert.True(Get<GameObject>(visuals, Status.PlaneDamage < 0 ? "leftJetFire" : "rightJetFire").activeSelf);
     }
 
     [Fact]
