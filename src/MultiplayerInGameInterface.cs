@@ -139,7 +139,7 @@ public class MultiplayerInGameInterface : GenericInterfaceController
         accBgSimulation4Engines.SetActive(false);
         accBgSimulation2Engines.SetActive(false);
 
-        accButtonNormal.AddComponent<AccelerationScript>();
+        accButtonNormal.AddComponent<AccelerationScript>().DisableInput();
 
         // This subscribes to a static event, so the handler must be removed in OnDestroy.
         // Otherwise the event would keep a reference to a destroyed interface.

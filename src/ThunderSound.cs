@@ -8,10 +8,12 @@ public class ThunderSound : MonoBehaviour
     [SerializeField]
     private float waitingTimeToThunderPlay;
     private AudioSource audioSource;
+    private float volume;
     // Use this for initialization
     private void Start()
     {
         audioSource = transform.GetComponent<AudioSource>();
+        volume = audioSource.volume;
         StartCoroutine(ThunderCorutine());
     }
 
@@ -21,9 +23,7 @@ public class ThunderSound : MonoBehaviour
         // about 8.3 to 15 seconds.
         float timeToWait = UnityEngine.Random.Range(waitingTimeToThunderPlay / 1.2f, waitingTimeToThunderPlay * 1.5f);
         float elapsedTime = 0;
-		// The volume is multiplied on every thunder, so it keeps shrinking when the effects volume
-		// is below 1.
-		audioSource.volume *= GameManager.Instance.SoundLoader.GetFxVolume();
+		audioSource.volume = volume * GameManager.Instance.SoundLoader.GetFxVolume();
 		audioSource.PlayOneShot(thunderClip[UnityEngine.Random.Range(0, thunderClip.Length)]);
         while (elapsedTime < timeToWait)
         {

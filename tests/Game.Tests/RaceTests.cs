@@ -62,10 +62,16 @@ public class RaceTests : GameTest
     public void ALastStepPastTheStartEndsOnGo()
     {
         screen = Race(InputOptions.Arrows);
-        Host.Steps(4.6f);
+        Host.Steps(2f);
+        // The throttle lever is locked until GO.
+        Throttle(1);
+        Assert.Equal(("3", 0f), (screen.goText.text, Singleton<AccelerationScript>.Instance.Throttle));
+        Host.Steps(2.6f);
         Assert.Equal("1", screen.goText.text);
         Host.Step(0.7f);
         Assert.Equal(("GO!", false), (screen.goText.text, Paused));
+        Throttle(1);
+        Assert.Equal(1f, Singleton<AccelerationScript>.Instance.Throttle);
     }
 
     [Fact]

@@ -160,6 +160,7 @@ public class WorldTests : GameTest
         Assert.Single(source.OneShots);
         Host.Steps(7f);
         Assert.Equal(2, source.OneShots.Count);
+        Assert.Equal(0.4f, source.volume, 0.001f);
     }
 
     [Fact]
