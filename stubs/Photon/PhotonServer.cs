@@ -87,8 +87,8 @@ public static class PhotonServer
             Remove(r, p);
             DestroyObjects(o => o.owner == p);
             if (r != room) return;
-            Send("OnPhotonPlayerDisconnected", p);
             if (wasMaster) Send("OnMasterClientSwitched", r.master);
+            Send("OnPhotonPlayerDisconnected", p);
         });
     }
 

@@ -26,7 +26,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] shared = new Material[0];
-        bool instanced;
+        [System.NonSerialized] bool instanced;
 
         public Material[] materials
         {

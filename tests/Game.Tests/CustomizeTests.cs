@@ -174,6 +174,7 @@ public class CustomizeTests : GameTest
         PlaneVisuals plane = Garage.InstantiatePlane(PlaneName.Bombardier);
         Assert.Equal(Color.red, plane.bodyColor.materials[0].GetColor("_Color"));
         Assert.Equal(Color.blue, plane.bodyColor.materials[1].GetColor("_Color"));
+        Assert.Equal(default, model.bodyColor.materials[0].GetColor("_Color"));
         Assert.Equal("B 1", plane.bodyRightText.text);
         Assert.Equal("T 1", plane.tailRightText.text);
         Assert.Equal(Color.blue, plane.tailRightText.color);

@@ -243,6 +243,7 @@ public class LobbyTests : GameTest
         PhotonServer.RemovePlayer(bob);
         Host.Step();
         Assert.True(waiting.playButton.gameObject.activeSelf);
+        Assert.Equal("supportedColors0", waiting.playerUI[0].playerColor.sprite.name);
         Assert.False(waiting.playerUI[1].playerName.transform.parent.gameObject.activeSelf);
         Prefabs.Click(waiting, "BackButton");
         Host.Step();
