@@ -56,6 +56,7 @@ public class FlightTests : GameTest, IDisposable
     void Begin()
     {
         level = Level();
+        Step();
         plane = level.planeEngine;
     }
 

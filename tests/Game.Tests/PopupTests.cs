@@ -39,8 +39,12 @@ public class PopupTests : GameTest
     [Fact]
     public void CalibrationStoresTheDeviceTiltAsTheLevelsOrigin()
     {
-        InGameInterface flight = Fly(Prefabs.StartGame());
-        CalibrateTiltPopup popup = Open<CalibrateTiltPopup>(flight);
+        // The first flight with tilt input opens the calibration over the flight screen.
+        GarageInterface garage = Prefabs.StartGame();
+        Singleton<GameManager>.Instance.SettingsManager.SelectedInput = InputOptions.Tilt;
+        Prefabs.Popup<CalibrateTiltPopup>();
+        Fly(garage);
+        CalibrateTiltPopup popup = Prefabs.Open<CalibrateTiltPopup>();
         Assert.Equal("THEN TAP THE BUTTON TO CALIBRATE.", Prefabs.Text(popup, "secondText"));
         Input.acceleration = new Vector3(0, 0, -0.6f);
         Prefabs.Tap(popup, "OkButton");

@@ -13,20 +13,16 @@ public static class Prefabs
     public static T Make<T>(string path, params string[] names) where T : Component { return Make<T>(path, null, names); }
 
     // The game's start as Unity runs it: the intro's animation event loads the main scene, whose builder creates
-    // the GameManager and opens the garage through AssetsLoader.
+    // the GameManager and the level and opens the garage through AssetsLoader.
     public static GarageInterface StartGame()
     {
         Screen<GarageInterface>();
         Popup<DailyRewardPopup>("watchVideoButton=ShowVideoButton", "watchText=WatchText");
-        string plane = "Airplanes/Graphics/" + PlaneName.Bombardier + "-Graphics";
-        if (!Host.Assets.ContainsKey(plane))
-        {
-            Make<PlaneVisuals>(plane);
-        }
         Host.RegisterScene("MainScene", () =>
         {
             Make<GarageProperties>(null);
             new GameObject("GameManager").AddComponent<GameManager>();
+            Level();
             Singleton<GameManager>.Instance.AssetsLoader.Load(GUIInterfaceNames.GarageInterface.ToString(), LoadingType.Interface, InterfaceLoadingType.UseInterfaceAnimation);
         });
         GameObject intro = new GameObject("IntroPopup");
@@ -229,7 +225,7 @@ public static class Prefabs
         return component;
     }
 
-    // The "Game" scene, flying at once (no garage): under the world root the ground, the current airport's runway
+    // The level of the main scene (under the garage) or of the "Game" scene (flying at once): under the world root the ground, the current airport's runway
     // with its start and, past 10 m of ground, another airport's runway; the plane (body box, a steering front wheel
     // and two back wheels, all driven, at its centre of mass), its graphics, the exterior, nose and passenger
     // cameras and the instrument display; the flight screen's control buttons on the LevelManager object.
@@ -261,16 +257,20 @@ public static class Prefabs
         Set(plane, "wheels", wheels);
         Set(plane, "planeProperties", ScriptableObject.CreateInstance<PlaneProperties>());
         Set(plane, "cameraProperties", ScriptableObject.CreateInstance<CameraProperties>());
-        GameObject graphics = new GameObject("Graphics");
-        graphics.SetActive(false);
-        PlaneVisuals visuals = graphics.AddComponent<PlaneVisuals>();
-        Fill(visuals);
-        Fill(visuals.planeSounds);
-        Set(visuals, "lights", new[] { Child(graphics.transform, "Light") });
-        visuals.HideJetFire();
-        visuals.TurnOnLights(false);
-        Host.Assets["Airplanes/Graphics/" + status.SelectedPlane + "-Graphics"] = graphics;
-        graphics.SetActive(true);
+        string model = "Airplanes/Graphics/" + status.SelectedPlane + "-Graphics";
+        if (!Host.Assets.ContainsKey(model))
+        {
+            GameObject graphics = new GameObject("Graphics");
+            graphics.SetActive(false);
+            PlaneVisuals visuals = graphics.AddComponent<PlaneVisuals>();
+            Fill(visuals);
+            Fill(visuals.planeSounds);
+            Set(visuals, "lights", new[] { Child(graphics.transform, "Light") });
+            visuals.HideJetFire();
+            visuals.TurnOnLights(false);
+            Host.Assets[model] = graphics;
+            graphics.SetActive(true);
+        }
         DisplayManager display = new GameObject("Display").AddComponent<DisplayManager>();
         Fill(display);
         Set(display, "gradationSpeed", Scale(display.transform, "Speed", 1));
@@ -286,7 +286,6 @@ public static class Prefabs
         {
             Button(level, name + "Button");
         }
-        Host.Step();
         return level;
     }
 

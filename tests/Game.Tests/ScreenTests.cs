@@ -59,6 +59,8 @@ public class ScreenTests : GameTest
         Assert.True(garage == null);
         Assert.True(Prefabs.Current<InGameInterface>().buttonsAreEnabled);
         Assert.False(Singleton<GarageProperties>.Instance.gameObject.activeSelf);
+        // The main scene's level flies its plane from the current airport's start.
+        Assert.Equal(new Vector3(0, 0.55f, -80), LevelManager.Instance.GetPlaneLocalPosition());
     }
 
     [Fact]
