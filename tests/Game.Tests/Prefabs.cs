@@ -225,10 +225,11 @@ public static class Prefabs
         return component;
     }
 
-    // The level of the main scene (under the garage) or of the "Game" scene (flying at once): under the world root the ground, the current airport's runway
-    // with its start and, past 10 m of ground, another airport's runway; the plane (body box, a steering front wheel
-    // and two back wheels, all driven, at its centre of mass), its graphics, the exterior, nose and passenger
-    // cameras and the instrument display; the flight screen's control buttons on the LevelManager object.
+    // The level of the main scene (under the garage) or of the "Game" scene (flying at once): under the world root
+    // the ground, the current airport's runway with its start and, past 10 m of ground, another airport's runway; the
+    // plane (body box, a steering front wheel and two back wheels, all driven, at its centre of mass), its graphics
+    // unless the host already holds the plane's model, the exterior, nose and passenger cameras and the instrument
+    // display; the flight screen's control buttons on the LevelManager object.
     public static LevelManager Level()
     {
         GameStatusTracker status = Singleton<GameManager>.Instance.GameStatus;
