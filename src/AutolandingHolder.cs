@@ -62,6 +62,7 @@ public class AutolandingHolder : MonoBehaviour
 		myCamera.enabled = val;
 		if(val)
 		{
+			SetDefaultValues();
 			InstantiatePlane();
 			// The animator trigger name must match the SelectedPlane enum name exactly.
 			AnimatorController.SetTrigger(GameStatus.SelectedPlane.ToString());
@@ -152,7 +153,8 @@ public class AutolandingHolder : MonoBehaviour
 	}
 	public void SetDefaultValues()
 	{
-		
+		currentRpm = 3500f;
+		forwardSpeed = 170f;
 	}
 	/// <summary>
 	/// Meant to be called by an animation event at the end of the landing clip.

@@ -437,10 +437,10 @@ public class BuyPlanesInterface : GenericInterfaceController
             bodyColors.Add(new CustomColor(col.r, col.g, col.b, col.a));
         }
 
-        Color windColor = new Color(0, 0, 0, 255);
-        Color wingColor = new Color(0, 0, 0, 255);
-        Color bodyColor = new Color(0, 0, 0, 255);
-        Color stabilizerColor = new Color(0, 0, 0, 255);
+        Color windColor = new Color(0, 0, 0, 1);
+        Color wingColor = new Color(0, 0, 0, 1);
+        Color bodyColor = new Color(0, 0, 0, 1);
+        Color stabilizerColor = new Color(0, 0, 0, 1);
         string wingTextLeftText = planeVisual.leftWingText.GetComponent<TextMeshPro>().text;
         string wingTextRightText = planeVisual.rightWingText.GetComponent<TextMeshPro>().text;
         string bodyLeftText = string.Empty;
@@ -502,8 +502,9 @@ public class BuyPlanesInterface : GenericInterfaceController
 
         planeVisual = GarageProperties.Instance.InstantiatePlane(currentPlane);
 
-        // After a past share, showing the Fokker runs the share reward while it is unowned.
-        if (GameStatus.ShareOnFacebook && currentPlane == PlaneName.Fokker)
+        // After a past share, showing any plane re-runs the share reward. That reward does
+        // something only while the Fokker is unowned, and saves it only while it is shown.
+        if (GameStatus.ShareOnFacebook)
         {
             FacebookShareSuccess();
         }
@@ -601,19 +602,23 @@ public class BuyPlanesInterface : GenericInterfaceController
                 buyCoinsPlaneButton.gameObject.SetActive(false);
                 buyCreditsPlaneButton.gameObject.SetActive(false);
                 selectPlaneButton.gameObject.SetActive(false);
+                subscribeButton.gameObject.SetActive(false);
                 shareButton.gameObject.SetActive(true);
             }
         }
     }
 
     /// <summary>
-    /// Saves currentPlane, which is the Fokker whenever the share button is visible.
+    /// Saves currentPlane when it is the Fokker. A share reported while another plane is shown
+    /// saves the Fokker the next time it is shown.
     /// </summary>
     void FacebookShareSuccess()
     {
         if (!GameStatus.OwnedPlane(PlaneName.Fokker))
         {
             GameStatus.ShareOnFacebook = true;
+            if (currentPlane != PlaneName.Fokker)
+                return;
             SetupPlaneToAddInSave();
             buyCoinsPlaneButton.gameObject.SetActive(false);
             buyCreditsPlaneButton.gameObject.SetActive(false);

@@ -80,6 +80,8 @@ public class CameraManager : MonoBehaviour
 		shakeDuration = Random.Range(10, 20);
 		for (int i = 0; i < allCameras.Length; i++)							//Parcurgem camerele
 		{
+			if (!allCameras[i])
+				continue;
 			if (shakeCamera)												//DaCa shakeCamera e true
 				allCameras[i].GetOriginalCamPosition();						//Blocheaza camera in pozitia curenta (deoarce optiunile se incarca delay, vrem sa blocam camerele doar cand se termina incarcarile)
 			else
@@ -91,14 +93,16 @@ public class CameraManager : MonoBehaviour
 	public void PrepareCameraForShake(){
 		Debug.Log("PrepareCameraForShake");
 		for (int i = 0; i < allCameras.Length; i++){
-			allCameras[i].GetOriginalCamPosition();
+			if (allCameras[i])
+				allCameras[i].GetOriginalCamPosition();
 		}
 	}
 
 	//Oprim cutremurul, deblocam camera
 	public void StopShakingCamera(){
 		for (int i = 0; i < allCameras.Length; i++){
-			allCameras[i].SetOriginalCamPosition();
+			if (allCameras[i])
+				allCameras[i].SetOriginalCamPosition();
 		}
 	}
 
@@ -237,7 +241,8 @@ public class CameraManager : MonoBehaviour
 	{
 		for(int i = 0; i < allCameras.Length; ++i)
 		{
-			Destroy(allCameras[i].gameObject);
+			if(allCameras[i])
+				Destroy(allCameras[i].gameObject);
 		}
 
 		// Removes only this component; its GameObject stays.

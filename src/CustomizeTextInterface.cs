@@ -363,7 +363,7 @@ public class CustomizeTextInterface : GenericInterfaceController {
 			}
 		}
 		// Only a changed text marks an edit as pending and shows buy/discard. Clearing keyboard
-		// stops the polling, so later status changes of the same keyboard are ignored.
+		// once it is closed, confirmed or not, stops the polling.
 		if (keyboard != null) {
 			if (keyboard.status == TouchScreenKeyboard.Status.Done) {
 				if (intCurrentSlot == 0 && newInputText != defaultRightWingText) {
@@ -379,6 +379,8 @@ public class CustomizeTextInterface : GenericInterfaceController {
 					defaultTailText = newInputText;
 					DisableTextButtons (true);
 				}
+			}
+			if (keyboard.status != TouchScreenKeyboard.Status.Visible) {
 				keyboard = null;
 			}
 		}

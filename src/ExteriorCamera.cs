@@ -334,7 +334,7 @@ public class ExteriorCamera : GenericCameraScript
 	//Adunam o valoare la pozitia camerei
 	public override void SetCameraPosition(float oldXPoz, float oldZPoz, float oldXPozTarget, float oldZPozTarget)
 	{
-		base.SetCameraPosition(oldXPoz, oldZPoz, oldXPozTarget, oldXPozTarget);
+		base.SetCameraPosition(oldXPoz, oldZPoz, oldXPozTarget, oldZPozTarget);
 		// Shifts the root by the negated x and z offsets; y is untouched.
 		transform.position += new Vector3(-oldXPoz, 0, -oldZPoz);
 	}

@@ -283,6 +283,14 @@ public class GarageProperties : Singleton<GarageProperties>
 			StartCoroutine(ResetCameraSmooth());
 		}
 	}
+
+	/// <summary>
+	/// A reset stopped by hiding the garage, or asked for while it was hidden, is pending no more.
+	/// </summary>
+	private void OnEnable()
+	{
+		resetPress = false;
+	}
 	#endregion METHODS AUXILIARY: Instantiated plane, reset camera
 
 	/// <summary>
@@ -357,8 +365,9 @@ public class GarageProperties : Singleton<GarageProperties>
 		float maxDistance = Mathf.Max(Mathf.Abs(cameraHolder.localPosition.x), Mathf.Abs(cameraHolder.localPosition.y), Mathf.Abs(cameraHolder.localPosition.z));
 		float maxAngle = Quaternion.Angle(Quaternion.identity, cameraHolder.localRotation);
 		// Tests only positive components, so a holder offset to negative values ends the loop at
-		// once and is snapped to zero below.
-		while (cameraHolder.localPosition.x > 0.01f || cameraHolder.localPosition.y > 0.01f || cameraHolder.localPosition.z > 0.01f || cameraHolder.localEulerAngles.x > 0.01f || cameraHolder.localEulerAngles.y > 0.01f || cameraHolder.localEulerAngles.z > 0.01f)
+		// once and is snapped to zero below. While no other interface holds the input, the orbit
+		// in Update places the holder, so the loop ends at once too.
+		while (otherInputCameraIsActive && (cameraHolder.localPosition.x > 0.01f || cameraHolder.localPosition.y > 0.01f || cameraHolder.localPosition.z > 0.01f || cameraHolder.localEulerAngles.x > 0.01f || cameraHolder.localEulerAngles.y > 0.01f || cameraHolder.localEulerAngles.z > 0.01f))
 		{
 			cameraHolder.localPosition = Vector3.MoveTowards(cameraHolder.localPosition, Vector3.zero, (maxDistance * Time.deltaTime) / resetSpeed);
 			cameraHolder.localRotation = Quaternion.RotateTowards(cameraHolder.localRotation, Quaternion.identity, (maxAngle * Time.deltaTime) / resetSpeed);

@@ -233,8 +233,8 @@ public class MultiplayerInterface : GenericInterfaceController
     /// </summary>
     private void ConnectToPhoton()
     {
-        // When already connected no lobby callbacks follow, so the log is set to connected here
-        // instead.
+        // When already connected no connect callback follows, so the log is set to connected and
+        // the lobby is joined here instead.
         if (!PhotonNetwork.connected)
         {
             Debug.Log("photon is connecting");
@@ -250,6 +250,7 @@ public class MultiplayerInterface : GenericInterfaceController
             Debug.Log("Photon already connected");
             logImage.color = Color.green;
             log.text = TextLoaderManager.GetText(TextIds.Connected.ToString());
+            OnConnectedToMaster();
             if (inRoom)
             {
                 inRoom = false;
@@ -407,7 +408,9 @@ public class MultiplayerInterface : GenericInterfaceController
     // failed to create room because of duplicate namess
     private void OnPhotonCreateRoomFailed(object[] codeAndMsg)
     {
-        // Any create failure is retried under a new name, with no limit on attempts.
+        // Only a taken name is retried, under a new name.
+        if ((short)codeAndMsg[0] != ErrorCode.GameIdAlreadyExists)
+            return;
         nrOffails++;
         CreateRoom(false);
     }

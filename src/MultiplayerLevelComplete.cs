@@ -121,11 +121,11 @@ public class MultiplayerLevelComplete : GenericPopup
         {
             videoRewardWasSeen = true;
             // Adds the prize again, then doubles the shown value, e.g. 12000 added twice shows
-            // 24000.
+            // 24,000.
             GameStatus.TotalDollars += missionSoftCurrencyPrize;
             GameStatus.AllTimeDollars += missionSoftCurrencyPrize;
             missionSoftCurrencyPrize *= 2;
-            dollarsValueText.text = missionSoftCurrencyPrize.ToString();
+            dollarsValueText.text = missionSoftCurrencyPrize.ToString("N0");
         }
     }
 

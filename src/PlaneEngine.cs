@@ -893,7 +893,13 @@ public class PlaneEngine : MonoBehaviour
                     if (String.IsNullOrEmpty(airport))
                     {
                         Debug.Log(hit.collider.transform.parent.name);
-                        airport = hit.collider.transform.parent.name.Split('_')[1];
+                        try
+                        {
+                            airport = hit.collider.transform.parent.name.Split('_')[1];
+                        }
+                        catch
+                        {
+                        }
                     }
 
                 }
@@ -1351,11 +1357,18 @@ public class PlaneEngine : MonoBehaviour
             {
                 // Crashing into an airport object on the active mission's destination still counts
                 // as arriving there, so the next load uses the crash-on-destination option.
-                string airport = collision.collider.transform.parent.name.Split('_')[1];
-                AirportsEnum airp = (AirportsEnum)Enum.Parse(typeof(AirportsEnum), airport);
+                string airport = string.Empty;
+                try
+                {
+                    airport = collision.collider.transform.parent.name.Split('_')[1];
+                }
+                catch
+                {
+                }
+                AirportsEnum airp;
                 if (Singleton<GameManager>.Instance.GameStatus.ActiveMission) {
 
-                    if (airp.ToString() == Singleton<GameManager>.Instance.GameStatus.GetDestinationAirport())
+                    if (Enum.TryParse(airport, out airp) && airp.ToString() == Singleton<GameManager>.Instance.GameStatus.GetDestinationAirport())
                     {
                         Singleton<GameManager>.Instance.GameStatus.SetCurrentAirport(airp);
                         Singleton<GameManager>.Instance.GameStatus.currentLoadingOption = LoadGameOptions.CrashedOnDestination;

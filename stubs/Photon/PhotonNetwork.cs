@@ -92,9 +92,15 @@ public static class PhotonNetwork
         S.Later(() =>
         {
             if (S.room != null) return;
+            if (S.RefuseNextCreate)
+            {
+                S.RefuseNextCreate = false;
+                S.Send("OnPhotonCreateRoomFailed", (object)new object[] { ErrorCode.ServerFull, "Server full" });
+                return;
+            }
             if (S.FindRoom(name) != null)
             {
-                S.Send("OnPhotonCreateRoomFailed", (object)new object[] { (short)32766, "A game with the specified id already exist." });
+                S.Send("OnPhotonCreateRoomFailed", (object)new object[] { ErrorCode.GameIdAlreadyExists, "A game with the specified id already exist." });
                 return;
             }
             var created = new Room(name, options.MaxPlayers, true, options.IsVisible, props);

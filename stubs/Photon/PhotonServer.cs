@@ -16,6 +16,8 @@ public static class PhotonServer
     public static readonly List<SentRpc> SentRpcs = new List<SentRpc>();
     // The next ConnectUsingSettings fails (once).
     public static bool FailNextConnect;
+    // The server refuses the next CreateRoom (once), as when it is full.
+    public static bool RefuseNextCreate;
     public static int PlayersOnMaster;
 
     internal static PhotonPlayer player;
@@ -38,7 +40,7 @@ public static class PhotonServer
     static void Reset()
     {
         Rooms.Clear(); SentRpcs.Clear(); views.Clear(); chatClients.Clear(); instantiated.Clear(); pending.Clear();
-        FailNextConnect = false; PlayersOnMaster = 0;
+        FailNextConnect = RefuseNextCreate = false; PlayersOnMaster = 0;
         player = new PhotonPlayer("");
         room = null;
         connected = connecting = inLobby = lobbyChanged = false;

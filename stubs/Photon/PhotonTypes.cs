@@ -1,4 +1,4 @@
-// Stand-in for PUN 1's small types: PunRPC, PhotonTargets, DisconnectCause, PhotonStream, PhotonMessageInfo, ServerSettings, Photon.MonoBehaviour.
+// Stand-in for PUN 1's small types: PunRPC, PhotonTargets, DisconnectCause, ErrorCode, PhotonStream, PhotonMessageInfo, ServerSettings, Photon.MonoBehaviour.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +7,12 @@ public class PunRPC : Attribute { }
 public enum PhotonTargets { All, Others, MasterClient }
 
 public enum DisconnectCause { ExceptionOnConnect }
+
+public class ErrorCode
+{
+    public const short GameIdAlreadyExists = 32766;
+    public const short ServerFull = 32762;
+}
 
 public enum LobbyType { Default }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.TouchScreenKeyboard: the host types into the last opened one and finishes it.
+// Stand-in for UnityEngine.TouchScreenKeyboard: the host types into the last opened one and finishes or cancels it.
 namespace UnityEngine
 {
     public enum TouchScreenKeyboardType
@@ -8,7 +8,7 @@ namespace UnityEngine
 
     public class TouchScreenKeyboard
     {
-        public enum Status { Visible, Done }
+        public enum Status { Visible, Done, Canceled }
 
         public static TouchScreenKeyboard Last { get; private set; }
 

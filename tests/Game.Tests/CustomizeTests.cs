@@ -71,6 +71,10 @@ public class CustomizeTests : GameTest
         Vector3 moved = Garage.cameraHolder.localPosition;
         Assert.InRange(moved.y, 19.5f, 20f);
         Assert.True(moved.x < 0 && moved.z < 0);
+        // Without a popup the orbit keeps the camera: a reset does not pull it away.
+        Garage.ResetCameraPosition();
+        Host.Steps(1f);
+        Assert.InRange(Garage.cameraHolder.localPosition.y, 19.5f, 20f);
         // A popup over the garage holds the input: the drag no longer turns the camera, and a reset brings it home.
         Prefabs.Click(garage, "WatchVideoButton");
         Garage.ResetCameraPosition();
@@ -215,5 +219,15 @@ public class CustomizeTests : GameTest
         Assert.Equal("", look.bodyRightText.text);
         Assert.False(Prefabs.Shown(texts, "ApplyTextButton"));
         Assert.Equal("100,000", Prefabs.Text(texts, "coinsValueText"));
+
+        // A cancelled keyboard writes into no later slot.
+        Prefabs.Click(texts, "WriteButton");
+        TouchScreenKeyboard.Last.text = "X";
+        Host.Step();
+        TouchScreenKeyboard.Last.status = TouchScreenKeyboard.Status.Canceled;
+        Host.Step();
+        Prefabs.Click(texts, "RightArrow");
+        Host.Step();
+        Assert.Equal("", look.rightWingText.text);
     }
 }

@@ -178,6 +178,28 @@ public class FlightTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void ARunwayWithoutAnAirportNameRatesTheTouchdownAndACrashThereFails()
+    {
+        Screen<InGameInterface>();
+        Begin();
+        string start = Status.GetCurrentAirport();
+        Status.SaveMission(true, (AirportsEnum)Enum.Parse(typeof(AirportsEnum), OtherAirport()), 1000, 100, 10, 0);
+        Transform runway = GameObject.Find("Runway_" + OtherAirport()).transform;
+        runway.name = "Runway";
+        Land(0.15f);
+        Steps(2.1f);
+        Assert.Contains("Landing bonus 5", texts);
+        Assert.Equal(start, Status.GetCurrentAirport());
+        GameObject hangar = Child(runway, "Hangar");
+        hangar.tag = "Airport";
+        hangar.transform.position = plane.transform.position + new Vector3(0, 0, 8);
+        hangar.AddComponent<BoxCollider>().size = new Vector3(30, 4, 1);
+        Steps(4);
+        Assert.Equal(LoadGameOptions.CrashedAnywhere, Status.currentLoadingOption);
+        Assert.Equal(new[] { "Game" }, Host.LoadedScenes);
+    }
+
+    [Fact]
     public void RestrictedAirspaceWarnsEverySecond()
     {
         Begin();
@@ -321,5 +343,7 @@ public class FlightTests : GameTest, IDisposable
         Assert.Equal(carrier.position, plane.transform.position);
         Step();
         Assert.True(copy == null);
+        holder.EnableAutolandingObject(true);
+        Assert.Equal(170, holder.GetForwardSpeed());
     }
 }

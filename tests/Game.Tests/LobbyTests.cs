@@ -88,6 +88,11 @@ public class LobbyTests : GameTest
         Host.Steps(0.1f);
         Assert.Equal("CONNECTED", lobby.log.text);
         Assert.True(lobby.buttons[0].interactable);
+        // Opened again while connected, it joins the lobby itself.
+        Singleton<GameManager>.Instance.AssetsLoader.Load("MultiplayerInterface", LoadingType.Interface, InterfaceLoadingType.UseLoadingScreen);
+        Host.Steps(0.1f);
+        lobby = Prefabs.Current<MultiplayerInterface>();
+        Assert.True(lobby.buttons[0].interactable);
         Type(lobby.playerNameText, "Bea");
         Assert.Equal("Bea", new GameStatusTracker().PlayerName);
         Prefabs.Click(lobby, "BackButton");
@@ -150,10 +155,15 @@ public class LobbyTests : GameTest
     }
 
     [Fact]
-    public void TakenRoomNameRetriesWithANumber()
+    public void TakenRoomNameRetriesWithANumberARefusedCreateIsNotRetried()
     {
         AddRoom("Ann_Room");
-        Enter(Lobby(), "CreateRoom");
+        MultiplayerInterface lobby = Lobby();
+        PhotonServer.RefuseNextCreate = true;
+        Prefabs.Click(lobby, "CreateRoom");
+        Host.Steps(0.1f);
+        Assert.Null(PhotonNetwork.room);
+        Enter(lobby, "CreateRoom");
         Assert.Equal("Ann_Room_1", PhotonNetwork.room.Name);
     }
 
