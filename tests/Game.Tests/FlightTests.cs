@@ -60,6 +60,15 @@ public class FlightTests : GameTest, IDisposable
         plane = level.planeEngine;
     }
 
+    // An airport building of that runway, on it just ahead of the plane.
+    void HangarAhead(Transform runway)
+    {
+        GameObject hangar = Child(runway, "Hangar");
+        hangar.tag = "Airport";
+        hangar.transform.position = plane.transform.position + new Vector3(0, 0, 8);
+        hangar.AddComponent<BoxCollider>().size = new Vector3(30, 4, 1);
+    }
+
     string OtherAirport() => level.GetAirportsList().airportList.Find(a => a.airportName != Status.GetCurrentAirport()).airportName;
 
     static string Label(Transform holder, int row) => holder.GetChild(row).GetComponentInChildren<Text>(true).text;
@@ -165,10 +174,7 @@ public class FlightTests : GameTest, IDisposable
         Status.SaveMission(true, (AirportsEnum)Enum.Parse(typeof(AirportsEnum), other), 1000, 100, 10, 0);
         Land(0.15f);
         // A hangar of the destination airport on the runway ahead.
-        GameObject hangar = Child(GameObject.Find("Runway_" + other).transform, "Hangar");
-        hangar.tag = "Airport";
-        hangar.transform.position = plane.transform.position + new Vector3(0, 0, 8);
-        hangar.AddComponent<BoxCollider>().size = new Vector3(30, 4, 1);
+        HangarAhead(GameObject.Find("Runway_" + other).transform);
         Steps(1);
         Assert.Equal(LoadGameOptions.CrashedOnDestination, Status.currentLoadingOption);
         Assert.Empty(Host.LoadedScenes);
@@ -190,10 +196,7 @@ public class FlightTests : GameTest, IDisposable
         Steps(2.1f);
         Assert.Contains("Landing bonus 5", texts);
         Assert.Equal(start, Status.GetCurrentAirport());
-        GameObject hangar = Child(runway, "Hangar");
-        hangar.tag = "Airport";
-        hangar.transform.position = plane.transform.position + new Vector3(0, 0, 8);
-        hangar.AddComponent<BoxCollider>().size = new Vector3(30, 4, 1);
+        HangarAhead(runway);
         Steps(4);
         Assert.Equal(LoadGameOptions.CrashedAnywhere, Status.currentLoadingOption);
         Assert.Equal(new[] { "Game" }, Host.LoadedScenes);
