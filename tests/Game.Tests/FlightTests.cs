@@ -189,8 +189,9 @@ public class FlightTests : GameTest, IDisposable
         Screen<InGameInterface>();
         Begin();
         string start = Status.GetCurrentAirport();
-        Status.SaveMission(true, (AirportsEnum)Enum.Parse(typeof(AirportsEnum), OtherAirport()), 1000, 100, 10, 0);
-        Transform runway = GameObject.Find("Runway_" + OtherAirport()).transform;
+        string other = OtherAirport();
+        Status.SaveMission(true, (AirportsEnum)Enum.Parse(typeof(AirportsEnum), other), 1000, 100, 10, 0);
+        Transform runway = GameObject.Find("Runway_" + other).transform;
         runway.name = "Runway";
         Land(0.15f);
         Steps(2.1f);
