@@ -68,18 +68,18 @@ public class DayTimeLightProperties : MonoBehaviour {
 	{
 		SetAtmosphere(hour, distance);
 		SetSky(hour);
-		float val91 = GetRotationVal(hour);
-		float val92 = 0;
+		float baseAngle = GetRotationVal(hour);
+		float lightAngle = 0;
 		// Example: with a value of 90 and a curve value of 0.5, the angle is 90 + (90 - 45) = 135.
-		if(val91 != 0 && val91 != 180)
+		if(baseAngle != 0 && baseAngle != 180)
 		{
-			val92 = val91 +  (90 -  90 * (Mathf.Abs(lightCurve.Evaluate(hour))));
+			lightAngle = baseAngle +  (90 -  90 * (Mathf.Abs(lightCurve.Evaluate(hour))));
 		}
 		else 
 		{
-			val92 = val91 +  90 * (Mathf.Abs(lightCurve.Evaluate(hour)));
+			lightAngle = baseAngle +  90 * (Mathf.Abs(lightCurve.Evaluate(hour)));
 		}
-		transform.rotation = Quaternion.Euler(val92,0,0);
+		transform.rotation = Quaternion.Euler(lightAngle,0,0);
 	}
 	void SetSky(float hour)
 	{
