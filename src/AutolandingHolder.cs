@@ -79,7 +79,7 @@ public class AutolandingHolder : MonoBehaviour
 	}
 	void InstantiatePlane()
 	{
-		planeVisual = ((GameObject)Instantiate(Resources.Load<GameObject>("Airplanes/Graphics/" + GameStatus.SelectedPlane.ToString() + "-Graphics"),planeParent)).GetComponent<PlaneVisuals>();
+		planeVisual = Instantiate(Resources.Load<GameObject>("Airplanes/Graphics/" + GameStatus.SelectedPlane.ToString() + "-Graphics"),planeParent).GetComponent<PlaneVisuals>();
 		Destroy(planeVisual.GetComponent<PhotonView>());
 		Destroy(planeVisual.GetComponent<TransformSync>());
 		planeVisual.gameObject.SetLayer(LayerMask.NameToLayer("Default"),true);

@@ -230,8 +230,8 @@ public class GarageInterface : GenericInterfaceController
         }
         else
         {
-            var days = (int)hours / 24;
-            seasonalEventTime.text = (int)(days + 1) + " days";
+            var days = hours / 24;
+            seasonalEventTime.text = (days + 1) + " days";
         }
     }
 

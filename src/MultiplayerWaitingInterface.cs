@@ -30,7 +30,7 @@ public class MultiplayerWaitingInterface: GenericInterfaceController {
 	/// </summary>
 	public override void Start() {
 		base.Start();
-		((Advertisements)(Advertisements.Instance)).HideBanner();
+		Advertisements.Instance.HideBanner();
 		roomNameText.text = TextLoaderManager.GetText(TextIds.RoomName.ToString(), true);
 		shareButtonText.text = TextLoaderManager.GetText(TextIds.ShareRoom.ToString(), true);
 		textToShare = TextLoaderManager.GetText(TextIds.RoomShareText.ToString(), true);
@@ -177,7 +177,7 @@ public class MultiplayerWaitingInterface: GenericInterfaceController {
 	{
 		SetPlayerColor();
 
-		GameObject playerPlane = (GameObject)Instantiate(Resources.Load<GameObject>("Airplanes/Graphics/" + GameStatus.SelectedPlane +"-Graphics"));
+		GameObject playerPlane = Instantiate(Resources.Load<GameObject>("Airplanes/Graphics/" + GameStatus.SelectedPlane +"-Graphics"));
 		
 		playerPlane.transform.SetParent(loadMultiplayerGame.planePositions[0],false);
 		playerPlane.GetComponent<PlaneVisuals>().PreparePlaneToShow();
@@ -189,7 +189,7 @@ public class MultiplayerWaitingInterface: GenericInterfaceController {
 	void InstantiateOpponent(int position, PlaneName name, UpgradeVisual planeUpgrades)
 	{
 
-		GameObject playerPlane = (GameObject)Instantiate(Resources.Load<GameObject>("Airplanes/Graphics/" + name +"-Graphics"));
+		GameObject playerPlane = Instantiate(Resources.Load<GameObject>("Airplanes/Graphics/" + name +"-Graphics"));
 		
 		playerPlane.transform.SetParent(loadMultiplayerGame.planePositions[position],false);
 		playerPlane.GetComponent<PlaneVisuals>().PreparePlaneToShow();
@@ -221,7 +221,7 @@ public class MultiplayerWaitingInterface: GenericInterfaceController {
 		HideAllOponents();
 		for (int i = 0; i < PhotonNetwork.otherPlayers.Length; i++) {
 			Debug.Log(PhotonNetwork.otherPlayers[i].NickName);
-			MyPlane plane = (MyPlane)MultiplayerSerialization.Deserialize<MyPlane>((string)PhotonNetwork.otherPlayers[i].CustomProperties["Plane"]);
+			MyPlane plane = MultiplayerSerialization.Deserialize<MyPlane>((string)PhotonNetwork.otherPlayers[i].CustomProperties["Plane"]);
 			InstantiateOpponent(i+1,plane.name, plane.upgradeVisual);
 
 			if(PhotonNetwork.isMasterClient)
