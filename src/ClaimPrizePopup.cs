@@ -43,11 +43,11 @@ public class ClaimPrizePopup : GenericPopup
 
             doublePrizes.SetActive(false);
             singlePrize.SetActive(true);
-            singleDollars.text = ((int)500000).ToString("N0");
+            singleDollars.text = SpecialMissionPopup.stage1PrizeDollars.ToString("N0");
 
             // Nothing here saves GameStatus, so the grant persists only if a later save happens.
             GameStatus.CurrentClaimedPrizes = 1;
-            GameStatus.TotalDollars += 500000;
+            GameStatus.TotalDollars += SpecialMissionPopup.stage1PrizeDollars;
 
             return;
         }
@@ -59,10 +59,10 @@ public class ClaimPrizePopup : GenericPopup
 
             doublePrizes.SetActive(false);
             singlePrize.SetActive(true);
-            singleDollars.text = ((int)1000000).ToString("N0");
+            singleDollars.text = SpecialMissionPopup.stage2PrizeDollars.ToString("N0");
 
             GameStatus.CurrentClaimedPrizes = 2;
-            GameStatus.TotalDollars += 1000000;
+            GameStatus.TotalDollars += SpecialMissionPopup.stage2PrizeDollars;
 
             return;
         }            
@@ -74,11 +74,11 @@ public class ClaimPrizePopup : GenericPopup
 
             doublePrizes.SetActive(true);
             singlePrize.SetActive(false);
-            doubleDollars.text = ((int)3000000).ToString("N0");
-            doubleCoins.text = ((int)5000).ToString("N0");
+            doubleDollars.text = SpecialMissionPopup.stage3PrizeDollars.ToString("N0");
+            doubleCoins.text = SpecialMissionPopup.stage3PrizeCoins.ToString("N0");
 
-            GameStatus.TotalDollars += 3000000;
-            GameStatus.TotalCoins += 5000;
+            GameStatus.TotalDollars += SpecialMissionPopup.stage3PrizeDollars;
+            GameStatus.TotalCoins += SpecialMissionPopup.stage3PrizeCoins;
 
             // After stage 3 both counters reset so the event can start over from stage 1.
             GameStatus.CurrentClaimedPrizes = 0;

@@ -106,7 +106,7 @@ public class GarageInterface : GenericInterfaceController
         // Prize thresholds are 10, 25 and 50 completed missions, matched to 0, 1 and 2 prizes
         // already claimed. When one is due, the prize popup opens instead of the base button
         // enabling.
-        if ( (GameStatus.MissionCompleted >= 10 && GameStatus.CurrentClaimedPrizes == 0)|| (GameStatus.MissionCompleted >= 25 && GameStatus.CurrentClaimedPrizes == 1) || (GameStatus.MissionCompleted >= 50 && GameStatus.CurrentClaimedPrizes == 2))
+        if ( (GameStatus.MissionCompleted >= SpecialMissionPopup.stage1Missions && GameStatus.CurrentClaimedPrizes == 0)|| (GameStatus.MissionCompleted >= SpecialMissionPopup.stage2Missions && GameStatus.CurrentClaimedPrizes == 1) || (GameStatus.MissionCompleted >= SpecialMissionPopup.stage3Missions && GameStatus.CurrentClaimedPrizes == 2))
         {
             AssetsLoader.Load(PopupNames.ClaimPrizePopup.ToString(), this);
         }else

@@ -377,7 +377,7 @@ public class PlaneEngine : MonoBehaviour
         // Steering shrinks with ground speed: at 0 km/h the angle is minSteerAngle +
         // maxSteerAngle, at 100 km/h or more only minSteerAngle. When driving on land the full
         // maxSteerAngle always applies.
-        steerPercentage = (100 - GetHorizontalSpeed());
+        steerPercentage = (maxSteerSpeed - GetHorizontalSpeed());
         if (steerPercentage < 0)
             steerPercentage = 0;
 
@@ -387,7 +387,7 @@ public class PlaneEngine : MonoBehaviour
         }
         else
         {
-            currentMaxSteerAngle = minSteerAngle + maxSteerAngle * steerPercentage / 100;
+            currentMaxSteerAngle = minSteerAngle + maxSteerAngle * steerPercentage / maxSteerSpeed;
         }
 
     }
@@ -1209,24 +1209,24 @@ public class PlaneEngine : MonoBehaviour
     {
         // Speeds are in km/h for a world scaled 10× in size: m/s × 10 × 3.6; e.g. 1 m/s gives 36,
         // which is why ConvertToRigidbodyVelocity divides by 36.
-        return (int)(new Vector3(rb.velocity.x * 10, 0, rb.velocity.z * 10).magnitude * 3.6f);
+        return (int)(new Vector3(rb.velocity.x * planeScaleToRealPlane, 0, rb.velocity.z * planeScaleToRealPlane).magnitude * 3.6f);
     }
 
     public int GetForwardSpeed()
     {
-        return (int)(forwardSpeed * 10 * 3.6f);
+        return (int)(forwardSpeed * planeScaleToRealPlane * 3.6f);
     }
 
     private int GetVerticalSpeed()
     {
         // Vertical speed uses the height scale of 3 instead of 10, and is the unit used by the
         // physics checks; GetRealVerticalSpeed is 10 times larger, for display.
-        return (int)(rb.velocity.y * 3 * 3.6f);
+        return (int)(rb.velocity.y * heightScale * 3.6f);
     }
 
     public int GetRealVerticalSpeed()
     {
-        return (int)(rb.velocity.y * 3 * 3.6f * 10);
+        return (int)(rb.velocity.y * heightScale * 3.6f * planeScaleToRealPlane);
     }
 
     public float GetRotationX()

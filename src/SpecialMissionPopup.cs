@@ -57,8 +57,7 @@ public class SpecialMissionPopup : GenericPopup
 
         if (GameStatus.MissionCompleted < stage1Missions)
         {
-            // The divisor 10 equals stage1Missions; keep it in step if the stage counts change.
-            loadingBar1.fillAmount = ((float)GameStatus.MissionCompleted / 10f);
+            loadingBar1.fillAmount = ((float)GameStatus.MissionCompleted / stage1Missions);
         }
         else
         {
@@ -70,7 +69,7 @@ public class SpecialMissionPopup : GenericPopup
         {
             // Bar 2 covers missions 10 to 25; for example, 16 missions gives (16-10)/15 = 0.4.
             // Values below 10 go negative and are clamped to 0.
-            percent = ((float)GameStatus.MissionCompleted - 10f) / 15f;      
+            percent = ((float)GameStatus.MissionCompleted - stage1Missions) / (stage2Missions - stage1Missions);      
             Debug.Log(percent);
 
             if (percent < 0)
@@ -89,7 +88,7 @@ public class SpecialMissionPopup : GenericPopup
         if (GameStatus.MissionCompleted < stage3Missions)
         {
             // Bar 3 covers missions 25 to 50; for example, 30 missions gives 0.2.
-            percent = ((float)GameStatus.MissionCompleted - 25f) / 25f;
+            percent = ((float)GameStatus.MissionCompleted - stage2Missions) / (stage3Missions - stage2Missions);
 
             if (percent < 0)
             {
