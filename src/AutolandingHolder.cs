@@ -86,7 +86,7 @@ public class AutolandingHolder : MonoBehaviour
 		planeVisual.transform.localPosition = Vector3.zero;
 		planeVisual.transform.localRotation = Quaternion.identity;
 		planeVisual.ActivateInterior(false);
-		planeVisual.Initialize(GameStatus.GetMyPlaneVisualUpgrade(GameStatus.SelectedPlane),1000,6000,true);
+		planeVisual.Initialize(GameStatus.GetMyPlaneVisualUpgrade(GameStatus.SelectedPlane),PlaneEngine.minRPM,PlaneEngine.maxRPM,true);
 		planeVisual.HideJetTrail();
 		planeVisual.RotatePlane();
 		// PlaneDamage 0 hides the jet fire, -1 shows the left one and 1 the right one.
@@ -130,7 +130,7 @@ public class AutolandingHolder : MonoBehaviour
 			{
 				// After touchdown the RPM drops by 250 per second toward 1000 and speed by 17 per
 				// second toward 0, so 170 takes 10 s to reach zero.
-				currentRpm = Mathf.MoveTowards(currentRpm,1000,250 * Time.deltaTime);
+				currentRpm = Mathf.MoveTowards(currentRpm,PlaneEngine.minRPM,250 * Time.deltaTime);
 				forwardSpeed = Mathf.MoveTowards(forwardSpeed,0,17 * Time.deltaTime);
 			}
 			planeVisual.UpdatePropellars(currentRpm);

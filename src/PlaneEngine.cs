@@ -89,8 +89,8 @@ public class PlaneEngine : MonoBehaviour
     const float planeScaleToRealPlane = 10f;
     const float planeScaleToGround = 30f;
 
-    const float minRPM = 1000f;
-    const float maxRPM = 6000f;
+    public const float minRPM = 1000f;
+    public const float maxRPM = 6000f;
     const float engineDecreaseSpeed = 100f;
     const float autolevelAmount = 1f;
     const float minSteerAngle = 10f;
