@@ -242,16 +242,15 @@ public class GarageProperties : Singleton<GarageProperties>
 	/// <param name="rotateCamera">Rotate camera.</param>
 	private void RotateCamera(Vector2 rotateCamera)
 	{
-		Vector2 valToMove = rotateCamera;
 		// Horizontal input raises the camera, clamped between the preset height and that height
 		// plus maxHeightCameraOnX.
-		heightCamera += valToMove.x / 20f;
+		heightCamera += rotateCamera.x / 20f;
 
 		if (heightCamera < initialHeightCamera) heightCamera = initialHeightCamera;
 		else if (heightCamera > initialHeightCamera + maxHeightCameraOnX) heightCamera = initialHeightCamera + maxHeightCameraOnX;
 
 
-		angleOnCircle += valToMove.y / 5f;
+		angleOnCircle += rotateCamera.y / 5f;
 		// Keeps the angle within -360..360; LerpAngle below handles the wrap so the camera takes
 		// the short way round.
 		angleOnCircle %= 360;

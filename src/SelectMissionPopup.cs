@@ -78,7 +78,7 @@ public class SelectMissionPopup : GenericPopup
         
         for (int i = 0; i < GameStatus.missionInfo.Count; i++)
         {
-            GameObject temporaryHolder = (GameObject) Instantiate(missionElement);
+            GameObject temporaryHolder = Instantiate(missionElement);
             temporaryHolder.transform.SetParent(missionElement.transform.parent, false);
             temporaryHolder.SetActive(true);
 
@@ -139,7 +139,7 @@ public class SelectMissionPopup : GenericPopup
         {
             MissionInfo tempMission = new MissionInfo();
 
-            if (airportProperties.airportList[i].airportName != currentAirport.airportName.ToString())
+            if (airportProperties.airportList[i].airportName != currentAirport.airportName)
             {
                 tempMission.distance = CalculateDistance(airportProperties.airportList[i]);
                 if (tempMission.distance <= tempRangeFirstJob)
