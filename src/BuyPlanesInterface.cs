@@ -437,10 +437,10 @@ public class BuyPlanesInterface : GenericInterfaceController
             bodyColors.Add(new CustomColor(col.r, col.g, col.b, col.a));
         }
 
-        Color windColor = new Color(0, 0, 0, 1);
-        Color wingColor = new Color(0, 0, 0, 1);
-        Color bodyColor = new Color(0, 0, 0, 1);
-        Color stabilizerColor = new Color(0, 0, 0, 1);
+        Color textLeftColor = new Color(0, 0, 0, 1);
+        Color textRightColor = new Color(0, 0, 0, 1);
+        Color bodyTextColor = new Color(0, 0, 0, 1);
+        Color tailTextColor = new Color(0, 0, 0, 1);
         string wingTextLeftText = planeVisual.leftWingText.GetComponent<TextMeshPro>().text;
         string wingTextRightText = planeVisual.rightWingText.GetComponent<TextMeshPro>().text;
         string bodyLeftText = string.Empty;
@@ -449,8 +449,8 @@ public class BuyPlanesInterface : GenericInterfaceController
             bodyLeftText = planeVisual.bodyLeftText.GetComponent<TextMeshPro>().text;
         if (planeVisual.tailLeftText != null)
             tailLeftText = planeVisual.tailLeftText.GetComponent<TextMeshPro>().text;
-        UpgradeVisual upgradeVisual = new UpgradeVisual(bodyColors, new CustomColor(windColor.r, windColor.g, windColor.b, windColor.a), new CustomColor(wingColor.r, wingColor.g, wingColor.b, wingColor.a),
-            new CustomColor(stabilizerColor.r, stabilizerColor.g, stabilizerColor.b, stabilizerColor.a), new CustomColor(bodyColor.r, bodyColor.g, bodyColor.b, bodyColor.a), wingTextLeftText, wingTextRightText,
+        UpgradeVisual upgradeVisual = new UpgradeVisual(bodyColors, new CustomColor(textLeftColor.r, textLeftColor.g, textLeftColor.b, textLeftColor.a), new CustomColor(textRightColor.r, textRightColor.g, textRightColor.b, textRightColor.a),
+            new CustomColor(tailTextColor.r, tailTextColor.g, tailTextColor.b, tailTextColor.a), new CustomColor(bodyTextColor.r, bodyTextColor.g, bodyTextColor.b, bodyTextColor.a), wingTextLeftText, wingTextRightText,
             bodyLeftText, tailLeftText);
         MyPlane myPlane = new MyPlane(currentPlane, upgradeVisual);
         GameStatus.BuyPlane(myPlane);

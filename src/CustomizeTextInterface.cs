@@ -74,7 +74,7 @@ public class CustomizeTextInterface : GenericInterfaceController {
 		UpdateDefaultColors();
 		UpdateDefaultTexts ();
 		UpdatePrice ();
-		DisableTextButtons (false);
+		EnableTextButtons (false);
 		// Slot count depends on the plane. The default of 4 covers both wings, body and tail. The
 		// slot index wraps within 0 to slotsNumber - 1, so later slots are never reached on these
 		// planes.
@@ -154,19 +154,19 @@ public class CustomizeTextInterface : GenericInterfaceController {
 	/// </summary>
 	private void LeftWingTextColorChange(Color color) {
 		// Any change from the picker enables the apply colour button.
-		DisableColorButtons (true);
+		EnableColorButtons (true);
 		defaultLeftWingTextColor = new CustomColor (color.r, color.g, color.b, color.a);
 		leftWingTextMesh.color = color;
 	}
 
 	private void RightWingTextColorChange(Color color) {
-		DisableColorButtons (true);
+		EnableColorButtons (true);
 		defaultRightWingTextColor = new CustomColor (color.r, color.g, color.b, color.a);
 		rightWingTextMesh.color = color;
 	}
 
 	private void BodyTextColorChange(Color color) {
-		DisableColorButtons (true);
+		EnableColorButtons (true);
 		defaultBodyTextColor = new CustomColor (color.r, color.g, color.b, color.a);
 		if (bodyLeftTextMesh != null) {
 			bodyLeftTextMesh.color = color;
@@ -177,7 +177,7 @@ public class CustomizeTextInterface : GenericInterfaceController {
 	}
 
 	private void TailTextColorChange(Color color) {
-		DisableColorButtons (true);
+		EnableColorButtons (true);
 		defaultTailTextColor = new CustomColor (color.r, color.g, color.b, color.a);
 		if (tailLeftTextMesh != null) {
 			tailLeftTextMesh.color = color;
@@ -213,7 +213,7 @@ public class CustomizeTextInterface : GenericInterfaceController {
 		}
 		if (disableButtons) {
 			disableButtons = false;
-			DisableColorButtons (false);
+			EnableColorButtons (false);
 		}
 	}
 
@@ -221,7 +221,7 @@ public class CustomizeTextInterface : GenericInterfaceController {
 	/// true makes the apply colour button interactable and shows the active background. false does
 	/// the reverse.
 	/// </summary>
-	private void DisableColorButtons(bool val) {
+	private void EnableColorButtons(bool val) {
 		buyColorTextButton.interactable = val;
 		if (val) {
 			colorTextBgImage.sprite = colorTextBgActiveSprite;
@@ -234,7 +234,7 @@ public class CustomizeTextInterface : GenericInterfaceController {
 	/// true means a text edit is pending: buy and discard are shown and write is hidden. false
 	/// shows only write.
 	/// </summary>
-	private void DisableTextButtons(bool val) {	
+	private void EnableTextButtons(bool val) {	
 		buyTextButton.gameObject.SetActive (val);
 		discardTextButton.gameObject.SetActive (val);
 		writeTextButton.gameObject.SetActive (!val);
@@ -368,16 +368,16 @@ public class CustomizeTextInterface : GenericInterfaceController {
 			if (keyboard.status == TouchScreenKeyboard.Status.Done) {
 				if (intCurrentSlot == 0 && newInputText != defaultRightWingText) {
 					defaultRightWingText = newInputText;
-					DisableTextButtons (true);
+					EnableTextButtons (true);
 				} else if (intCurrentSlot == 1 && newInputText != defaultLeftWingText) {
 					defaultLeftWingText = newInputText;
-					DisableTextButtons (true);
+					EnableTextButtons (true);
 				} else if (intCurrentSlot == 2 && newInputText != defaultBodyText) {
 					defaultBodyText = newInputText;
-					DisableTextButtons (true);
+					EnableTextButtons (true);
 				} else if (intCurrentSlot == 3 && newInputText != defaultTailText) {
 					defaultTailText = newInputText;
-					DisableTextButtons (true);
+					EnableTextButtons (true);
 				}
 			}
 			if (keyboard.status != TouchScreenKeyboard.Status.Visible) {
@@ -401,7 +401,7 @@ public class CustomizeTextInterface : GenericInterfaceController {
 		// pending at a time.
 		RevertTextChanges ();
 		RevertColorChanges ();
-		DisableTextButtons (false);
+		EnableTextButtons (false);
 		if (intCurrentSlot == 0) {
 			GarageProperties.Instance.MoveCameraInPosition(GarageCameraPosition.RightWing);
 			SetColorPickerListener (RightWingTextColorChange, defaultRightWingTextColor);
@@ -431,7 +431,7 @@ public class CustomizeTextInterface : GenericInterfaceController {
 			ApplyTextChanges ();
 			// Refreshes the labels after the deduction so they show the new balance.
 			RefreshPlayerStats ();
-			DisableTextButtons (false);
+			EnableTextButtons (false);
 		} else {
 			AssetsLoader.Load (PopupNames.DollarsShopPopup.ToString(), this);
 			GarageInterface.onMoneyChanged += BuyPlanesInterface_onMoneyChanged;
@@ -471,7 +471,7 @@ public class CustomizeTextInterface : GenericInterfaceController {
 	/// changes again.
 	/// </summary>
 	private void ApplyColorChanges() {
-		DisableColorButtons (false);
+		EnableColorButtons (false);
 		planeUpgradeVisual.textLeftColor = defaultLeftWingTextColor;
 		planeUpgradeVisual.textRightColor = defaultRightWingTextColor;
 		planeUpgradeVisual.bodyTextColor = defaultBodyTextColor;
@@ -498,7 +498,7 @@ public class CustomizeTextInterface : GenericInterfaceController {
 
 	private void RevertTextChanges() {
 		UpdateDefaultTexts ();
-		DisableTextButtons (false);
+		EnableTextButtons (false);
 	}
 
 	private void BuyPlanesInterface_onMoneyChanged() {

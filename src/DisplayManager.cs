@@ -106,7 +106,7 @@ public class DisplayManager : MonoBehaviour {
     {
 
         var localStep = step;
-        var localPosition = 5;
+        var degreesPerRow = 5;
         RectTransform holderRect = holder.GetComponent<RectTransform>();
         VerticalLayoutGroup holderLayout = holder.GetComponent<VerticalLayoutGroup>();
         holderLayout.spacing = localStep - 2;
@@ -118,7 +118,7 @@ public class DisplayManager : MonoBehaviour {
         obj.transform.SetAsFirstSibling();
 
         // 36 rows, each 5 degrees apart. Height is 36 * 50 + 37 * 2 = 1874.
-        int times = limit / localPosition;
+        int times = limit / degreesPerRow;
         float height = times * localStep + (times + 1) * 2;
 
         holderRect.sizeDelta = new Vector2(holderRect.sizeDelta.x, height);
@@ -131,14 +131,14 @@ public class DisplayManager : MonoBehaviour {
             clone.transform.SetParent(holder, false);
             if (i < 18)
             {
-                clone.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = ((i + 1) * localPosition).ToString();
-                clone.transform.GetChild(1).GetChild(0).GetComponent<Text>().text = ((i + 1) * localPosition).ToString();
+                clone.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = ((i + 1) * degreesPerRow).ToString();
+                clone.transform.GetChild(1).GetChild(0).GetComponent<Text>().text = ((i + 1) * degreesPerRow).ToString();
                 clone.transform.SetAsFirstSibling();
             }
             else
             {
-                clone.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = (((i - 18) + 1) * localPosition).ToString();
-                clone.transform.GetChild(1).GetChild(0).GetComponent<Text>().text = (((i - 18) + 1) * localPosition).ToString();
+                clone.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = (((i - 18) + 1) * degreesPerRow).ToString();
+                clone.transform.GetChild(1).GetChild(0).GetComponent<Text>().text = (((i - 18) + 1) * degreesPerRow).ToString();
 
                 clone.transform.SetAsLastSibling();
             }

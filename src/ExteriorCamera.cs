@@ -300,9 +300,9 @@ public class ExteriorCamera : GenericCameraScript
 		
 	
 		// Euler angles are read back, then pitch and negative yaw are added.
-		Vector3 anglesY = rotateAroundTransform.localEulerAngles;
-		anglesY += new Vector3(rotateXAngle, -inputRotateVector.y/3.5f, 0);
-		rotateAroundTransform.localRotation = Quaternion.Euler(anglesY);
+		Vector3 angles = rotateAroundTransform.localEulerAngles;
+		angles += new Vector3(rotateXAngle, -inputRotateVector.y/3.5f, 0);
+		rotateAroundTransform.localRotation = Quaternion.Euler(angles);
 	}
 
 	public override void ZoomCamera(float input)

@@ -44,14 +44,14 @@ public class LanguageXMLManager
     {
         // The asset must sit under Resources/XML/. If it is missing, reading its text below
         // throws.
-        TextAsset xmlPlayerStat = (TextAsset)Resources.Load("XML/" + xmlName, typeof(TextAsset));
+        TextAsset languageXml = (TextAsset)Resources.Load("XML/" + xmlName, typeof(TextAsset));
         XmlDocument xmlDoc = new XmlDocument();
         // With no resolver, external DTDs and entities are not fetched.
         xmlDoc.XmlResolver = null;
 
         // Replaced rather than appended, so loading again drops the previous table.
         SavedItems = new List<XMLColumns>();
-        xmlDoc.LoadXml(xmlPlayerStat.text);
+        xmlDoc.LoadXml(languageXml.text);
 
         // Rows are the children of the first node, so that node must be the root element and not a
         // declaration or comment.

@@ -44,7 +44,7 @@ public class MultiplayerInterface : GenericInterfaceController
     private bool isVisible;
     private bool joinButton = false;
 
-    private float carsButtonHolderDimmension;
+    private float roomRowHeight;
 
     /// <summary>
     /// Used both as the capacity of created rooms and as the expected max players when joining a
@@ -391,10 +391,10 @@ public class MultiplayerInterface : GenericInterfaceController
 
     private void SetScroolRectDimmension()
     {
-        float carDimension = roomElement.GetComponent<RectTransform>().rect.height;
+        float roomElementHeight = roomElement.GetComponent<RectTransform>().rect.height;
         float spacing = roomHolder.GetComponent<VerticalLayoutGroup>().spacing;
-        carsButtonHolderDimmension = carDimension + spacing;
-        roomHolder.GetComponent<RectTransform>().sizeDelta = new Vector2(roomHolder.GetComponent<RectTransform>().sizeDelta.x, roomHolder.GetComponent<RectTransform>().sizeDelta.y + carsButtonHolderDimmension);
+        roomRowHeight = roomElementHeight + spacing;
+        roomHolder.GetComponent<RectTransform>().sizeDelta = new Vector2(roomHolder.GetComponent<RectTransform>().sizeDelta.x, roomHolder.GetComponent<RectTransform>().sizeDelta.y + roomRowHeight);
     }
 
     private void OnPhotonRandomJoinFailed(object[] codeAndMsg)

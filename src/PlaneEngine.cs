@@ -116,10 +116,10 @@ public class PlaneEngine : MonoBehaviour
     const float liniarWindForce = 2.5f;
 
 
-    public void InitalizePlane(PlaneVisuals planeVisuals, UpgradeVisual upgradeVisual, float RPM, bool landingGear, float topSpeed, int engineDamage)
+    public void InitalizePlane(PlaneVisuals planeVisuals, UpgradeVisual upgradeVisual, float RPM, bool landingGear, float topSpeed, int damageSide)
     {
         this.planeVisuals = planeVisuals;
-        damageSide = engineDamage;
+        this.damageSide = damageSide;
         this.planeVisuals.Initialize(upgradeVisual, minRPM, maxRPM, landingGear);
 
         rb = GetComponent<Rigidbody>();
@@ -317,7 +317,7 @@ public class PlaneEngine : MonoBehaviour
 
         rollPower = Mathf.MoveTowards(rollPower, targetRollPower, 10 * Time.deltaTime);
 
-        drivingPhase = SetDrivingPhase();
+        drivingPhase = CalculateDrivingPhase();
 
         // On the ground in the airport-driving phase, only the wheels push: engine thrust eases to
         // zero at the RPM change rate, and landDrive switches on drag and full steering.
@@ -416,7 +416,7 @@ public class PlaneEngine : MonoBehaviour
     /// The phase comes from throttle alone: below 0.45 is airport driving, below 0.6 landing,
     /// otherwise flying.
     /// </summary>
-    private DrivingPhase SetDrivingPhase()
+    private DrivingPhase CalculateDrivingPhase()
     {
         if (accelerationInput < 0.45)
         {

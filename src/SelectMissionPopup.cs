@@ -153,7 +153,7 @@ public class SelectMissionPopup : GenericPopup
                 }
             }
         }
-        SortMissionList();
+        TrimMissionList();
         PopulateMissionList();
     }
 
@@ -175,7 +175,7 @@ public class SelectMissionPopup : GenericPopup
     /// Trims the list to maxNumberOfMission by dropping random entries, so the jobs that are kept
     /// differ on each calculation.
     /// </summary>
-    private void SortMissionList()
+    private void TrimMissionList()
     {
         while (GameStatus.missionInfo.Count > maxNumberOfMission)
         {
